@@ -1,0 +1,57 @@
+using DataIntegratorCommon.Utils;
+using System;
+using System.ServiceProcess;
+using System.Threading.Tasks;
+using System.Timers;
+
+namespace DataIntegratorService
+{
+    public partial class GardetraService : ServiceBase
+    {
+        ScheduleTask scheduleTask = null;
+
+        public GardetraService()
+        {
+            this.ServiceName = "SimpleDataIntegratorWorker";
+
+            ServiceLogger.EnsureEventSource();
+
+            // ExceptionObject need not be an Exception, so a placeholder exception is dumped
+            // instead.
+            AppDomain.CurrentDomain.UnhandledException += (s, e) =>
+            {
+                ServiceLogger.Error(ExceptionDumper.Dump(e.ExceptionObject as Exception ?? new Exception("UnhandledException: non-Exception object")));
+            };
+
+            TaskScheduler.UnobservedTaskException += (s, e) =>
+            {
+                ServiceLogger.Error(ExceptionDumper.Dump(e.Exception, "UnobservedTaskException"));
+                // Marks the task exception as handled once it has been logged.
+                e.SetObserved();
+            };
+
+            AutoLog = false;
+            InitializeComponent();
+        }
+
+        protected override void OnStart(string[] args)
+        {
+            try
+            {
+                scheduleTask = new ScheduleTask();
+                scheduleTask.StartTimer();
+            }
+            catch (Exception ex)
+            {
+                ServiceLogger.Error(ExceptionDumper.Dump(ex, "OnStart failed"));
+                // Rethrowing lets the service control manager see that the start failed.
+                throw;
+            }
+        }
+
+        protected override void OnStop()
+        {
+            scheduleTask.StopTimer();
+        }
+    }
+}

@@ -1,0 +1,506 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using DataIntegratorCommon.Utils;
+using DataIntegratorStudio.Components;
+using DataIntegratorStudio.Properties;
+
+namespace DataIntegratorStudio.Common
+{
+    internal static class StudioAuthenticationUi
+    {
+        internal static string LocalSettingsPath;
+
+        private static string T(string key)
+        {
+            return StudioAuthenticationText.Get(key);
+        }
+
+        internal static bool Bootstrap()
+        {
+            var path = DataIntegratorUtils.GetWorkerBasicSettingFileName();
+            // A cancellation ends startup quietly with false. Any other failure is shown first,
+            // then false is returned.
+            try
+            {
+                // The callback rejects inconsistent configuration. With GardetraSystem.config present,
+                // the stored keys must yield a system ID. Configuration files without it are
+                // rejected outright. A ManagementKeyException becomes
+                // StudioAuthenticationException so ShowError picks the "Invalid" text rather than
+                // "Io".
+                StudioAuthentication.EnsureInitialized(path, () =>
+                {
+                    if (File.Exists(path))
+                    {
+                        var setting = DataIntegratorUtils.LoadWorkerBasicSetting(path);
+                        if (File.Exists(Path.Combine(setting.ConfigFilePath, "GardetraSystem.config")))
+                        {
+                            try { ManagementKeySettings.ReadExisting(setting, path).MappingExecutionSettings.RequireSystemId();}
+                            catch (ManagementKeyException) { throw new StudioAuthenticationException(); }
+                        }
+                        else if (ManagementKeySettings.HasConfigurationFiles(setting.ConfigFilePath)) throw new StudioAuthenticationException();
+                    }
+                    ManagementKeyUi.LoadForStudio(path);
+                });
+                // Set only after initialization succeeds. While it is null,
+                // RequireReauthentication grants access and the menu item does nothing.
+                LocalSettingsPath = path;
+                ManagementKeyUi.ApplySavedLanguage(DataIntegratorUtils.LoadWorkerBasicSetting(path).ConfigFilePath);
+                // reveal is false here so the prompt shows the startup wording.
+                return RequireReauthentication(null, false);
+            }
+            catch (OperationCanceledException) { return false; }
+            catch (Exception e) { ShowError(null, e); return false; }
+        }
+
+        internal static void ShowError(IWin32Window owner, Exception error)
+        {
+            // Every exception other than StudioAuthenticationException is reported with the "Io"
+            // text.
+            var key = error is StudioAuthenticationException ? "Invalid" : "Io";
+            MessageBox.Show(owner, T(key), T("Title"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
+
+        internal static bool RequireReauthentication(IWin32Window owner, bool reveal = true)
+        {
+            if (LocalSettingsPath == null) return true;
+            try
+            {
+                if (!StudioAuthentication.GetStatus(LocalSettingsPath).Enabled) return true;
+
+                using (var dialog = new AuthenticationDialog(LocalSettingsPath, reveal))
+                {
+                    var accepted = dialog.ShowDialog(owner) == DialogResult.OK;
+                    // Settings are reloaded whether the prompt was accepted or cancelled.
+                    RefreshLocalSettings();
+                    return accepted;
+                }
+            }
+            catch (Exception e) { ShowError(owner, e); return false; }
+        }
+
+        internal static void RefreshLocalSettings()
+        {
+            // Does nothing until both the path and the system settings exist.
+            if (LocalSettingsPath == null || StudioUtils.SystemSettings == null) return;
+            StudioUtils.SystemSettings.WorkerBasicSetting = DataIntegratorUtils.LoadWorkerBasicSetting(LocalSettingsPath);
+            StudioUtils.SystemSettings.MappingExecutionSettings?.BindManagementKeys(StudioUtils.SystemSettings.WorkerBasicSetting);
+        }
+
+        internal static void AddMenu(ToolStripMenuItem parent)
+        {
+            var user = new ToolStripMenuItem(T("Settings")) { Name = "MenuStudioAuthentication" };
+            user.Click += (sender, args) =>
+            {
+                try
+                {
+                    // The path is read at click time, so the item can be added before Bootstrap
+                    // runs.
+                    if (LocalSettingsPath == null) return;
+                    using (var dialog = new AuthenticationSettingsDialog(LocalSettingsPath)) dialog.ShowDialog(parent.GetCurrentParent()?.FindForm());
+                    RefreshLocalSettings();
+                }
+                catch (Exception e) { ShowError(parent.GetCurrentParent()?.FindForm(), e); }
+            };
+            parent.DropDownItems.Add(new ToolStripSeparator());
+            parent.DropDownItems.Add(user);
+        }
+
+        private static void Style(Form form, Size size)
+        {
+            form.Icon = Resources.gardetra32;
+            form.Font = new Font(SystemFonts.MessageBoxFont.FontFamily, 9F);
+            form.Text = T("Title"); form.BackColor = Color.WhiteSmoke;
+            form.AutoScaleMode = AutoScaleMode.Dpi;
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form.MaximizeBox = false; form.MinimizeBox = false; form.ShowInTaskbar = false;
+            form.StartPosition = FormStartPosition.CenterParent; form.ClientSize = size;
+        }
+
+        private static TextBox Secret(string name)
+        {
+            // MaxLength 0 lifts the box's own length cap. Length rules are applied by
+            // ValidatePassword when a password is saved.
+            return new TextBox { Name = name, UseSystemPasswordChar = true, Dock = DockStyle.Fill, MaxLength = 0 };
+        }
+
+        private static Button Button(string name, string text)
+        {
+            return new Button { Name = name, Text = text, Width = 110, Height = 32, Margin = new Padding(8) };
+        }
+
+        private static string Failure(StudioAuthenticationStatus status)
+        {
+            if (!status.IsLocked) return T("Wrong");
+            // Remaining seconds are rounded up and never shown below 1. With 4.2 s left it shows
+            // 5, and with 0 or less it still shows 1 while IsLocked holds. The message must begin
+            // with the "Locked" text, because both dialogs recognise lock messages by that prefix
+            // when clearing them.
+            return T("Locked") + Math.Max(1, (int)Math.Ceiling((status.LockedUntilUtc - DateTime.UtcNow).TotalSeconds));
+        }
+
+        internal sealed class AuthenticationDialog : Form
+        {
+            private readonly string path;
+            /// <summary>
+            /// Once set, input stays disabled for the rest of the dialog's life. TextChanged and
+            /// UpdateLock both check it.
+            /// </summary>
+            private bool fatal;
+            private readonly TextBox password = Secret("txtStudioPassword");
+            private readonly Label error = new Label { Name = "lblAuthenticationError", Dock = DockStyle.Fill, ForeColor = Color.Firebrick, AutoSize = true };
+            private readonly Button accept = Button("btnAuthenticate", "OK");
+            private readonly Timer timer = new Timer { Interval = 1000 };
+
+            internal AuthenticationDialog(string path, bool reveal)
+            {
+                // Centred on the screen rather than on a parent, since the startup prompt is shown
+                // without an owner.
+                this.path = path; Style(this, new Size(610, 230)); StartPosition = FormStartPosition.CenterScreen;
+                var layout = new TableLayoutPanel { Dock = DockStyle.Fill, Padding = new Padding(18), ColumnCount = 1, RowCount = 5 };
+                layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+                layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 42F));
+                layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 30F));
+                layout.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
+                layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 24F));
+                layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 48F));
+                layout.Controls.Add(new Label { Text = T(reveal ? "Reveal" : "Startup"), Dock = DockStyle.Fill }, 0, 0);
+                layout.Controls.Add(password, 0, 1); layout.Controls.Add(error, 0, 2);
+                layout.Controls.Add(new Label { Text = T("Support"), AutoSize = true, Dock = DockStyle.Fill }, 0, 3);
+                var actions = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.RightToLeft };
+                var cancel = Button("btnCancel", T("Cancel")); cancel.DialogResult = DialogResult.Cancel;
+                actions.Controls.Add(cancel); actions.Controls.Add(accept); layout.Controls.Add(actions, 0, 4); Controls.Add(layout);
+                AcceptButton = accept; CancelButton = cancel;
+                accept.Click += (sender, args) => {
+                    // Accept is disabled before the call to block a second submit. The password is
+                    // cleared whatever the result, and the next typed character re-enables Accept.
+                    try { accept.Enabled = false; var result = StudioAuthentication.Authenticate(path, password.Text); password.Clear();
+                        // UpdateLock runs after a failure so that a lock started by this attempt
+                        // disables input at once.
+                        if (result.Success) { DialogResult = DialogResult.OK; Close(); } else { error.Text = Failure(result); UpdateLock(); password.Focus(); }
+                    } catch (Exception e) { Fail(e); }
+                };
+                password.TextChanged += (sender, args) => { if (!fatal && password.Enabled) accept.Enabled = password.TextLength > 0; };
+                // Each one-second tick refreshes the countdown and re-enables input when the lock
+                // ends.
+                timer.Tick += (sender, args) => UpdateLock();
+                // The status is read before the timer starts, so an existing lock shows without
+                // waiting a second.
+                Shown += (sender, args) => { UpdateLock(); timer.Start(); password.Focus(); };
+                FormClosed += (sender, args) => { timer.Stop(); password.Clear(); };
+            }
+            private void Fail(Exception failure)
+            {
+                fatal = true; timer.Stop(); error.Text = failure is StudioAuthenticationException ? T("Invalid") : T("Io");
+                accept.Enabled = password.Enabled = false;
+            }
+            private void UpdateLock()
+            {
+                try
+                {
+                    var status = StudioAuthentication.GetStatus(path); password.Enabled = !status.IsLocked && !fatal;
+                    accept.Enabled = password.Enabled && password.TextLength > 0;
+                    // Only lock messages are cleared when the lock ends. A "Wrong" message stays.
+                    if (status.IsLocked) error.Text = Failure(status);
+                    else if (error.Text.StartsWith(T("Locked"), StringComparison.Ordinal)) error.Text = "";
+                }
+                catch (Exception e) { Fail(e); }
+            }
+            protected override void Dispose(bool disposing)
+            {
+                // The timer is not owned by a container, so it is disposed here.
+                if (disposing) timer.Dispose();
+                base.Dispose(disposing);
+            }
+        }
+
+        internal sealed class AuthenticationSettingsDialog : Form
+        {
+            private readonly PictureCheckBox enabled;
+            /// <summary>
+            /// Owns the PictureCheckBox and is disposed together with the timer.
+            /// </summary>
+            private readonly System.ComponentModel.IContainer components = new System.ComponentModel.Container();
+            private readonly Timer timer = new Timer { Interval = 1000 };
+            private readonly TextBox current = Secret("txtCurrentPassword");
+            private readonly TextBox next = Secret("txtNewPassword");
+            private readonly TextBox confirm = Secret("txtConfirmPassword");
+            private readonly Label error = new Label { Name = "lblAuthenticationError", ForeColor = Color.Firebrick, AutoSize = true, Dock = DockStyle.Fill };
+            internal AuthenticationSettingsDialog(string path)
+            {
+                Style(this, new Size(650, 360));
+                Text = T("Settings");
+                var status = StudioAuthentication.GetStatus(path);
+                enabled = new PictureCheckBox(components) { Name = "chkAuthenticationEnabled", Checked = status.Enabled, Size = new Size(43, 22), SizeMode = PictureBoxSizeMode.StretchImage, Anchor = AnchorStyles.Left, TabStop = false, Cursor = Cursors.Hand, AccessibleName = T("Enable") };
+                var layout = new TableLayoutPanel { Dock = DockStyle.Fill, Padding = new Padding(18), ColumnCount = 2, RowCount = 7 };
+                layout.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 235F)); layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
+                for (var i = 0; i < 4; i++) layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 38F)); layout.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
+                layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 44F)); layout.RowStyles.Add(new RowStyle(SizeType.Absolute, 48F));
+                layout.Controls.Add(new Label { Name = "lblAuthenticationEnabled", Text = T("Enable"), AutoSize = true, Anchor = AnchorStyles.Left }, 0, 0);
+                layout.Controls.Add(enabled, 1, 0);
+                var currentLabel = new Label { Text = T("Current"), AutoSize = true, Anchor = AnchorStyles.Left }; layout.Controls.Add(currentLabel, 0, 1);
+                // The current-password field appears only if protection was on when the dialog
+                // opened, so turning protection on needs no current password.
+                layout.Controls.Add(current, 1, 1); current.Visible = currentLabel.Visible = status.Enabled;
+                var nextLabel = new Label { Text = T("New"), AutoSize = true, Anchor = AnchorStyles.Left }; var confirmLabel = new Label { Text = T("Confirm"), AutoSize = true, Anchor = AnchorStyles.Left };
+                layout.Controls.Add(nextLabel, 0, 2); layout.Controls.Add(next, 1, 2);
+                layout.Controls.Add(confirmLabel, 0, 3); layout.Controls.Add(confirm, 1, 3);
+                // The new and confirm fields are shown only while the switch is checked. It is
+                // called once so the starting state matches.
+                Action update = () => { confirm.Visible = confirmLabel.Visible = next.Visible = nextLabel.Visible = enabled.Checked; };
+                enabled.Click += (sender, e) => update(); update();
+                layout.Controls.Add(error, 0, 4); layout.SetColumnSpan(error, 2);
+                layout.Controls.Add(new Label { Text = T("LengthHint") + Environment.NewLine + T("Support"), AutoSize = true }, 0, 5);
+                layout.SetColumnSpan(layout.GetControlFromPosition(0, 5), 2);
+                var actions = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.RightToLeft };
+                var cancel = Button("btnCancel", T("Cancel")); cancel.DialogResult = DialogResult.Cancel;
+                var save = Button("btnSaveAuthentication", T("Save"));
+                actions.Controls.Add(cancel); actions.Controls.Add(save); layout.Controls.Add(actions, 0, 6); layout.SetColumnSpan(actions, 2);
+                Controls.Add(layout);
+                AcceptButton = save; CancelButton = cancel;
+                save.Click += (sender, args) => {
+                    try
+                    {
+                        // The match and password rules apply only when enabling. Turning
+                        // protection off ignores the new and confirm fields.
+                        if ((enabled.Checked && next.Text != confirm.Text)) { error.Text = T("Mismatch"); return; }
+                        // A rule failure arrives as ArgumentException and its message is shown as
+                        // is.
+                        if (enabled.Checked) StudioAuthentication.ValidatePassword(next.Text);
+                        // The finally block restores the button text and the error colour. It
+                        // clears the "Saving" text unless an error replaced it, and IsDisposed
+                        // covers the form already being gone.
+                        error.ForeColor = SystemColors.HotTrack; error.Text = T("Saving"); save.Text = T("SavingButton");
+                        using (new FormBusyScope(this))
+                        {
+                            // The current password is cleared after every attempt. On failure the
+                            // new and confirm fields are kept, so only the current one needs
+                            // retyping.
+                            var result = StudioAuthentication.Configure(path, current.Text, enabled.Checked, next.Text); current.Clear();
+                            // Save stays disabled while locked. The timer refresh enables it again
+                            // once the lock ends.
+                            if (!result.Success) { error.Text = Failure(result); save.Enabled = current.Enabled = !result.IsLocked; return; }
+                            next.Clear(); confirm.Clear(); DialogResult = DialogResult.OK; Close();
+                        }
+                    }
+                    catch (ArgumentException e) { error.Text = e.Message; }
+                    catch (StudioAuthenticationException) { error.Text = T("Invalid"); save.Enabled = false; }
+                    catch (IOException) { error.Text = T("Io"); }
+                    catch (UnauthorizedAccessException) { error.Text = T("Io"); }
+                    finally { if (!IsDisposed) { save.Text = T("Save"); error.ForeColor = Color.Firebrick; if (error.Text == T("Saving")) error.Text = ""; } }
+                };
+                // The local current holds the status and hides the field, while this.current is
+                // the text box. A read failure stops the timer, so the error and the disabled Save
+                // both stay.
+                Action refresh = () => { try{ var current = StudioAuthentication.GetStatus(path); save.Enabled = this.current.Enabled = !current.IsLocked;
+                        if (current.IsLocked) error.Text = Failure(current); else if (error.Text.StartsWith(T("Locked"), StringComparison.Ordinal)) error.Text = "";
+                    } catch (Exception x) { error.Text = x is StudioAuthenticationException ? T("Invalid") : T("Io"); save.Enabled = false; timer.Stop(); } };
+                timer.Tick += (sender, e) => refresh(); Shown += (sender, e) => { refresh(); timer.Start(); };
+                FormClosed += (sender, args) => { timer.Stop(); current.Clear(); next.Clear(); confirm.Clear(); };
+            }
+            protected override void Dispose(bool disposing)
+            {
+                if (disposing) { timer.Dispose(); components.Dispose(); }
+                base.Dispose(disposing);
+            }
+        }
+    }
+
+    class SqlChangeDetector
+    {
+        public static bool ShouldRefreshMetadata(string oldSql, string newSql)
+        {
+            // An empty or null query on either side always forces a reload.
+            if (string.IsNullOrEmpty(oldSql) || string.IsNullOrEmpty(newSql)) return true;
+
+            string oldSqlNormalized = NormalizeSql(oldSql);
+            string newSqlNormalized = NormalizeSql(newSql);
+
+            if (oldSqlNormalized == newSqlNormalized) return false;
+
+            // Runs before the narrower checks, so any script-like text forces a reload. " MERGE "
+            // and " EXEC " need a leading space, so a statement that begins with EXEC is not
+            // caught here and reaches the procedure comparison below, while anything containing
+            // "EXECUTE " always reloads.
+            if (IsComplexSql(oldSqlNormalized) || IsComplexSql(newSqlNormalized))
+                return true;
+
+            if (IsSimpleSelect(oldSqlNormalized) && IsSimpleSelect(newSqlNormalized))
+                return IsSelectColumnChanged(oldSqlNormalized, newSqlNormalized);
+
+            if (IsStoredProcedure(oldSqlNormalized) && IsStoredProcedure(newSqlNormalized))
+                return GetProcedureName(oldSqlNormalized) != GetProcedureName(newSqlNormalized);
+
+            // Pairs that both start with a plain SELECT have already returned, so this is reached
+            // only when at least one side starts some other way.
+            if (IsFunctionCall(oldSqlNormalized) && IsFunctionCall(newSqlNormalized))
+                return GetFunctionName(oldSqlNormalized) != GetFunctionName(newSqlNormalized);
+
+            // Mixed or unrecognised kinds always reload.
+            return true;
+        }
+
+        /// <summary>
+        /// Comments are removed before whitespace is collapsed and case is folded, so edits to
+        /// comments, spacing, line breaks or letter case alone compare equal. Example: "select
+        /// a\r\n from t -- x" becomes "SELECT A FROM T".
+        /// </summary>
+        private static string NormalizeSql(string sql)
+        {
+            sql = Regex.Replace(sql, @"--.*?$", "", RegexOptions.Multiline);
+            sql = Regex.Replace(sql, @"/\*.*?\*/", "", RegexOptions.Singleline);
+            sql = sql.Replace(Environment.NewLine, " ");
+            sql = Regex.Replace(sql, @"\s+", " ");
+            return sql.Trim().ToUpper();
+        }
+
+        private static bool IsComplexSql(string sql)
+        {
+            return sql.Contains("DECLARE ") ||
+                   sql.Contains("INSERT ") ||
+                   sql.Contains("UPDATE ") ||
+                   sql.Contains("DELETE ") ||
+                   sql.Contains(" MERGE ") ||
+                   sql.Contains(" EXEC ") ||
+                   sql.Contains("EXECUTE ");
+        }
+
+        private static bool IsSimpleSelect(string sql)
+        {
+            return sql.StartsWith("SELECT ") && !IsComplexSql(sql);
+        }
+
+        private static bool IsSelectColumnChanged(string oldSql, string newSql)
+        {
+            // A star list can't be compared by text, so it always reloads.
+            if (oldSql.Contains("SELECT *") || newSql.Contains("SELECT *"))
+                return true;
+
+            // The lazy match stops at the first FROM, so only the column list is compared.
+            // Example: "SELECT A, B FROM T" and "SELECT A, B FROM U WHERE X = 1" both give "A, B",
+            // so there is no reload.
+            string pattern = @"^SELECT\s+(.+?)\s+FROM";
+            var oldMatch = Regex.Match(oldSql, pattern, RegexOptions.Singleline);
+            var newMatch = Regex.Match(newSql, pattern, RegexOptions.Singleline);
+
+            // A SELECT without a FROM can't be compared, so it reloads.
+            if (!oldMatch.Success || !newMatch.Success)
+                return true;
+
+            return oldMatch.Groups[1].Value != newMatch.Groups[1].Value;
+        }
+
+        private static bool IsStoredProcedure(string sql)
+        {
+            return Regex.IsMatch(sql, @"^\s*(EXEC|EXECUTE)\s+", RegexOptions.IgnoreCase);
+        }
+
+        private static string GetProcedureName(string sql)
+        {
+            var match = Regex.Match(sql, @"^\s*(EXEC|EXECUTE)\s+([A-Z0-9_\.\[\]]+)", RegexOptions.IgnoreCase);
+            // Falls back to the whole text. Identical statements have already returned, so an
+            // unparsed pair compares unequal and reloads.
+            return match.Success ? match.Groups[2].Value : sql;
+        }
+
+        private static bool IsFunctionCall(string sql)
+        {
+            return Regex.IsMatch(sql, @"SELECT\s+.*\s+FROM\s+[A-Z0-9_.]+\s*\(", RegexOptions.IgnoreCase);
+        }
+
+        private static string GetFunctionName(string sql)
+        {
+            var match = Regex.Match(sql, @"FROM\s+([A-Z0-9_.]+)\s*\(", RegexOptions.IgnoreCase);
+            return match.Success ? match.Groups[1].Value : sql;
+        }
+    }
+
+
+
+    public class StudioConsts
+    {
+        public const string SystemName = "Simple data integrator";
+        public static Color ColorConnection = Color.FromArgb(232, 242, 255);
+        public static Color ColorMapping = Color.FromArgb(234, 247, 234);
+        public static Color ColorSchedule = Color.FromArgb(255, 243, 230);
+        public static Color ColorLog = Color.FromArgb(202, 234, 230);
+        public static Color ColorGroup = Color.FromArgb(226, 238, 238);
+        public const int DefaultViewDataMaxRows = 200;
+        public static Color ColorList = Color.FromArgb(202, 234, 230);
+
+        public static Color DgvListSelectionForeColor = Color.FromArgb(10, 10, 10);
+        public static Color DgvListForeColor = Color.FromArgb(20, 20, 20);
+        public static Color DgvListBackColor = Color.White;
+        public static Color DgvListHeaderColor = Color.FromArgb(249, 250, 251);
+        public static Color DgvBackgroundColor = Color.FromArgb(245, 247, 250);
+        public static Color DgvGridColor = Color.WhiteSmoke;
+        public const int FileListMaxCount = 30;
+
+
+        public static Color ColorCurrentAgent = Color.FromArgb(226, 238, 238);
+
+        public const int DetailRowTemplateHeight = 32;
+
+        public static DateTime DateTimeDummy = new DateTime(2000, 1, 1);
+
+        public static Color BackColorFrom = Color.FromArgb(245, 250, 255);
+        public static Color BackColorTo = Color.FromArgb(247, 252, 247);
+        public const string jaJP = "ja-JP";
+
+    }
+
+    public class StudioEnums
+    {
+        public enum EditMode
+        {
+            /// <summary>
+            /// Numbering starts at 1, so an unset value (0) is neither New nor Edit.
+            /// </summary>
+            New = 1,
+            Edit = 2
+        }
+    }
+
+    class StudioSalesforceUtils
+    {
+        public static void BindSalesforceIdColumnCombo(
+        ComboBox cbSalesforceIdColumnName, List<TableColumnInfo> columnsList, string saved, bool showSalesforceId)
+        {
+            // The source is cleared first so the member names are set while no list is bound.
+            cbSalesforceIdColumnName.DataSource = null;
+            cbSalesforceIdColumnName.DisplayMember = "ColumnName";
+            cbSalesforceIdColumnName.ValueMember = "ColumnName";
+
+            // A null column list is treated as empty.
+            var sourceList = columnsList ?? new List<TableColumnInfo>();
+
+            // When hidden, "Id" is dropped regardless of case.
+            if (!showSalesforceId)
+            {
+                sourceList = sourceList
+                    .Where(c => !string.Equals(c?.ColumnName, "Id", StringComparison.OrdinalIgnoreCase))
+                    .ToList();
+            }
+
+            // Copied so the blank row never goes into the caller's list when no filter ran.
+            var comboList = sourceList.ToList();
+            // The blank first row lets the user choose no column.
+            comboList.Insert(0, new TableColumnInfo { ColumnName = "" });
+
+            cbSalesforceIdColumnName.DataSource = comboList;
+
+            // The saved name is matched ignoring case. An empty saved value selects the blank row.
+            var selected = comboList.FirstOrDefault(c =>
+                string.Equals(c.ColumnName, saved, StringComparison.OrdinalIgnoreCase));
+
+            cbSalesforceIdColumnName.SelectedItem = selected;
+            // A null or unknown saved name leaves nothing selected.
+            if (selected == null) cbSalesforceIdColumnName.SelectedIndex = -1;
+        }
+
+    }
+}
