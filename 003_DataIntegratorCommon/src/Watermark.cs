@@ -3,6 +3,8 @@ using DataIntegratorCommon.Utils;
 using System;
 using System.Xml.Serialization;
 
+namespace DataIntegratorCommon.Setting
+{
 /// <summary>
 /// Incremental-load position for one mapping, saved through XmlSerializer; either a timestamp
 /// (LastDateTimeOffset) or a change number (LastScn) is used depending on Mode.
@@ -190,4 +192,5 @@ public class Watermark : GardetraSettings
         // nothing mutable.
         return (Watermark)this.MemberwiseClone();
     }
+}
 }

@@ -1,6 +1,4 @@
 using DataIntegratorCommon.Common;
-using DataIntegratorCommon.CommonLog;
-using DataIntegratorCommon.Converter;
 using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
 using DataIntegratorStudio.Common;

@@ -1,9 +1,7 @@
 using DataIntegratorCommon.Common;
-using DataIntegratorCommon.Models;
 using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
 using DataIntegratorStudio.Common;
-using DataIntegratorStudio.Data;
 using FluentFTP;
 using MailKit;
 using Newtonsoft.Json;
@@ -24,7 +22,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using static DataIntegratorCommon.Common.CommonEnums;
-using static DataIntegratorStudio.Common.CommonConstants;
 using static System.Net.WebRequestMethods;
 
 namespace DataIntegratorCommon.Database

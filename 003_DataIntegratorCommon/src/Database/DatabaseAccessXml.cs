@@ -1,14 +1,9 @@
 using DataIntegratorCommon.Common;
-using DataIntegratorCommon.Common.ConnectionManager;
-using DataIntegratorCommon.Common.CsvSetting;
 using DataIntegratorCommon.Common.TreeNode;
-using DataIntegratorCommon.Common.Upload;
 using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
 using DataIntegratorStudio.Common;
 using log4net;
-using Oracle.ManagedDataAccess.Client;
-using Oracle.ManagedDataAccess.Types;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,3 @@
-using VeldeTix.Utils;
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Utils;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using VeldeTix.Utils;
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Utils;
 using Newtonsoft.Json;

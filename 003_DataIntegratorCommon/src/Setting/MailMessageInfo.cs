@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using VeldeTix.Utils;
 using DataIntegratorCommon.Utils;
 
 namespace DataIntegratorCommon.Setting

@@ -1,6 +1,4 @@
 using System.Xml.Serialization;
-using VeldeTix.Utils;
-using VeldeTix.Xml;
 using DataIntegratorCommon.Utils;
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon;

@@ -1,5 +1,4 @@
 using DataIntegratorCommon.Common;
-using DataIntegratorCommon.Models.Processor;
 using DataIntegratorCommon.Utils;
 using System.Text;
 using System.Text.RegularExpressions;

@@ -1,7 +1,6 @@
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Utils;
 using Newtonsoft.Json;
-using VeldeTix.Utils;
 
 namespace DataIntegratorCommon.Setting
 {

@@ -2,7 +2,6 @@ using System;
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Utils;
 using Newtonsoft.Json;
-using VeldeTix.Utils;
 
 namespace DataIntegratorCommon.Setting
 {

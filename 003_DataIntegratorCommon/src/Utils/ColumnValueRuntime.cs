@@ -1,4 +1,3 @@
-using Cdbc.Common;
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Common.TreeNode;
 using DataIntegratorCommon.Setting;

@@ -92,7 +92,7 @@ namespace DataIntegratorCommon.Utils {
                     throw new InvalidDataException("Unknown encrypted string format.");
                 }
                 IReadOnlyDictionary<SerializationRecordId, SerializationRecord> records;
-                SerializationRecord root = NrbfDecoder.Decode(input, out records, payloadOptions: null, leaveOpen: true);
+                SerializationRecord root = NrbfDecoder.Decode(input, out records, options: null, leaveOpen: true);
                 if (!(root is PrimitiveTypeRecord<string> value) || records.Count != 1 || input.Position != input.Length) {
                     throw new InvalidDataException("Only a single legacy string record is supported.");
                 }
