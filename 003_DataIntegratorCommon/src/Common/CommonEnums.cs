@@ -355,5 +355,22 @@ namespace DataIntegratorCommon.Common
             UnifiedWatermark = 0,
             PerTaskWatermark = 1
         }
+
+        /// <summary>
+        /// Oracle のステージング表の種類。既定は Global (グローバル一時表)。
+        /// </summary>
+        public enum OracleTemporaryTableType
+        {
+            Global = 0,
+            Private = 1
+        }
+
+        /// <summary>
+        /// BindParameterSetting.BindTarget の値。SQL (1) のマッピングだけが SQL のパラメータになる。
+        /// </summary>
+        public enum BindTargetType
+        {
+            SQL = 1
+        }
     }
 }

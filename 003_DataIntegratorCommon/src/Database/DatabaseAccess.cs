@@ -179,6 +179,31 @@ namespace DataIntegratorCommon.Database
         /// reused for every later page and call on this instance.
         /// </summary>
         public WebApiWatermarkContext WebApiWatermarkContext { get; set; }
+        /// <summary>
+        /// Values for the {bind:name} tokens of the Web API address. The worker sets them per
+        /// input row, and Studio per sample-value attempt.
+        /// </summary>
+        public IDictionary<string, string> WebApiBindValues { get; set; }
+        /// <summary>
+        /// Set while the Web API response is copied unchanged to a raw output file. One file holds
+        /// one response, so a paged Web API is refused.
+        /// </summary>
+        public bool WebApiRawFileOutput { get; set; }
+        /// <summary>
+        /// Preview in Studio: only the first page is requested, and the response for an address is
+        /// reused until ClearWebApiPreviewCache.
+        /// </summary>
+        public bool WebApiPreviewFirstPageOnly { get; set; }
+        private readonly Dictionary<string, List<string>> webApiPreviewCache = new Dictionary<string, List<string>>(StringComparer.Ordinal);
+
+        /// <summary>
+        /// Forgets the preview responses, so the next preview request downloads again. The temp
+        /// files stay listed for ClearTempFiles.
+        /// </summary>
+        public void ClearWebApiPreviewCache()
+        {
+            webApiPreviewCache.Clear();
+        }
         public string SchemaName { get; set; } = string.Empty;
         internal string LoginScript { get; set; } = string.Empty;
         public string ConnectionString { get; set; } = string.Empty;
@@ -225,6 +250,14 @@ namespace DataIntegratorCommon.Database
             int iRecordCount = 0;
             // Always asks the implementation to open the connection itself.
             ExecuteQuery(sSql, ref iRecordCount, true);
+        }
+        /// <summary>
+        /// Runs on the connection already open (its transaction and session tables stay); a closed
+        /// connection is opened and closed again around the statement.
+        /// </summary>
+        public void ExecuteQuery(string sSql, ref int iRecordCount)
+        {
+            ExecuteQuery(sSql, ref iRecordCount, false);
         }
         /// <summary>
         /// Copies the rows from startIndex through endIndex, both inclusive, into a table with the
@@ -3327,6 +3360,11 @@ namespace DataIntegratorCommon.Database
             {
                 // Single page only. The first file is used as the DB file name.
                 string sMsg2 = string.Empty;
+                WebServiceApiPagingSetting paging = this.WebRequestConfig?.PagingSetting;
+                if (WebApiRawFileOutput && paging != null && paging.PagingMode != CommonEnums.WebServiceApiPagingMode.None)
+                {
+                    throw new NotSupportedException("A raw file output holds a single Web API response. Paging is not supported.");
+                }
                 // A page limit of 1 forces the single-request path, so only the first response is
                 // used.
                 List<string> lstFiles = GetDownloadRemoteFilesListFromAPI(FileName, ref sMsg2, 1);
@@ -3375,7 +3413,22 @@ namespace DataIntegratorCommon.Database
             WebServiceApiPagingSetting p = this.WebRequestConfig?.PagingSetting;
             // Watermark expressions in the path are evaluated before it is combined with the base
             // URL.
-            string currentUrl = DataIntegratorUtils.CombineUri(this.FileStorageConfig.File_WebServiceApiSetting.BaseUrl, DataIntegratorUtils.EvaluateAndReplaceString(fileName, this.WebApiWatermarkContext));
+            // Bind tokens are replaced with WebApiBindValues; Resolve evaluates the literal parts.
+            string endpointPath = WebApiEndpointTemplate.HasBindings(fileName)
+                ? WebApiEndpointTemplate.Resolve(fileName, this.WebApiBindValues, this.WebApiWatermarkContext)
+                : DataIntegratorUtils.EvaluateAndReplaceString(fileName, this.WebApiWatermarkContext);
+            string currentUrl = DataIntegratorUtils.CombineUri(this.FileStorageConfig.File_WebServiceApiSetting.BaseUrl, endpointPath);
+
+            if (WebApiPreviewFirstPageOnly)
+            {
+                maxPages = 1;
+                List<string> cached;
+                if (webApiPreviewCache.TryGetValue(currentUrl, out cached) && cached.All(File.Exists))
+                {
+                    msg += "URL:" + currentUrl + Environment.NewLine;
+                    return new List<string>(cached);
+                }
+            }
 
             Encoding encoding = Encoding.UTF8;
             if (this.DbType == CommonEnums.DatabaseType.CSV
@@ -3405,6 +3458,10 @@ namespace DataIntegratorCommon.Database
                 }
                 AddTempFile(localFileFullName);
                 tempFilesList.Add(localFileFullName);
+                if (WebApiPreviewFirstPageOnly)
+                {
+                    webApiPreviewCache[currentUrl] = new List<string>(tempFilesList);
+                }
 
                 return tempFilesList;
             }

@@ -1072,6 +1072,17 @@ namespace DataIntegratorCommon.Database
             }
         }
 
+        // Salesforce は SOQL/SOSL の抽出だけを扱い、SQL の実行とバインド付き抽出は持たない。
+        public override void ExecuteQuery(string sSql, ref int iRecordCount, bool isNeedOpenConn)
+        {
+            throw new NotSupportedException("Salesforce では SQL の実行はサポートされていません。");
+        }
+
+        public override void SelectDataWithBind(string sSelect, DataSet rsResult, ref int iRecordCount, DataSet rsInput, List<BindParameterSetting> ParameterMappings)
+        {
+            throw new NotSupportedException("Salesforce ではバインドパラメータ付きの抽出はサポートされていません。");
+        }
+
         public override void SelectLimitedData(string sSelect, DataTable dtResult, int iRecordCount)
         {
             using (DataSet ds = new DataSet())
@@ -2601,8 +2612,8 @@ namespace DataIntegratorCommon.Database
             // ファイル名のパターン適用
             string baseFileName = DataIntegratorUtils.GetRegexFileName(FileSetting.ResultsFileNamePattern, dateTimeStart);
 
-            // 成功ファイルの書き出し (Mode が SuccessLog_And_ErrorFail の場合)
-            if (FileSetting.Mode == ResultFileSetting.ResultFileMode.SuccessLog_And_ErrorFail)
+            // 成功ファイルの書き出し (Mode が SaveAll の場合)
+            if (FileSetting.Mode == ResultFileSetting.ResultFilegSaveMode.SaveAll)
             {
                 SaveTextToFile(resultCsvInsert, folder, baseFileName, "insert_success", FileSetting.EncodingName, ref infoMsg, ref errMsg);
                 SaveTextToFile(resultCsvUpdate, folder, baseFileName, "update_success", FileSetting.EncodingName, ref infoMsg, ref errMsg);

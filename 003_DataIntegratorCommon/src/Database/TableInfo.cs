@@ -196,6 +196,11 @@ namespace DataIntegratorCommon.Database
         /// </summary>
         public int MappingTarget { get; set; } = 1;
 
+        /// <summary>
+        /// 列の値・変換設定（null は取り込み元の値をそのまま使う）
+        /// </summary>
+        public ColumnValueSettings ValueSettings { get; set; }
+
         public ColumnMapping()
         { }
     }

@@ -1215,10 +1215,10 @@ namespace DataIntegratorCommon.Setting
         public bool ShouldSerializeRight()
         {
             // This relies on the enum's declaration order. Comparisons declared up to and
-            // including Regex write a right operand; later ones do not. A new comparison that
-            // needs a right operand must be declared at or before Regex.
+            // including LessOrEqual write a right operand; later ones do not. A new comparison that
+            // needs a right operand must be declared at or before LessOrEqual.
             return Mode == ColumnConditionMode.Compare
-                && Comparison <= ColumnComparison.Regex;
+                && Comparison <= ColumnComparison.LessOrEqual;
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ namespace DataIntegratorCommon.Setting
 
         public string SelectedXmlElementName { get; set; }
         public int SelectedXmlElementDepth { get; set; }
+        public string SelectedXmlElementPath { get; set; }
         public bool ShowAttributes { get; set; }
         public bool ShowParentNode { get; set; }
         public string SaveRootKeyName { get; set; }

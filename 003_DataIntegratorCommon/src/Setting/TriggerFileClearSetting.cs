@@ -17,9 +17,9 @@ namespace DataIntegratorCommon.Setting
 
         /// <summary>
         /// Clearing applies only to startup trigger files, and only when the action is not
-        /// FileOperationType.No.
+        /// FileOperationType.DoNothing.
         /// </summary>
-        public bool IsEnabled => FileUsage == TriggerFileUsage.StartupTriggerFile && ClearAction is not FileOperationType.No;
+        public bool IsEnabled => FileUsage == TriggerFileUsage.StartupTriggerFile && ClearAction is not FileOperationType.DoNothing;
 
         public TriggerFileClearSetting Clone()
         {

@@ -23,6 +23,9 @@ namespace DataIntegratorCommon.Setting
         /// <summary>要素名の深さ</summary>
         public int SelectedXmlElementDepth { get; set; }
 
+        /// <summary>DB内へ格納するXMLエレメントのパス（ルートから / 区切り）</summary>
+        public string SelectedXmlElementPath { get; set; }
+
         /// <summary>属性列を表示する</summary>
         public bool ShowAttributes { get; set; }
 

@@ -144,9 +144,9 @@ namespace DataIntegratorCommon.Utils
                     break;
                 case ColumnTransformKind.Hash:
                     Defined(step.HashAlgorithm);
-                    // SHA-256 hashing requires the RuleId key source with derivation version 1.
+                    // SHA-256 hashing requires the ClientId key source with derivation version 1.
                     if (step.HashAlgorithm == ColumnHashAlgorithm.Sha256 &&
-                        (step.HashKeySource != ColumnHashKeySource.RuleId ||
+                        (step.HashKeySource != ColumnHashKeySource.ClientId ||
                          step.HashKeyDerivationVersion != 1)) throw Error("HashVersion");
                     break;
                 case ColumnTransformKind.ValueDefault:
@@ -326,7 +326,7 @@ namespace DataIntegratorCommon.Utils
                 {
                     case ColumnValueMode.Constant: current = Typed(value.Constant); break;
                     case ColumnValueMode.System:
-                        current = value.SystemValue == ColumnSystemValue.CorrelationId
+                        current = value.SystemValue == ColumnSystemValue.RunUuid
                             ? (object)row.Context.RunUuid.ToString()
                             : value.SystemValue == ColumnSystemValue.RowUuid
                                 ? (object)row.RowUuid.ToString()

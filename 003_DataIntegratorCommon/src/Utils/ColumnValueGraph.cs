@@ -67,7 +67,7 @@ namespace DataIntegratorCommon.Utils
         {
             if (rule == null || depth > 16)
                 throw Invalid(ColumnValueText.Get("Rule"));
-            if (rule.Mode == ColumnConditionMode.Rule)
+            if (rule.Mode == ColumnConditionMode.Compare)
             {
                 if (rule.Left != null) yield return rule.Left;
                 // Comparisons up to LessOrEqual in the enum take a Right operand; the null and
@@ -185,7 +185,7 @@ namespace DataIntegratorCommon.Utils
             // children per group.
             if (rule == null || depth > 16 || ++count > 128 || !Enum.IsDefined(typeof(ColumnConditionMode), rule.Mode))
                 throw Invalid(ColumnValueText.Get("Rule"));
-            if (rule.Mode == ColumnConditionMode.Rule)
+            if (rule.Mode == ColumnConditionMode.Compare)
             {
                 if (!Enum.IsDefined(typeof(ColumnComparison), rule.Comparison))
                     throw Invalid(ColumnValueText.Get("Comparison"));

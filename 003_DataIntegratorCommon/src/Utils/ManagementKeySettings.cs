@@ -134,7 +134,7 @@ namespace DataIntegratorCommon.Utils
                 if (!File.Exists(statusPath)) continue;
                 var status = AtomicSettingsFile.Read<WorkerAgentStatus>(statusPath);
                 if (status.CurrentServiceAgentStatus ==
-                    CommonEnums.ServiceAgentStatus.Stop) continue;
+                    CommonEnums.ServiceAgentStatus.Stopped) continue;
 
                 int threshold = setting.FailoverThreshold > 0
                     ? setting.FailoverThreshold : 1;

@@ -95,7 +95,7 @@ namespace DataIntegratorCommon.Utils
 
                 // Only OverWrite mode shares a run ID across the schedule's tasks. Other modes
                 // pass an empty RunId.
-                if (ScheSetting.IncrementalExeMode == DataIntegratorCommon.Common.CommonEnums.IncrementalExecutiveMode.OverWrite)
+                if (ScheSetting.IncrementalExeMode == DataIntegratorCommon.Common.CommonEnums.SchedulerIncrementalExeMode.UnifiedWatermark)
                 {
                     RunId = DataIntegratorUtils.GetGuidID("SR");
                 }

@@ -1,3 +1,4 @@
+using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
 using System;
 
@@ -52,6 +53,27 @@ namespace DataIntegratorStudio.Common
         /// XMLのルートからこの要素までの区切り文字（/）でつながった文字列
         /// </summary>
         public string XmlElementPath { get; set; }
+
+        /// <summary>
+        /// 取り込み元の種類（ソースカラム / BIND変数）
+        /// </summary>
+        public SourceColumnKind SourceKind { get; set; } = SourceColumnKind.Column;
+
+        /// <summary>
+        /// BIND変数名（SourceKind が ApiBind の場合）
+        /// </summary>
+        public string BindParameterName { get; set; }
+
+        /// <summary>
+        /// 参照先が一覧から消えた列（未解決の参照として残す）
+        /// </summary>
+        public bool SourceUnavailable { get; set; }
+
+        /// <summary>
+        /// 一覧に表示する名前。未解決の参照はその旨を付けて表示する。
+        /// </summary>
+        public string SourceDisplayName =>
+            SourceUnavailable ? ColumnValueText.Get("Missing", ColumnName) : ColumnName;
 
         public override string ToString()
         {
