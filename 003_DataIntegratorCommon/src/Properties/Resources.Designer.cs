@@ -64,5 +64,50 @@ namespace DataIntegratorCommon.Properties {
                 return ResourceManager.GetString("MsgFileNotExists", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A content header can be sent only with a request body.
+        /// </summary>
+        internal static string WebApiContentHeaderRequiresBody {
+            get {
+                return ResourceManager.GetString("WebApiContentHeaderRequiresBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A Web API header value must not contain line breaks.
+        /// </summary>
+        internal static string WebApiInvalidHeader {
+            get {
+                return ResourceManager.GetString("WebApiInvalidHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The Web API request changed after the watermark was saved.
+        /// </summary>
+        internal static string WebApiWatermarkRequestChanged {
+            get {
+                return ResourceManager.GetString("WebApiWatermarkRequestChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The saved Web API watermark does not record its request.
+        /// </summary>
+        internal static string WebApiWatermarkRequestNotRecorded {
+            get {
+                return ResourceManager.GetString("WebApiWatermarkRequestNotRecorded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No worker agent setting exists for this worker.
+        /// </summary>
+        internal static string WorkerAgentSettingsMissing {
+            get {
+                return ResourceManager.GetString("WorkerAgentSettingsMissing", resourceCulture);
+            }
+        }
     }
 }
