@@ -215,7 +215,7 @@ namespace DataIntegratorCommon.Setting
             {
                try
                {
-                  AtomicSettingsFile.WriteBytes(xmlFileName, bytes);
+                  AtomicSettingsFile.WriteBytes(xmlFileName, bytes, false);
                   break;
                }
                catch (IOException) when (attempt + 1 < 5)

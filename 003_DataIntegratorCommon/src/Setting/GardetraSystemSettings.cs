@@ -50,7 +50,7 @@ namespace DataIntegratorCommon.Setting
          // Throws when the client identifier cannot be recovered, so a settings file without a
          // readable ClientId is never written.
          MappingExecutionSettings.RequireSystemId();
-         AtomicSettingsFile.Write(xmlFileName, this);
+         AtomicSettingsFile.Write(xmlFileName, this, false);
          DataIntegratorUtils.UpdateConfigVersionForSystemSettingFile(xmlFileName, this.LastUpdateTime, updateAgentID);
       }
       public GardetraSystemSettings Clone()

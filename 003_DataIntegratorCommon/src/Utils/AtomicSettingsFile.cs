@@ -13,6 +13,10 @@ namespace DataIntegratorCommon.Utils
 {
     internal static class AtomicSettingsFile
     {
+        // Mono has no Windows ACLs, identities or WMI; there the steps that only set Windows
+        // security are left out.
+        internal static readonly bool OnMono = Type.GetType("Mono.Runtime") != null;
+
         internal static T Read<T>(string path)
         {
             var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
@@ -110,7 +114,7 @@ namespace DataIntegratorCommon.Utils
             var directory = Path.GetDirectoryName(final);
             Directory.CreateDirectory(directory);
             FileSecurity security = null;
-            if (restrict)
+            if (restrict && !OnMono)
             {
                 HardenDirectory(directory);
                 // Builds the restricted descriptor before the temp file exists, so the temp file
@@ -130,8 +134,8 @@ namespace DataIntegratorCommon.Utils
             {
                 using (var stream = new FileStream(temp, FileMode.CreateNew, FileAccess.Write, FileShare.None))
                 {
-                    if (restrict) File.SetAccessControl(temp, security);
-                    else if (File.Exists(final)) File.SetAccessControl(temp, File.GetAccessControl(final));
+                    if (security != null) File.SetAccessControl(temp, security);
+                    else if (File.Exists(final) && !OnMono) File.SetAccessControl(temp, File.GetAccessControl(final));
                     stream.Write(data, 0, data.Length);
                     // Flushes to disk before the swap, so a crash cannot leave a replaced file
                     // with missing content.
@@ -161,6 +165,32 @@ namespace DataIntegratorCommon.Utils
                 // Removes the temp file if validation or the swap failed.
                 if (File.Exists(temp)) File.Delete(temp);
             }
+        }
+
+        internal static void CreateKeyDirectory(string directory, string keyFile)
+        {
+            if (OnMono)
+            {
+                Directory.CreateDirectory(directory);
+                return;
+            }
+
+            // The folder holds copies of the key file, so it is created with the key file's
+            // restricted rules, inherited by every file in it, before any copy is written.
+            var security = new DirectorySecurity();
+            security.SetAccessRuleProtection(true, false);
+            foreach (FileSystemAccessRule rule in KeyFileSecurity(Path.GetFullPath(keyFile))
+                .GetAccessRules(true, false, typeof(SecurityIdentifier)))
+            {
+                security.AddAccessRule(new FileSystemAccessRule(
+                    rule.IdentityReference,
+                    rule.FileSystemRights,
+                    InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
+                    PropagationFlags.None,
+                    AccessControlType.Allow));
+            }
+
+            Directory.CreateDirectory(directory, security);
         }
 
         private static bool Broad(SecurityIdentifier sid)

@@ -33,11 +33,13 @@ namespace DataIntegratorCommon.Utils
                 // spellings of one path therefore share a lock, and the name is always 64 hex
                 // characters.
                 var name = BitConverter.ToString(Hash(Utf8.GetBytes(Path.GetFullPath(path).ToUpperInvariant()))).Replace("-", "");
-                var security = new MutexSecurity();
+                // Under Mono the mutex gets no Windows security: security is null and the ?. calls
+                // below are skipped with their arguments.
+                var security = AtomicSettingsFile.OnMono ? null : new MutexSecurity();
                 // Authenticated users may wait on and release the mutex, so processes under other
                 // accounts serialise on the same global object.
-                security.AddAccessRule(new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null), MutexRights.Synchronize | MutexRights.Modify, AccessControlType.Allow));
-                security.AddAccessRule(new MutexAccessRule(WindowsIdentity.GetCurrent().User, MutexRights.FullControl, AccessControlType.Allow));
+                security?.AddAccessRule(new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null), MutexRights.Synchronize | MutexRights.Modify, AccessControlType.Allow));
+                security?.AddAccessRule(new MutexAccessRule(WindowsIdentity.GetCurrent().User, MutexRights.FullControl, AccessControlType.Allow));
                 bool created;
                 var global = @"Global\GARDETRA.StudioAuthentication." + name;
                 try { mutex = new Mutex(false, global, out created, security); }
@@ -543,6 +545,10 @@ namespace DataIntegratorCommon.Utils
             if (password == null) throw new ArgumentNullException("password");
             if (salt == null) throw new ArgumentNullException("salt");
             if (iterations <= 0) throw new ArgumentOutOfRangeException("iterations");
+            // Mono has no bcrypt.dll: the framework's managed PBKDF2 with HMAC-SHA256 gives the same
+            // 32 bytes.
+            if (AtomicSettingsFile.OnMono)
+                using (var managed = new Rfc2898DeriveBytes(password, salt, iterations, HashAlgorithmName.SHA256)) return managed.GetBytes(32);
             AlgorithmHandle algorithm;
             int status = BCryptOpenAlgorithmProvider(out algorithm, "SHA256", null, HmacAlgorithmHandle);
             // The handle is released even when opening or derivation reports failure.
