@@ -81,6 +81,8 @@ namespace DataIntegratorCli
             if (includeAiRestrictions)
                 using (var service = new ServiceController("SimpleDataIntegratorWorker"))
                     try { if (service.Status != ServiceControllerStatus.Stopped) found.Add("worker"); }
+                    // Mono has no service control manager: the service reads as not installed.
+                    catch (NotImplementedException) { }
                     catch (InvalidOperationException ex) when (ex.InnerException is System.ComponentModel.Win32Exception win32 && win32.NativeErrorCode == 1060) { }
                     catch (InvalidOperationException) { throw new CliException("PROCESS_STATE_UNKNOWN", "Workerサービス状態を確認できません。", 4); }
             return found.Distinct().ToArray();

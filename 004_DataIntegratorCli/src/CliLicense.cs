@@ -72,7 +72,7 @@ namespace DataIntegratorCli
                 Valid = installed.IsValid,
                 Status = installed.IsValid ? "valid" : "expired",
                 AiUsePermitted = installed.IsValid
-                    && (installed.Edition == CommonEnums.LicenseEdition.trial || installed.Edition == CommonEnums.LicenseEdition.standard)
+                    && (installed.Edition == CommonEnums.LicenseEdition.Developer || installed.Edition == CommonEnums.LicenseEdition.Standard)
             };
         }
     }

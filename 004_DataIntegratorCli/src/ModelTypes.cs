@@ -206,24 +206,24 @@ namespace DataIntegratorCli
         {
             // Only Local-access Oracle and PostgreSQL connections pass; everything else exits with
             // code 9.
-            if (c.DbAccessWay != DataIntegratorCommon.Common.CommonEnums.DbAccessWay.Local ||
-                (c.DbType != DataIntegratorCommon.Common.CommonEnums.DatabaseType.Oracle && c.DbType != DataIntegratorCommon.Common.CommonEnums.DatabaseType.Postgresql))
+            if (c.DbAccessWay != DataIntegratorCommon.Common.CommonEnums.AccessWay.Local ||
+                (c.DbType != DataIntegratorCommon.Common.CommonEnums.DatabaseType.Oracle && c.DbType != DataIntegratorCommon.Common.CommonEnums.DatabaseType.PostgreSQL))
                 throw new CliException("UNSUPPORTED_FEATURE", "この操作は、アクセス方式がLocalのOracle／PostgreSQL接続で使用できます。ConnectionのDB種別とアクセス方式を確認してください。", 9);
             // Connections with a login script are rejected because opening them would run that
             // script during a read-only check.
             if (!string.IsNullOrWhiteSpace(c.ORACLE_LOGINSCRIPT))
                 throw new CliException("UNSUPPORTED_FEATURE", "ログインSQL付きConnectionは読取検証の副作用を保証できないため未対応です。", 9);
         }
-        internal static DataIntegratorCommon.Task.ConnectionTask Open(DataIntegratorCommon.Setting.ConnectionTaskSetting c, DataIntegratorCommon.Setting.GardetraSystemSettings settings)
+        internal static global::ConnectionTask Open(DataIntegratorCommon.Setting.ConnectionTaskSetting c, DataIntegratorCommon.Setting.GardetraSystemSettings settings)
         {
             Supported(c);
-            DataIntegratorCommon.Task.ConnectionTask task = null;
+            global::ConnectionTask task = null;
             // If opening fails the partly built task is disposed, and the original error is
             // replaced by CONNECTION_FAILED.
-            try { task = new DataIntegratorCommon.Task.ConnectionTask(c, settings); task.DatabaseConnection.Open(); return task; }
+            try { task = new global::ConnectionTask(c, settings); task.DatabaseConnection.Open(); return task; }
             catch { if (task != null) task.Dispose(); throw new CliException("CONNECTION_FAILED", "接続に失敗しました。接続設定、資格情報、権限、プロバイダーを確認してください。", 4); }
         }
-        static System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> Query(DataIntegratorCommon.Task.ConnectionTask task, string sql, string schema = null, string table = null)
+        static System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> Query(global::ConnectionTask task, string sql, string schema = null, string table = null)
         {
             try
             {
@@ -272,7 +272,7 @@ namespace DataIntegratorCli
             catch (CliException) { throw; }
             catch { throw new CliException("METADATA_UNAVAILABLE", "構造情報を取得できません。カタログ参照権限とDBバージョンを確認してください。", 4); }
         }
-        internal static object Tables(DataIntegratorCommon.Setting.ConnectionTaskSetting c, DataIntegratorCommon.Setting.GardetraSystemSettings system, string schema)
+        internal static System.Collections.Generic.List<System.Collections.Generic.Dictionary<string, object>> Tables(DataIntegratorCommon.Setting.ConnectionTaskSetting c, DataIntegratorCommon.Setting.GardetraSystemSettings system, string schema)
         {
             using (var task = Open(c, system))
             {

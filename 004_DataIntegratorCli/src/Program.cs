@@ -111,7 +111,7 @@ namespace DataIntegratorCli
                 using (DataIntegratorCommon.Utils.DataIntegratorWorker worker = new DataIntegratorCommon.Utils.DataIntegratorWorker(system, mappingSetting, connectionList, templateList, workerAgentSetting, scheduleSetting, null, string.Empty))
                 {
                     // Only a return value of -1 from CopyData counts as failure.
-                    if (worker.CopyData() != -1) Environment.ExitCode = 0; else Environment.ExitCode = 1;
+                    if ((int)worker.CopyData() != -1) Environment.ExitCode = 0; else Environment.ExitCode = 1;
                 }
             }
             Console.WriteLine("End");
@@ -354,7 +354,7 @@ namespace DataIntegratorCli
                 // CreateNew with a random name never overwrites an existing file. The target's ACL
                 // is copied onto the temp file before the bytes are written. Flush(true) forces
                 // the data to disk before the swap.
-                using (var stream = new FileStream(temp, FileMode.CreateNew, FileAccess.Write, FileShare.None)) { if (File.Exists(fullPath)) File.SetAccessControl(temp, File.GetAccessControl(fullPath)); stream.Write(bytes, 0, bytes.Length); stream.Flush(true); }
+                using (var stream = new FileStream(temp, FileMode.CreateNew, FileAccess.Write, FileShare.None)) { if (File.Exists(fullPath) && Type.GetType("Mono.Runtime") == null) File.SetAccessControl(temp, File.GetAccessControl(fullPath)); stream.Write(bytes, 0, bytes.Length); stream.Flush(true); }
                 // The existing target is replaced in one step, with no backup file kept. A new
                 // target is simply moved into place.
                 if (File.Exists(fullPath)) File.Replace(temp, fullPath, null); else File.Move(temp, fullPath);
@@ -378,7 +378,9 @@ namespace DataIntegratorCli
         internal static void Restrict(string path)
         {
             // Inherited rules are dropped and not copied. Afterwards only the current user, SYSTEM
-            // and Administrators have access, each with full control.
+            // and Administrators have access, each with full control. Mono has no Windows ACLs
+            // or WindowsIdentity, so there the file keeps the permissions it was created with.
+            if (Type.GetType("Mono.Runtime") != null) return;
             var definition = new System.Security.AccessControl.FileSecurity(); definition.SetAccessRuleProtection(true, false);
             foreach (var sid in new[] { System.Security.Principal.WindowsIdentity.GetCurrent().User, new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.LocalSystemSid, null), new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinAdministratorsSid, null) })
                 definition.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sid, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
