@@ -73,7 +73,9 @@ namespace DataIntegratorCli
                         string name;
                         // In AI mode a process whose name cannot be read aborts the check;
                         // otherwise that process is ignored.
-                        try { name = process.ProcessName; } catch { if (includeAiRestrictions) throw new CliException("PROCESS_STATE_UNKNOWN", "プロセス状態を確認できません。", 4); continue; }
+                        // Mono reads the name only when asked, so a process that exited after
+                        // the list was taken throws here; it is skipped like a finished process.
+                        try { name = process.ProcessName; } catch (InvalidOperationException) when (process.HasExited) { continue; } catch { if (includeAiRestrictions) throw new CliException("PROCESS_STATE_UNKNOWN", "プロセス状態を確認できません。", 4); continue; }
                         if (includeAiRestrictions && (name.Equals("SimpleDataIntegratorStudio", StringComparison.OrdinalIgnoreCase) || name.Equals("DataIntegratorStudio", StringComparison.OrdinalIgnoreCase))) found.Add("studio");
                         if (includeAiRestrictions && name.Equals("DataIntegratorService", StringComparison.OrdinalIgnoreCase)) found.Add("worker");
                         if (name.Equals("GardetraCli", StringComparison.OrdinalIgnoreCase)) found.Add("cli");
