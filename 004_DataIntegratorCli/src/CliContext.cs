@@ -73,7 +73,9 @@ namespace DataIntegratorCli
                         string name;
                         // In AI mode a process whose name cannot be read aborts the check;
                         // otherwise that process is ignored.
-                        try { name = process.ProcessName; } catch { if (includeAiRestrictions) throw new CliException("PROCESS_STATE_UNKNOWN", "プロセス状態を確認できません。", 4); continue; }
+                        // Mono reads the name only when asked, so a process that exited after
+                        // the list was taken throws here; it is skipped like a finished process.
+                        try { name = process.ProcessName; } catch (InvalidOperationException) when (process.HasExited) { continue; } catch { if (includeAiRestrictions) throw new CliException("PROCESS_STATE_UNKNOWN", "プロセス状態を確認できません。", 4); continue; }
                         if (includeAiRestrictions && (name.Equals("SimpleDataIntegratorStudio", StringComparison.OrdinalIgnoreCase) || name.Equals("DataIntegratorStudio", StringComparison.OrdinalIgnoreCase))) found.Add("studio");
                         if (includeAiRestrictions && name.Equals("DataIntegratorService", StringComparison.OrdinalIgnoreCase)) found.Add("worker");
                         if (name.Equals("GardetraCli", StringComparison.OrdinalIgnoreCase)) found.Add("cli");
@@ -81,6 +83,8 @@ namespace DataIntegratorCli
             if (includeAiRestrictions)
                 using (var service = new ServiceController("SimpleDataIntegratorWorker"))
                     try { if (service.Status != ServiceControllerStatus.Stopped) found.Add("worker"); }
+                    // Mono has no service control manager: the service reads as not installed.
+                    catch (NotImplementedException) { }
                     catch (InvalidOperationException ex) when (ex.InnerException is System.ComponentModel.Win32Exception win32 && win32.NativeErrorCode == 1060) { }
                     catch (InvalidOperationException) { throw new CliException("PROCESS_STATE_UNKNOWN", "Workerサービス状態を確認できません。", 4); }
             return found.Distinct().ToArray();
