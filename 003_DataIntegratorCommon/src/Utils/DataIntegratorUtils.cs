@@ -1,7 +1,7 @@
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Common.TreeNode;
-using DataIntegratorStudio.Common;
 using DataIntegratorCommon.Setting;
+using DataIntegratorStudio.Common;
 using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -149,61 +149,68 @@ namespace DataIntegratorCommon.Utils
         }
 
         /// <summary>
-        /// 設定フォルダー内の 1 種別の設定をすべて読み込む。読めないファイルは
-        /// GardetraSettings.LoadFromXml がログに残して飛ばす。ファイル名の順 (Ordinal)。
+        /// 設定フォルダー内の 1 種別の設定をすべて読み込む (ファイル名の順、Ordinal)。
+        /// 読めないファイルがあれば例外 (管理キー変更前の稼働確認など、見落としが許されない用途)。
         /// </summary>
-        public static IEnumerable<T> ReadWorkerSettings<T>(string configFolder, SettingFileType settingFileType) where T : GardetraSettings
+        public static IEnumerable<T> ReadWorkerSettings<T>(string configFolder, SettingFileType settingFileType)
         {
-            List<T> result = new List<T>();
+            return GetSettingFiles(configFolder, settingFileType).Select(file => AtomicSettingsFile.Read<T>(file)).ToList();
+        }
+
+        /// <summary>
+        /// Load…SettingList 共通。読めないファイルは GardetraSettings.LoadFromXml がログに残して飛ばす。
+        /// </summary>
+        private static List<T> LoadSettingList<T>(string configFolder, SettingFileType settingFileType) where T : GardetraSettings
+        {
+            return GetSettingFiles(configFolder, settingFileType)
+                .Select(file => GardetraSettings.LoadFromXml(file, typeof(T)) as T)
+                .Where(setting => setting != null)
+                .ToList();
+        }
+
+        private static IEnumerable<string> GetSettingFiles(string configFolder, SettingFileType settingFileType)
+        {
             string folder = GetSettingFilePath(settingFileType, configFolder, false);
             if (!Directory.Exists(folder))
             {
-                return result;
+                return new string[0];
             }
-            foreach (string file in Directory.GetFiles(folder, "*" + CommonConsts.ConfigFileNameExt).OrderBy(f => f, StringComparer.Ordinal))
-            {
-                T setting = GardetraSettings.LoadFromXml(file, typeof(T)) as T;
-                if (setting != null)
-                {
-                    result.Add(setting);
-                }
-            }
-            return result;
+            return Directory.GetFiles(folder, "*" + CommonConsts.ConfigFileNameExt).OrderBy(f => f, StringComparer.Ordinal);
         }
 
         public static List<ConnectionTaskSetting> LoadConnectionSettingList(string configFolder)
         {
-            return ReadWorkerSettings<ConnectionTaskSetting>(configFolder, SettingFileType.Connection).ToList();
+            return LoadSettingList<ConnectionTaskSetting>(configFolder, SettingFileType.Connection);
         }
 
         public static List<TableMappingSetting> LoadMappingSettingList(string configFolder)
         {
-            return ReadWorkerSettings<TableMappingSetting>(configFolder, SettingFileType.Mapping).ToList();
+            return LoadSettingList<TableMappingSetting>(configFolder, SettingFileType.Mapping);
         }
 
         public static List<ScheduleSetting> LoadScheduleSettingList(string configFolder)
         {
-            return ReadWorkerSettings<ScheduleSetting>(configFolder, SettingFileType.Schedule).ToList();
+            return LoadSettingList<ScheduleSetting>(configFolder, SettingFileType.Schedule);
         }
 
         public static List<MailTemplateSetting> LoadMailTemplateSettingList(string configFolder)
         {
-            return ReadWorkerSettings<MailTemplateSetting>(configFolder, SettingFileType.MailTemplate).ToList();
+            return LoadSettingList<MailTemplateSetting>(configFolder, SettingFileType.MailTemplate);
         }
 
         public static List<GroupSetting> LoadGroupSettingList(string configFolder)
         {
-            return ReadWorkerSettings<GroupSetting>(configFolder, SettingFileType.Group).ToList();
+            return LoadSettingList<GroupSetting>(configFolder, SettingFileType.Group);
         }
 
         public static List<WorkerAgentSetting> LoadWorkerAgentSettingList(string configFolder)
         {
-            return ReadWorkerSettings<WorkerAgentSetting>(configFolder, SettingFileType.WorkerAgent).ToList();
+            return LoadSettingList<WorkerAgentSetting>(configFolder, SettingFileType.WorkerAgent);
         }
 
         public static List<WorkerAgentStatus> LoadWorkerAgentStatusList(string configFolder)
         {
-            return ReadWorkerSettings<WorkerAgentStatus>(configFolder, SettingFileType.WorkerAgentStatus).ToList();
+            return LoadSettingList<WorkerAgentStatus>(configFolder, SettingFileType.WorkerAgentStatus);
         }
 
         public static bool FindConnectionSettingByID(List<ConnectionTaskSetting> list, string id, ref ConnectionTaskSetting setting)
@@ -604,7 +611,7 @@ namespace DataIntegratorCommon.Utils
         }
 
         /// <summary>
-        /// 保存されたウォーターマークが今のマッピング(ID、接続、スキーマ、テーブル、増分キー列、タイムゾーン)に
+        /// 保存されたウォーターマークが今のマッピング(ID、接続、スキーマ、テーブル、増分キー列、記録があればタイムゾーン)に
         /// 対するものか。Web API のウォーターマークは WebApiWatermarkHelper が扱うので対象外。
         /// </summary>
         public static bool IsWatermarkValidForMapping(Watermark watermark, TableMappingSetting mapping)
@@ -622,7 +629,9 @@ namespace DataIntegratorCommon.Utils
                 && SameText(watermark.SchemaName, mapping.SchemaNameFrom, StringComparison.OrdinalIgnoreCase)
                 && SameText(watermark.TableName, mapping.TableNameFrom, StringComparison.OrdinalIgnoreCase)
                 && SameText(watermark.ColumnName, mapping.TableIncrementalKeyFrom, StringComparison.OrdinalIgnoreCase)
-                && SameText(watermark.TimeZoneId, mapping.TimeZoneIdTableIncrementalKeyFrom, StringComparison.OrdinalIgnoreCase);
+                // タイムゾーンは記録されている場合だけ比べる
+                && (string.IsNullOrEmpty(watermark.TimeZoneId)
+                    || SameText(watermark.TimeZoneId, mapping.TimeZoneIdTableIncrementalKeyFrom, StringComparison.OrdinalIgnoreCase));
         }
 
         private static bool SameText(string a, string b, StringComparison comparison)
@@ -930,6 +939,7 @@ namespace DataIntegratorCommon.Utils
         /// </summary>
         public static bool isFileNameTarget(string fileName, FileNameSearchPattern searchPattern, string fileMask, ref string errMsg)
         {
+            errMsg = string.Empty;
             string name = GetFileNameOnly(fileName);
             if (string.IsNullOrEmpty(fileMask))
             {
