@@ -2327,7 +2327,7 @@ namespace DataIntegratorCommon.Database
 
             // AppendLine writes Environment.NewLine, which is CRLF on .NET Framework on Windows,
             // matching this setting.
-            jobReq["lineEnding"] = "CRLF"; // CSVはAppendLine（CRLF）で作成している
+            jobReq["lineEnding"] = Environment.NewLine == "\r\n" ? "CRLF" : "LF"; // CSVはAppendLine（CRLF）で作成している
             if (isUpsert)
             {
                 jobReq["externalIdFieldName"] = externalIdFieldName;
