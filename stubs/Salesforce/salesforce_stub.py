@@ -6,7 +6,7 @@
 # Records are kept in memory per object and every answer is computed from them.
 # It is an HTTPS server (certificate and key given on the command line); .ci/servers starts it.
 # A token request with an unknown client or a wrong secret is refused with 400 invalid_client.
-import argparse, csv, io, json, re, secrets, ssl, threading, time
+import argparse, base64, csv, io, json, re, secrets, ssl, threading, time
 from datetime import datetime, timezone
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import urlsplit, parse_qs
@@ -257,7 +257,6 @@ class Handler(BaseHTTPRequestHandler):
             cid, secret = (form.get("client_id") or [""])[0], (form.get("client_secret") or [""])[0]
             accepted = cid in clients and clients[cid] == secret
         elif grant == "urn:ietf:params:oauth:grant-type:jwt-bearer":
-            import base64
             part = ((form.get("assertion") or [""])[0].split(".") + ["", ""])[1]
             claims = json.loads(base64.urlsafe_b64decode(part + "=" * (-len(part) % 4)) or b"{}")
             accepted = claims.get("iss") in clients and claims.get("exp", 0) > time.time()
