@@ -44,6 +44,12 @@ namespace DataIntegrator.Tests {
 
         private static string TableRows() => (string)TestConfig.PostgresScalar($"SELECT string_agg(id || ':' || name, '|' ORDER BY id) FROM {Table}");
 
+        private static string LogText(TestConfig config) => string.Concat(Directory.GetFiles(Path.Combine(config.Root, "log", "ExecutionLog"), "*.xml", SearchOption.AllDirectories).Select(File.ReadAllText));
+
+        private static void Records(TableMappingSetting m, int recordDepth) {
+            foreach (var c in m.ColumnMappings) c.XmlElementDepthFrom = recordDepth + 1;
+        }
+
         [Fact]
         public void CsvSourceIntoPostgres() {
             using (var config = new TestConfig()) {
@@ -52,6 +58,97 @@ namespace DataIntegrator.Tests {
                 var result = Run(config, DatabaseType.CSV, true, "in.csv", m => { m.CsvSettingFrom.CsvDelimiter = ";"; m.CsvSettingFrom.EncodingName = "Shift_JIS"; });
                 Assert.Equal(MappingWorkResult.HaveData, result);
                 Assert.Equal("1:アイ|2:b,c", TableRows());
+            }
+        }
+
+        [Fact]
+        public void PostgresIntoCsvTarget() {
+            using (var config = new TestConfig()) {
+                NewTable(true);
+                var result = Run(config, DatabaseType.CSV, false, "out.csv", m => { m.CsvSettingTo.CsvDelimiter = "TAB"; m.CsvSettingTo.CsvQuote = "'"; m.CsvSettingTo.EncodingName = "Shift_JIS"; });
+                Assert.Equal(MappingWorkResult.HaveData, result);
+                Assert.Equal("'id'\t'name'\r\n'1'\t'アイ'\r\n'2'\t'b,c'\r\n", File.ReadAllText(FilePath(config, "out.csv"), Encoding.GetEncoding("Shift_JIS")));
+            }
+        }
+
+        [Fact]
+        public void ExcelSourceIntoPostgres() {
+            using (var config = new TestConfig()) {
+                NewTable(false);
+                Directory.CreateDirectory(Path.Combine(config.Root, "files"));
+                using (var book = new ClosedXML.Excel.XLWorkbook()) {
+                    book.AddWorksheet("first").Cell(1, 1).Value = "other";
+                    var sheet = book.AddWorksheet("second");
+                    sheet.Cell(1, 1).Value = "title";
+                    sheet.Cell(2, 1).Value = "id"; sheet.Cell(2, 2).Value = "name";
+                    sheet.Cell(3, 1).Value = 1; sheet.Cell(3, 2).Value = "アイ";
+                    sheet.Cell(4, 1).Value = 2; sheet.Cell(4, 2).Value = "b,c";
+                    book.SaveAs(FilePath(config, "in.xlsx"));
+                }
+                var result = Run(config, DatabaseType.Excel, true, "in.xlsx", m => { m.ExcelSettingFrom.SheetIndex = 2; m.ExcelSettingFrom.StartRow = 2; });
+                Assert.Equal(MappingWorkResult.HaveData, result);
+                Assert.Equal("1:アイ|2:b,c", TableRows());
+            }
+        }
+
+        [Fact]
+        public void PostgresIntoExcelTarget() {
+            using (var config = new TestConfig()) {
+                NewTable(true);
+                var result = Run(config, DatabaseType.Excel, false, "out.xlsx", m => m.ExcelSettingTo.SaveSheetName = "rows");
+                Assert.Equal(MappingWorkResult.HaveData, result);
+                using (var book = new ClosedXML.Excel.XLWorkbook(FilePath(config, "out.xlsx"))) {
+                    var sheet = book.Worksheet("rows");
+                    Assert.Equal("id|name|1|アイ|2|b,c", string.Join("|", sheet.Range("A1:B3").Cells().Select(c => c.GetString())));
+                }
+            }
+        }
+
+        [Fact]
+        public void JsonSourceIntoPostgres() {
+            using (var config = new TestConfig()) {
+                NewTable(false);
+                Write(config, "in.json", "{\"head\":{\"n\":2},\"row\":[{\"id\":1,\"name\":\"アイ\"},{\"id\":2,\"name\":\"b,c\"}]}");
+                var result = Run(config, DatabaseType.JSON, true, "in.json", m => {
+                    m.JsonSettingFrom.SelectedXmlElementName = "row"; m.JsonSettingFrom.SelectedXmlElementDepth = 1; Records(m, 1); });
+                Assert.Equal(MappingWorkResult.HaveData, result);
+                Assert.Equal("1:アイ|2:b,c", TableRows());
+            }
+        }
+
+        [Fact]
+        public void PostgresIntoJsonTarget() {
+            using (var config = new TestConfig()) {
+                NewTable(true);
+                var result = Run(config, DatabaseType.JSON, false, "out.json", m => m.JsonSettingTo.SaveRootKeyName = "rows");
+                Assert.Equal(MappingWorkResult.HaveData, result);
+                var rows = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(FilePath(config, "out.json")))["rows"];
+                Assert.Equal("1:アイ|2:b,c", string.Join("|", rows.Select(r => r["id"] + ":" + r["name"])));
+            }
+        }
+
+        [Fact]
+        public void XmlSourceWithElementPathIntoPostgres() {
+            using (var config = new TestConfig()) {
+                NewTable(false);
+                Write(config, "in.xml", "<?xml version=\"1.0\"?><data><rows><row id=\"1\"><info><name>アイ</name></info></row><row id=\"2\"><info><name>b,c</name></info></row></rows></data>");
+                var result = Run(config, DatabaseType.XML, true, "in.xml", m => {
+                    m.XmlSettingFrom.SelectedXmlElementName = "row"; m.XmlSettingFrom.SelectedXmlElementDepth = 2;
+                    m.ColumnMappings[0].XmlElementNameFrom = "row"; m.ColumnMappings[0].XmlElementDepthFrom = 2; m.ColumnMappings[0].XmlElementAttributeNameFrom = "id";
+                    m.ColumnMappings[1].XmlElementPathFrom = "info.name"; m.ColumnMappings[1].XmlElementDepthFrom = 4; });
+                Assert.Equal(MappingWorkResult.HaveData, result);
+                Assert.Equal("1:アイ|2:b,c", TableRows());
+            }
+        }
+
+        [Fact]
+        public void PostgresIntoXmlTarget() {
+            using (var config = new TestConfig()) {
+                NewTable(true);
+                var result = Run(config, DatabaseType.XML, false, "out.xml", m => { m.XmlSettingTo.SaveRootElementName = "data"; m.XmlSettingTo.SaveTableElementName = "row"; });
+                Assert.Equal(MappingWorkResult.HaveData, result);
+                var doc = System.Xml.Linq.XDocument.Load(FilePath(config, "out.xml"));
+                Assert.Equal("1:アイ|2:b,c", string.Join("|", doc.Root.Elements("row").Select(r => r.Element("id").Value + ":" + r.Element("name").Value)));
             }
         }
     }
