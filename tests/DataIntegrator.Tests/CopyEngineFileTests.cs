@@ -15,7 +15,7 @@ namespace DataIntegrator.Tests {
         private const string Table = "file_copy";
 
         /// <summary>Builds the worker the way ScheduleExecuter does for a file connection F and the PostgreSQL connection P, and runs CopyData.</summary>
-        private static MappingWorkResult Run(TestConfig config, DatabaseType kind, bool fileIsSource, string fileName, Action<TableMappingSetting> setup = null) {
+        private static MappingWorkResult Run(TestConfig config, DatabaseType kind, bool fileIsSource, string fileName, Action<TableMappingSetting> setup = null, ConnectionTaskSetting other = null) {
             Directory.CreateDirectory(Path.Combine(config.Root, "files"));
             var file = new ConnectionTaskSetting { ConnectionID = "F", ConnectionName = "F", DbType = kind, DbAccessWay = AccessWay.File,
                 FileStorageConfig = new FileStorageSetting { FileStorageType = GardetraFileStorageType.FileSystem, File_FilePath = Path.Combine(config.Root, "files") } };
@@ -26,7 +26,7 @@ namespace DataIntegrator.Tests {
                 new ColumnMappingSetting { ColumnNameFrom = "id", ColumnNameTo = "id", XmlElementNameFrom = "id", XmlElementDepthFrom = 3 },
                 new ColumnMappingSetting { ColumnNameFrom = "name", ColumnNameTo = "name", XmlElementNameFrom = "name", XmlElementDepthFrom = 3 } };
             setup?.Invoke(mapping);
-            using (var worker = new DataIntegratorWorker(config.System, mapping, new List<ConnectionTaskSetting> { file, config.Postgres("P") }, new List<MailTemplateSetting>(),
+            using (var worker = new DataIntegratorWorker(config.System, mapping, new List<ConnectionTaskSetting> { file, other ?? config.Postgres("P") }, new List<MailTemplateSetting>(),
                 new WorkerAgentSetting { WorkerAgentID = "localhost" }, new ScheduleSetting { ScheduleName = "" }, null, ""))
                 return worker.CopyData();
         }
@@ -55,7 +55,7 @@ namespace DataIntegrator.Tests {
             using (var config = new TestConfig()) {
                 NewTable(false);
                 Write(config, "in.csv", "id;name\r\n1;アイ\r\n2;\"b,c\"\r\n", Encoding.GetEncoding("Shift_JIS"));
-                var result = Run(config, DatabaseType.CSV, true, "in.csv", m => { m.CsvSettingFrom.CsvDelimiter = ";"; m.CsvSettingFrom.EncodingName = "Shift_JIS"; });
+                var result = Run(config, DatabaseType.CSV, true, "in.csv", m => m.CsvSettingFrom.EncodingName = "Shift_JIS");
                 Assert.Equal(MappingWorkResult.HaveData, result);
                 Assert.Equal("1:アイ|2:b,c", TableRows());
             }
@@ -110,9 +110,11 @@ namespace DataIntegrator.Tests {
                 NewTable(false);
                 Write(config, "in.json", "{\"head\":{\"n\":2},\"row\":[{\"id\":1,\"name\":\"アイ\"},{\"id\":2,\"name\":\"b,c\"}]}");
                 var result = Run(config, DatabaseType.JSON, true, "in.json", m => {
-                    m.JsonSettingFrom.SelectedXmlElementName = "row"; m.JsonSettingFrom.SelectedXmlElementDepth = 1; Records(m, 1); });
+                    m.JsonSettingFrom.SelectedXmlElementName = "row"; m.JsonSettingFrom.SelectedXmlElementDepth = 1; Records(m, 1);
+                    m.ProcessorOnSuccess = new TableMappingCustomProcessor { HaveFileOperationProcessor = true, FileOperation = FileOperationType.Delete }; });
                 Assert.Equal(MappingWorkResult.HaveData, result);
                 Assert.Equal("1:アイ|2:b,c", TableRows());
+                Assert.False(File.Exists(FilePath(config, "in.json")));
             }
         }
 
@@ -149,6 +151,57 @@ namespace DataIntegrator.Tests {
                 Assert.Equal(MappingWorkResult.HaveData, result);
                 var doc = System.Xml.Linq.XDocument.Load(FilePath(config, "out.xml"));
                 Assert.Equal("1:アイ|2:b,c", string.Join("|", doc.Root.Elements("row").Select(r => r.Element("id").Value + ":" + r.Element("name").Value)));
+            }
+        }
+        [Fact]
+        public void JsonRawFileIntoFileTarget() {
+            using (var config = new TestConfig()) {
+                const string json = "{\"row\":[{\"id\":1}]}";
+                Write(config, "in.json", json);
+                var target = new ConnectionTaskSetting { ConnectionID = "P", ConnectionName = "P", DbType = DatabaseType.JSON, DbAccessWay = AccessWay.File,
+                    FileStorageConfig = new FileStorageSetting { FileStorageType = GardetraFileStorageType.FileSystem, File_FilePath = Directory.CreateDirectory(Path.Combine(config.Root, "out")).FullName } };
+                var result = Run(config, DatabaseType.JSON, true, "in.json", m => { m.TableNameTo = "copy.json"; m.JsonSettingTo.SaveAsRawFile = true; }, target);
+                Assert.Equal(MappingWorkResult.HaveData, result);
+                Assert.Equal(json, File.ReadAllText(Path.Combine(config.Root, "out", "copy.json")));
+            }
+        }
+
+        [Theory]
+        [InlineData(FileNameSearchPattern.WildCard, "in_*.csv")]
+        [InlineData(FileNameSearchPattern.Regex, @"^in_\d\.csv$")]
+        public void CsvFilePatternWithMoveAndBackup(FileNameSearchPattern search, string mask) {
+            using (var config = new TestConfig()) {
+                NewTable(false);
+                Write(config, "in_1.csv", "id,name\n1,アイ\n");
+                Write(config, "in_2.csv", "id,name\n2,\"b,c\"\n");
+                Write(config, "other.csv", "id,name\n3,x\n");
+                var result = Run(config, DatabaseType.CSV, true, "", m => {
+                    m.ReadFileSettingFrom = new ReadFileSetting { ReadFileListType = FileListType.FilePattern, FileMask = mask, ReadFileNameSearchPattern = search };
+                    m.ProcessorOnSuccess = new TableMappingCustomProcessor { HaveFileOperationProcessor = true, FileOperation = FileOperationType.Move,
+                        FileOperationMoveDestDir = Path.Combine(config.Root, "done"), FileOperationCreateSubfolderByDate = false,
+                        FileLocalBackup = true, FileLocalBackupDir = Directory.CreateDirectory(Path.Combine(config.Root, "bak")).FullName, FileLocalBackupCreateSubfolderByDate = false }; });
+                Assert.Equal(MappingWorkResult.HaveData, result);
+                Assert.Equal("1:アイ|2:b,c", TableRows());
+                Assert.Equal(new[] { "other.csv" }, Directory.GetFiles(Path.Combine(config.Root, "files")).Select(Path.GetFileName));
+                foreach (var folder in new[] { "done", "bak" })
+                    Assert.Equal(new[] { "in_1.csv", "in_2.csv" }, Directory.GetFiles(Path.Combine(config.Root, folder)).Select(Path.GetFileName).OrderBy(n => n));
+            }
+        }
+
+        /// <summary>A missing file or an empty CSV reads no rows (NoData, as for a missing file on remote storage); an empty JSON or XML file fails to parse (Error).</summary>
+        [Theory]
+        [InlineData(DatabaseType.CSV, "in.csv", "", MappingWorkResult.NoData, "Target record count : 0")]
+        [InlineData(DatabaseType.XML, "in.xml", null, MappingWorkResult.NoData, "Target record count : 0")]
+        [InlineData(DatabaseType.JSON, "in.json", "", MappingWorkResult.Error, "Failed")]
+        [InlineData(DatabaseType.XML, "in.xml", "", MappingWorkResult.Error, "Root element is missing")]
+        public void EmptyOrMissingFile(DatabaseType kind, string name, string text, MappingWorkResult expected, string logged) {
+            using (var config = new TestConfig()) {
+                NewTable(false);
+                if (text != null) Write(config, name, text);
+                var result = Run(config, kind, true, name, m => { m.JsonSettingFrom.SelectedXmlElementName = m.XmlSettingFrom.SelectedXmlElementName = "row"; m.JsonSettingFrom.SelectedXmlElementDepth = m.XmlSettingFrom.SelectedXmlElementDepth = 1; });
+                Assert.Equal(expected, result);
+                Assert.Contains(logged, LogText(config));
+                Assert.Equal(0L, TestConfig.PostgresScalar($"SELECT count(*) FROM {Table}"));
             }
         }
     }
