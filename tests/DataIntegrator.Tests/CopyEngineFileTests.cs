@@ -188,7 +188,8 @@ namespace DataIntegrator.Tests {
             }
         }
 
-        /// <summary>A missing file or an empty CSV reads no rows (NoData, as for a missing file on remote storage); an empty JSON or XML file fails to parse (Error).</summary>
+        /// <summary>A missing file or an empty CSV reads no rows (NoData, as for a missing file on remote storage); an empty JSON or XML file fails to parse (Error).
+        /// The file operation on no data / on failure moves the file away.</summary>
         [Theory]
         [InlineData(DatabaseType.CSV, "in.csv", "", MappingWorkResult.NoData, "Target record count : 0")]
         [InlineData(DatabaseType.XML, "in.xml", null, MappingWorkResult.NoData, "Target record count : 0")]
@@ -198,9 +199,12 @@ namespace DataIntegrator.Tests {
             using (var config = new TestConfig()) {
                 NewTable(false);
                 if (text != null) Write(config, name, text);
-                var result = Run(config, kind, true, name, m => { m.JsonSettingFrom.SelectedXmlElementName = m.XmlSettingFrom.SelectedXmlElementName = "row"; m.JsonSettingFrom.SelectedXmlElementDepth = m.XmlSettingFrom.SelectedXmlElementDepth = 1; });
+                var result = Run(config, kind, true, name, m => { m.JsonSettingFrom.SelectedXmlElementName = m.XmlSettingFrom.SelectedXmlElementName = "row"; m.JsonSettingFrom.SelectedXmlElementDepth = m.XmlSettingFrom.SelectedXmlElementDepth = 1;
+                    m.ProcessorOnNoData = m.ProcessorOnFailure = new TableMappingCustomProcessor { HaveFileOperationProcessor = true, FileOperation = FileOperationType.Move,
+                        FileOperationMoveDestDir = Path.Combine(config.Root, "error"), FileOperationCreateSubfolderByDate = false }; });
                 Assert.Equal(expected, result);
                 Assert.Contains(logged, LogText(config));
+                Assert.Equal(text != null, File.Exists(Path.Combine(config.Root, "error", name)));
                 Assert.Equal(0L, TestConfig.PostgresScalar($"SELECT count(*) FROM {Table}"));
             }
         }
