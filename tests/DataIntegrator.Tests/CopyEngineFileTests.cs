@@ -23,8 +23,8 @@ namespace DataIntegrator.Tests {
                 ConnectionIDFrom = fileIsSource ? "F" : "P", ConnectionIDTo = fileIsSource ? "P" : "F",
                 SchemaNameFrom = "public", TableNameFrom = fileIsSource ? fileName : Table, SchemaNameTo = "public", TableNameTo = fileIsSource ? Table : fileName };
             mapping.ColumnMappings = new List<ColumnMappingSetting> {
-                new ColumnMappingSetting { ColumnNameFrom = "id", ColumnNameTo = "id", XmlElementNameFrom = "id", XmlElementDepthFrom = 3 },
-                new ColumnMappingSetting { ColumnNameFrom = "name", ColumnNameTo = "name", XmlElementNameFrom = "name", XmlElementDepthFrom = 3 } };
+                new ColumnMappingSetting { ColumnNameFrom = "id", ColumnNameTo = "id", XmlElementNameFrom = "id", XmlElementDepthFrom = 2 },
+                new ColumnMappingSetting { ColumnNameFrom = "name", ColumnNameTo = "name", XmlElementNameFrom = "name", XmlElementDepthFrom = 2 } };
             setup?.Invoke(mapping);
             using (var worker = new DataIntegratorWorker(config.System, mapping, new List<ConnectionTaskSetting> { file, other ?? config.Postgres("P") }, new List<MailTemplateSetting>(),
                 new WorkerAgentSetting { WorkerAgentID = "localhost" }, new ScheduleSetting { ScheduleName = "" }, null, ""))
@@ -45,10 +45,6 @@ namespace DataIntegrator.Tests {
         private static string TableRows() => (string)TestConfig.PostgresScalar($"SELECT string_agg(id || ':' || name, '|' ORDER BY id) FROM {Table}");
 
         private static string LogText(TestConfig config) => string.Concat(Directory.GetFiles(Path.Combine(config.Root, "log", "ExecutionLog"), "*.xml", SearchOption.AllDirectories).Select(File.ReadAllText));
-
-        private static void Records(TableMappingSetting m, int recordDepth) {
-            foreach (var c in m.ColumnMappings) c.XmlElementDepthFrom = recordDepth + 1;
-        }
 
         [Fact]
         public void CsvSourceIntoPostgres() {
@@ -110,7 +106,7 @@ namespace DataIntegrator.Tests {
                 NewTable(false);
                 Write(config, "in.json", "{\"head\":{\"n\":2},\"row\":[{\"id\":1,\"name\":\"アイ\"},{\"id\":2,\"name\":\"b,c\"}]}");
                 var result = Run(config, DatabaseType.JSON, true, "in.json", m => {
-                    m.JsonSettingFrom.SelectedXmlElementName = "row"; m.JsonSettingFrom.SelectedXmlElementDepth = 1; Records(m, 1);
+                    m.JsonSettingFrom.SelectedXmlElementName = "row"; m.JsonSettingFrom.SelectedXmlElementDepth = 1;
                     m.ProcessorOnSuccess = new TableMappingCustomProcessor { HaveFileOperationProcessor = true, FileOperation = FileOperationType.Delete }; });
                 Assert.Equal(MappingWorkResult.HaveData, result);
                 Assert.Equal("1:アイ|2:b,c", TableRows());
