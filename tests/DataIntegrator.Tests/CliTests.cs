@@ -220,11 +220,13 @@ namespace DataIntegrator.Tests {
         }
 
         [Fact]
-        public void InspectReadsTheManagementKeyAndHelpListsTheCommands() {
+        public void HealthReadsTheManagementKeyAndTheWorkerHeartbeat() {
             Db();
             var data = OnDb("system", "inspect").result["data"];
             Assert.True((bool)data["gardetraSettingsValid"]);
             Assert.Empty((JArray)data["invalidConfigurations"]);
+            new WorkerAgentStatus { WorkerAgentID = "W1" }.WriteToXml(DataIntegratorUtils.GetSettingFileName(config.ConfigFolder, CommonEnums.SettingFileType.WorkerAgentStatus, "W1"), typeof(WorkerAgentStatus), "W1");
+            Assert.Equal("W1", (string)OnDb("worker", "status").result["data"]["heartbeats"].Single()["id"]);
             Assert.Contains("mapping exe", Cli("system", "help").result["data"]["commands"].Select(x => (string)x["name"]));
         }
 

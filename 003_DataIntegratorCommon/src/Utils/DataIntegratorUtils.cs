@@ -25,6 +25,7 @@ namespace DataIntegratorCommon.Utils
     ///   GardetraSystem.config
     ///   &lt;SettingFileType名&gt;/&lt;ID&gt;.config  (Connection, Mapping, Schedule, MailTemplate, WorkerAgent, ...)
     ///   Runtime/GardetraConfigVersion.config  (CLI の CliStore.Commit と同じ場所)
+    ///   Runtime/WorkerAgentStatus/&lt;ID&gt;.config  (稼働状態。CLI の worker status と同じ場所)
     /// </summary>
     public static class DataIntegratorUtils
     {
@@ -75,7 +76,10 @@ namespace DataIntegratorCommon.Utils
         /// </summary>
         public static string GetSettingFilePath(SettingFileType settingFileType, string configFolder, bool createIfNotExists)
         {
-            string folder = Path.Combine(configFolder, settingFileType.ToString());
+            // 稼働状態 (WorkerAgentStatus) は実行時のファイルなので Runtime/ の下 (CLI の worker status が読む場所)
+            string folder = settingFileType == SettingFileType.WorkerAgentStatus
+                ? Path.Combine(configFolder, RuntimeFolderName, settingFileType.ToString())
+                : Path.Combine(configFolder, settingFileType.ToString());
             if (createIfNotExists && !Directory.Exists(folder))
             {
                 Directory.CreateDirectory(folder);
