@@ -28,7 +28,9 @@ namespace DataIntegratorCli
         }
         internal GardetraSystemSettings System()
         {
-            try { return DataIntegratorCommon.Utils.DataIntegratorUtils.LoadSystemSetting(Basic, SettingsFile); }
+            // LoadSystemSetting only reads; the management key is checked here so that a key this
+            // machine cannot read stops the command before any database or run record is touched.
+            try { var system = DataIntegratorCommon.Utils.DataIntegratorUtils.LoadSystemSetting(Basic, SettingsFile); system.MappingExecutionSettings.RequireSystemId(); return system; }
             catch (Exception) { throw new CliException("MANAGEMENT_KEY_UNAVAILABLE", "システム設定または管理キーを利用できません。登録状態とローカル設定のACLを確認してください。", 4); }
         }
         internal string PathFor(string type, string id)

@@ -82,7 +82,8 @@ namespace DataIntegratorCli
                 return;
             }
             DataIntegratorCommon.Setting.GardetraSystemSettings system;
-            try { system = DataIntegratorCommon.Utils.DataIntegratorUtils.LoadSystemSetting(DataIntegratorCommon.Utils.DataIntegratorUtils.LoadWorkerBasicSetting()); }
+            // LoadSystemSetting only reads; RequireReady checks the management key the copy will need.
+            try { system = DataIntegratorCommon.Utils.DataIntegratorUtils.LoadSystemSetting(DataIntegratorCommon.Utils.DataIntegratorUtils.LoadWorkerBasicSetting()); DataIntegratorCommon.Utils.ManagementKeySettings.RequireReady(system); }
             catch (DataIntegratorCommon.Utils.ManagementKeyException error) { Console.Error.WriteLine(error.Message); Environment.ExitCode = 1; return; }
             List<DataIntegratorCommon.Setting.ConnectionTaskSetting> connectionList = DataIntegratorCommon.Utils.DataIntegratorUtils.LoadConnectionSettingList(system.WorkerBasicSetting.ConfigFilePath);
             List<DataIntegratorCommon.Setting.TableMappingSetting> mappingList = DataIntegratorCommon.Utils.DataIntegratorUtils.LoadMappingSettingList(system.WorkerBasicSetting.ConfigFilePath);

@@ -202,6 +202,11 @@ namespace DataIntegrator.Tests {
             var shown = OnDb("execution", "show", "--id", "run-1").result["data"];
             Assert.Equal("Succeeded", (string)shown["logs"].Single()["status"]);
             Assert.Equal("EXECUTION_NOT_FOUND", (string)OnDb("execution", "show", "--id", "run-2").result["issues"][0]["code"]);
+            // A local settings file without the management key stops the run before it is recorded.
+            string keyless = Path.Combine(folder, "keyless.config");
+            using (var stream = File.Create(keyless)) new XmlSerializer(typeof(GardetraWorkerBasicSetting)).Serialize(stream, new GardetraWorkerBasicSetting { ConfigFilePath = config.ConfigFolder });
+            Assert.Equal("MANAGEMENT_KEY_UNAVAILABLE", (string)Cli("mapping", "exe", "--id", id, "--settings-file", keyless).result["issues"][0]["code"]);
+            Assert.Single(OnDb("execution", "list").result["data"]["executions"]);
         }
 
         [Fact]
