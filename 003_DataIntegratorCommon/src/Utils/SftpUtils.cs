@@ -25,7 +25,7 @@ namespace DataIntegratorCommon.Utils
                 authenticationMethod = new PrivateKeyAuthenticationMethod(_SshSettingValue.SSH_UserId, privateKeyFile);
             }
 
-            var  connectionInfo = new ConnectionInfo(_SshSettingValue.SSH_HOST, _SshSettingValue.SSH_UserId , authenticationMethod);
+            var  connectionInfo = new ConnectionInfo(_SshSettingValue.SSH_HOST, _SshSettingValue.SSH_PORT > 0 ? _SshSettingValue.SSH_PORT : 22, _SshSettingValue.SSH_UserId , authenticationMethod);
             var client = new SftpClient(connectionInfo);
             client.KeepAliveInterval = TimeSpan.FromSeconds(30);
 

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DataIntegratorCommon.Setting;
+using DataIntegratorCommon.Utils;
+using Xunit;
+using static DataIntegratorCommon.Common.CommonEnums;
+
+namespace DataIntegrator.Tests {
+    /// <summary>
+    /// Storages, mail and web APIs through DataIntegratorWorker.CopyData, against the servers .ci/servers starts on 127.0.0.1
+    /// (user gardetra/gardetra) and the web API / OData server of stubs/WebApiServer.
+    /// </summary>
+    public class StorageMailWebApiTests {
+        private const string Srv = "/var/lib/gardetra-test";
+        private const string Csv = "id,name\r\n1,a\r\n2,b\r\n";
+
+        private static ConnectionTaskSetting Connection(string id, DatabaseType kind, FileStorageSetting storage) =>
+            new ConnectionTaskSetting { ConnectionID = id, ConnectionName = id, DbType = kind, DbAccessWay = AccessWay.File, FileStorageConfig = storage };
+
+        private static ConnectionTaskSetting Local(TestConfig c) {
+            Directory.CreateDirectory(Path.Combine(c.Root, "files"));
+            return Connection("L", DatabaseType.CSV, new FileStorageSetting { FileStorageType = GardetraFileStorageType.FileSystem, File_FilePath = Path.Combine(c.Root, "files") });
+        }
+
+        private static MappingWorkResult Run(TestConfig c, ConnectionTaskSetting from, ConnectionTaskSetting to, string fromName, string toName,
+            Action<TableMappingSetting> setup = null, List<MailTemplateSetting> templates = null) {
+            var mapping = new TableMappingSetting { MappingID = "M" + from.ConnectionID + to.ConnectionID, MappingName = "m-" + Guid.NewGuid().ToString("N"),
+                SelectMode = SelectTableMode.Table, UpdateMode = DataUpdateMode.Append, ConnectionIDFrom = from.ConnectionID, ConnectionIDTo = to.ConnectionID,
+                SchemaNameFrom = "public", TableNameFrom = fromName, SchemaNameTo = "public", TableNameTo = toName };
+            mapping.ColumnMappings = new[] { "id", "name" }.Select(n => new ColumnMappingSetting { ColumnNameFrom = n, ColumnNameTo = n }).ToList();
+            foreach (var csv in new[] { mapping.CsvSettingFrom, mapping.CsvSettingTo }) { csv.CsvDelimiter = ","; csv.CsvQuote = "\""; }
+            setup?.Invoke(mapping);
+            using (var worker = new DataIntegratorWorker(c.System, mapping, new List<ConnectionTaskSetting> { from, to }, templates ?? new List<MailTemplateSetting>(),
+                new WorkerAgentSetting { WorkerAgentID = "localhost", WorkerAgentName = "localhost" }, new ScheduleSetting { ScheduleName = "" }, null, ""))
+                return worker.CopyData();
+        }
+
+        /// <summary>Copies a local CSV onto the storage, then back from it into another local CSV.</summary>
+        private static void RoundTrip(TestConfig c, FileStorageSetting storage) {
+            string name = Guid.NewGuid().ToString("N") + ".csv";
+            File.WriteAllText(Path.Combine(Local(c).FileStorageConfig.File_FilePath, "in.csv"), Csv);
+            Assert.Equal(MappingWorkResult.HaveData, Run(c, Local(c), Connection("S", DatabaseType.CSV, storage), "in.csv", name));
+            Assert.Equal(MappingWorkResult.HaveData, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), name, "out.csv"));
+            Assert.Equal(Csv, File.ReadAllText(Path.Combine(c.Root, "files", "out.csv")).Replace("\"", ""));
+        }
+
+        [Fact]
+        public void Ftp() {
+            using (var c = new TestConfig()) {
+                var ftp = new FtpSetting { FTP_HOST = "127.0.0.1", FTP_PORT = 2121, FTP_UserId = "gardetra", FTP_FOLDER = "/home/gardetra" };
+                ftp.SetFTPUserPassword("gardetra", c.SystemId);
+                var storage = new FileStorageSetting { FileStorageType = GardetraFileStorageType.FTP, File_FtpSetting = ftp };
+                RoundTrip(c, storage);
+                ftp.SetFTPUserPassword("wrong", c.SystemId);
+                Assert.Equal(MappingWorkResult.Error, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), "in.csv", "out.csv"));
+            }
+        }
+
+        [Fact]
+        public void Sftp() {
+            using (var c = new TestConfig()) {
+                var ssh = new SshSetting { SSH_HOST = "127.0.0.1", SSH_PORT = 2222, SSH_UserId = "gardetra", SSH_keyFilePath = Srv + "/ssh/id_ed25519" };
+                ssh.SetSSHKeyPassPhrase("", c.SystemId);
+                var storage = new FileStorageSetting { FileStorageType = GardetraFileStorageType.SFTP, File_SshSetting = ssh };
+                RoundTrip(c, storage);
+                Assert.Equal(MappingWorkResult.NoData, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), "missing.csv", "out.csv"));
+            }
+        }
+    }
+}
