@@ -68,5 +68,31 @@ namespace DataIntegrator.Tests {
                 Assert.Equal(MappingWorkResult.NoData, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), "missing.csv", "out.csv"));
             }
         }
+
+        [Fact]
+        public void AzureBlob() {
+            using (var c = new TestConfig()) {
+                const string conn = "DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;AccountKey=Eby8vdM02xNOcqFlqUwJPLlmEtlCDXJ1OUzFT50uSRZ6IFsuFq2UVErCz4I6tq/K1SZFPTOtr/KBHBeksoGMGw==;BlobEndpoint=http://127.0.0.1:10000/devstoreaccount1;";
+                new Azure.Storage.Blobs.BlobContainerClient(conn, "gardetra").CreateIfNotExists();
+                var blob = new AzureBlobStorageSetting { ContainerName = "gardetra", FolderName = "in" };
+                blob.SetConnectionString(conn, c.SystemId);
+                RoundTrip(c, new FileStorageSetting { FileStorageType = GardetraFileStorageType.AZUREBS, File_AzureBlobStorageSetting = blob });
+            }
+        }
+
+        /// <summary>The SDK reaches moto_server through its own endpoint setting AWS_ENDPOINT_URL_S3; the profile comes from the credentials file.</summary>
+        [Fact]
+        public void AwsS3() {
+            using (var c = new TestConfig()) {
+                Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:5000");
+                string credentials = Path.Combine(c.Root, "credentials");
+                File.WriteAllText(credentials, "[gardetra]\naws_access_key_id = testing\naws_secret_access_key = testing\nregion = us-east-1\n");
+                using (var s3 = new Amazon.S3.AmazonS3Client(new Amazon.Runtime.BasicAWSCredentials("testing", "testing"), Amazon.RegionEndpoint.USEast1))
+                    s3.PutBucket("gardetra");
+                var storage = new FileStorageSetting { FileStorageType = GardetraFileStorageType.AWSS3,
+                    File_AwsS3Setting = new AwsS3Setting { ConfigFileFullPath = credentials, Profile = "gardetra", BucketName = "gardetra", FolderName = "in" } };
+                RoundTrip(c, storage);
+            }
+        }
     }
 }
