@@ -37,6 +37,18 @@ namespace DataIntegrator.Tests {
                 return worker.CopyData();
         }
 
+        /// <summary>System mails and mail processors go to the SMTP server that keeps them in a maildir; the template is sent on errors.</summary>
+        private static List<MailTemplateSetting> UseSmtp(TestConfig c) {
+            c.System.SmtpServer = new GardetraSmtpServer { SmtpHost = "127.0.0.1", SmtpPort = 2525, SecureSocketOptions = MailKit.Security.SecureSocketOptions.None,
+                FromAddress = "gardetra@localhost", FromAddressDisplay = "Gardetra" };
+            return new List<MailTemplateSetting> { new MailTemplateSetting { MailTemplateId = "T1", MailTemplateName = "t1", IsErrorTarget = true,
+                MailMessage = new MailMessageInfo("ops@localhost", "", "[{MappingName}] result", "Error:{ErrorMessage} Output:{OutputFile}") } };
+        }
+
+        /// <summary>The received mail whose subject names the mapping.</summary>
+        private static MimeKit.MimeMessage Received(string mappingName) =>
+            Directory.GetFiles(Srv + "/mail/new").Select(f => MimeKit.MimeMessage.Load(f)).Single(m => m.Subject.Contains(mappingName));
+
         /// <summary>Copies a local CSV onto the storage, then back from it into another local CSV.</summary>
         private static void RoundTrip(TestConfig c, FileStorageSetting storage) {
             string name = Guid.NewGuid().ToString("N") + ".csv";
@@ -54,7 +66,9 @@ namespace DataIntegrator.Tests {
                 var storage = new FileStorageSetting { FileStorageType = GardetraFileStorageType.FTP, File_FtpSetting = ftp };
                 RoundTrip(c, storage);
                 ftp.SetFTPUserPassword("wrong", c.SystemId);
-                Assert.Equal(MappingWorkResult.Error, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), "in.csv", "out.csv"));
+                string name = "ftp-" + Guid.NewGuid().ToString("N");
+                Assert.Equal(MappingWorkResult.Error, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), "in.csv", "out.csv", m => m.MappingName = name, UseSmtp(c)));
+                Assert.Contains("Error:Code: 530 Message: Login incorrect.", Received(name).TextBody);
             }
         }
 
@@ -92,6 +106,27 @@ namespace DataIntegrator.Tests {
                 var storage = new FileStorageSetting { FileStorageType = GardetraFileStorageType.AWSS3,
                     File_AwsS3Setting = new AwsS3Setting { ConfigFileFullPath = credentials, Profile = "gardetra", BucketName = "gardetra", FolderName = "in" } };
                 RoundTrip(c, storage);
+            }
+        }
+
+        [Fact]
+        public void MailProcessorWithTemplate() {
+            using (var c = new TestConfig()) {
+                var templates = UseSmtp(c);
+                File.WriteAllText(Path.Combine(Local(c).FileStorageConfig.File_FilePath, "in.csv"), Csv);
+                string name = "mail-" + Guid.NewGuid().ToString("N");
+                Assert.Equal(MappingWorkResult.HaveData, Run(c, Local(c), Local(c), "in.csv", "out.csv", m => {
+                    m.MappingName = name;
+                    m.ProcessorOnSuccess = new TableMappingCustomProcessor { HaveMailSendProcessor = true, ProcessorMailTemplateID = "T1", MailAttachOutputFile = true };
+                }, templates));
+                var mail = Received(name);
+                Assert.Equal("ops@localhost", mail.To.Mailboxes.Single().Address);
+                Assert.Contains("Output:" + Path.Combine(c.Root, "files", "out.csv"), mail.TextBody);
+                var attachment = (MimeKit.MimePart)mail.Attachments.Single();
+                using (var text = new MemoryStream()) {
+                    attachment.Content.DecodeTo(text);
+                    Assert.Equal(Csv, System.Text.Encoding.UTF8.GetString(text.ToArray()).TrimStart('\uFEFF').Replace("\"", ""));
+                }
             }
         }
     }
