@@ -129,5 +129,56 @@ namespace DataIntegrator.Tests {
                 }
             }
         }
+
+        private static readonly Dictionary<string, object>[] Records = { new Dictionary<string, object> { ["id"] = 1, ["name"] = "a" },
+            new Dictionary<string, object> { ["id"] = 2, ["name"] = "b" }, new Dictionary<string, object> { ["id"] = 3, ["name"] = "c" } };
+
+        private static ConnectionTaskSetting Api(TestConfig c, DatabaseType kind, string baseUrl, GardetraWebServiceApiAuthentication auth, string secret) {
+            var api = new WebServiceApiSetting { BaseUrl = baseUrl, AuthenticationWay = auth, Username = "u", ApiKeyHeaderName = "X-Api-Key" };
+            api.SetPassword(secret, c.SystemId);
+            api.SetApiKey(secret, c.SystemId);
+            return Connection("W", kind, new FileStorageSetting { FileStorageType = GardetraFileStorageType.WEBSERVICEAPI, File_WebServiceApiSetting = api });
+        }
+
+        private static string CopiedRows(TestConfig c, ConnectionTaskSetting source, string from, Action<TableMappingSetting> setup = null) {
+            TestConfig.PostgresSql("DROP TABLE IF EXISTS api_items; CREATE TABLE api_items(id int primary key, name varchar(20));");
+            Assert.Equal(MappingWorkResult.HaveData, Run(c, source, c.Postgres("P"), from, "api_items", setup));
+            return (string)TestConfig.PostgresScalar("SELECT string_agg(id || ':' || name, '|' ORDER BY id) FROM api_items");
+        }
+
+        [Theory]
+        [InlineData(GardetraWebServiceApiAuthentication.Anonymous)]
+        [InlineData(GardetraWebServiceApiAuthentication.Basic)]
+        [InlineData(GardetraWebServiceApiAuthentication.ApiKey)]
+        public void WebApiIntoPostgres(GardetraWebServiceApiAuthentication auth) {
+            using (var c = new TestConfig())
+            using (var server = new WebApiServer.WebApiServer(Records, 2)) {
+                if (auth == GardetraWebServiceApiAuthentication.Basic) { server.User = "u"; server.Password = "secret"; }
+                if (auth == GardetraWebServiceApiAuthentication.ApiKey) { server.ApiKeyHeader = "X-Api-Key"; server.ApiKey = "secret"; }
+                Action<TableMappingSetting> setup = m => {
+                    m.JsonSettingFrom.SelectedXmlElementName = "items"; m.JsonSettingFrom.SelectedXmlElementDepth = 1;
+                    foreach (var column in m.ColumnMappings) { column.XmlElementNameFrom = column.ColumnNameFrom; column.XmlElementDepthFrom = 2; }
+                    m.WebRequestSettingFrom.PagingSetting = new WebServiceApiPagingSetting { PagingMode = WebServiceApiPagingMode.PageNumber, PageParamName = "page", PageSize = 2 };
+                };
+                Assert.Equal("1:a|2:b|3:c", CopiedRows(c, Api(c, DatabaseType.JSON, server.BaseUrl + "api", auth, "secret"), "items", setup));
+                Assert.Equal(new[] { "/api/items?page=1", "/api/items?page=2" }, server.Requests);
+                if (auth == GardetraWebServiceApiAuthentication.Anonymous) return;
+                string name = "api-" + Guid.NewGuid().ToString("N");
+                Assert.Equal(MappingWorkResult.Error, Run(c, Api(c, DatabaseType.JSON, server.BaseUrl + "api", auth, "wrong"), c.Postgres("P"), "items", "api_items",
+                    m => { setup(m); m.MappingName = name; }, UseSmtp(c)));
+                Assert.Contains("Error: 401 - Unauthorized", Received(name).TextBody);
+            }
+        }
+
+        [Theory]
+        [InlineData("v2")]
+        [InlineData("v4")]
+        public void ODataIntoPostgres(string version) {
+            using (var c = new TestConfig())
+            using (var server = new WebApiServer.WebApiServer(Records, 2)) {
+                Assert.Equal("1:a|2:b|3:c", CopiedRows(c, Api(c, DatabaseType.OData, server.BaseUrl + "odata/" + version, GardetraWebServiceApiAuthentication.Anonymous, ""), "Items"));
+                Assert.Equal(new[] { $"/odata/{version}/Items?$select=id,name", $"/odata/{version}/Items?$select=id,name&$skip=2" }, server.Requests);
+            }
+        }
     }
 }

@@ -600,7 +600,7 @@ namespace DataIntegratorCommon.Setting
                     // Substring needs at least 10 characters, coming from the dot-free table name
                     // plus the reversed dash-free ID. A short table name leaves the rest of this
                     // 10-character slot to the tail of the ID, read backwards.
-                    tableNameStaging = tableNameStaging.Substring(0, 10);
+                    tableNameStaging = tableNameStaging.Substring(0, Math.Min(10, tableNameStaging.Length));
                     // Example: TableNameTo "dbo.Orders" becomes "dboOrders" (9 characters), plus
                     // the first character of the reversed ID, gives a 10-character slot. Then "W_"
                     // + slot + "_" is 13 characters, followed by the whole dash-free ID.
@@ -608,7 +608,7 @@ namespace DataIntegratorCommon.Setting
                     // The cut to 30 needs at least 30 characters, so the dash-free MappingID must
                     // be 17 or more characters long (13 + 17). With a 32-character ID, the last 15
                     // characters of the ID are dropped.
-                    this._StagingTableName = tableNameStaging.Substring(0, 30);
+                    this._StagingTableName = tableNameStaging.Substring(0, Math.Min(30, tableNameStaging.Length));
                     return this._StagingTableName;
                 }
                 return this._StagingTableName;
