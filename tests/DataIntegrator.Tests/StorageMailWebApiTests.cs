@@ -180,5 +180,26 @@ namespace DataIntegrator.Tests {
                 Assert.Equal(new[] { $"/odata/{version}/Items?$select=id,name", $"/odata/{version}/Items?$select=id,name&$skip=2" }, server.Requests);
             }
         }
+
+        /// <summary>
+        /// No local server exists for these two: the copy engine builds the client from the credential file and the request stops at the
+        /// cloud endpoint it names (GCS: the OAuth token request to oauth2.googleapis.com; OCI: objectstorage.REGION.oraclecloud.com).
+        /// </summary>
+        [Theory]
+        [InlineData(GardetraFileStorageType.GCPCS)]
+        [InlineData(GardetraFileStorageType.OCIOS)]
+        public void CloudStorageWithoutLocalServer(GardetraFileStorageType kind) {
+            using (var c = new TestConfig()) {
+                string keyFile = Srv + "/cloud/key.pem", config = Path.Combine(c.Root, "cloud.config");
+                File.WriteAllText(config, kind == GardetraFileStorageType.GCPCS
+                    ? new Newtonsoft.Json.Linq.JObject { ["type"] = "service_account", ["project_id"] = "p", ["private_key_id"] = "1", ["private_key"] = File.ReadAllText(keyFile),
+                        ["client_email"] = "a@p.iam.gserviceaccount.com", ["client_id"] = "1", ["token_uri"] = "https://oauth2.googleapis.com/token" }.ToString()
+                    : $"[DEFAULT]\nuser=ocid1.user.oc1..a\nfingerprint=11:22:33:44:55:66:77:88:99:00:aa:bb:cc:dd:ee:ff\nkey_file={keyFile}\ntenancy=ocid1.tenancy.oc1..a\nregion=ap-tokyo-1\n");
+                var storage = new FileStorageSetting { FileStorageType = kind,
+                    File_GcpCloudStorageSetting = new GcpCloudStorageSetting { ConfigFileFullPath = config, BucketName = "gardetra", FolderName = "in" },
+                    File_OciOsSetting = new OciOsSetting { ConfigFileFullPath = config, Profile = "DEFAULT", BucketName = "gardetra", NamespaceName = "n", FolderName = "in" } };
+                Assert.Equal(MappingWorkResult.Error, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), "in.csv", "out.csv"));
+            }
+        }
     }
 }
