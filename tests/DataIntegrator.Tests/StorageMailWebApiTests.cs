@@ -94,17 +94,24 @@ namespace DataIntegrator.Tests {
             }
         }
 
+        /// <summary>Skipped where no moto_server listens on 127.0.0.1:5000 (moto is not in Debian's packages or on npm; .ci/servers starts it where installed).</summary>
+        private sealed class MotoFactAttribute : FactAttribute {
+            public MotoFactAttribute() {
+                try { using (var probe = new System.Net.Sockets.TcpClient()) probe.Connect("127.0.0.1", 5000); } catch (System.Net.Sockets.SocketException) { Skip = "moto_server is not running on 127.0.0.1:5000"; }
+            }
+        }
+
         /// <summary>The SDK reaches moto_server through its own endpoint setting AWS_ENDPOINT_URL_S3; the profile comes from the credentials file.</summary>
-        [Fact]
+        [MotoFact]
         public void AwsS3() {
             using (var c = new TestConfig()) {
                 Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:5000");
-                string credentials = Path.Combine(c.Root, "credentials");
-                File.WriteAllText(credentials, "[gardetra]\naws_access_key_id = testing\naws_secret_access_key = testing\nregion = us-east-1\n");
-                using (var s3 = new Amazon.S3.AmazonS3Client(new Amazon.Runtime.BasicAWSCredentials("testing", "testing"), Amazon.RegionEndpoint.USEast1))
-                    s3.PutBucket("gardetra");
+                string credentials = Path.Combine(c.Root, "credentials"), bucket = "gardetra-" + Guid.NewGuid().ToString("N");
+                File.WriteAllText(credentials, "[gardetra]\naws_access_key_id = S3RVER\naws_secret_access_key = S3RVER\nregion = us-east-1\n");
+                using (var s3 = new Amazon.S3.AmazonS3Client(new Amazon.Runtime.BasicAWSCredentials("S3RVER", "S3RVER"), Amazon.RegionEndpoint.USEast1))
+                    s3.PutBucket(bucket);
                 var storage = new FileStorageSetting { FileStorageType = GardetraFileStorageType.AWSS3,
-                    File_AwsS3Setting = new AwsS3Setting { ConfigFileFullPath = credentials, Profile = "gardetra", BucketName = "gardetra", FolderName = "in" } };
+                    File_AwsS3Setting = new AwsS3Setting { ConfigFileFullPath = credentials, Profile = "gardetra", BucketName = bucket, FolderName = "in" } };
                 RoundTrip(c, storage);
             }
         }
