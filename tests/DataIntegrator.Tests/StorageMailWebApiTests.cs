@@ -124,12 +124,13 @@ namespace DataIntegrator.Tests {
                 string name = "mail-" + Guid.NewGuid().ToString("N");
                 Assert.Equal(MappingWorkResult.HaveData, Run(c, Local(c), Local(c), "in.csv", "out.csv", m => {
                     m.MappingName = name;
-                    m.ProcessorOnSuccess = new TableMappingCustomProcessor { HaveMailSendProcessor = true, ProcessorMailTemplateID = "T1", MailAttachOutputFile = true };
+                    m.ProcessorOnSuccess = new TableMappingCustomProcessor { HaveMailSendProcessor = true, ProcessorMailTemplateID = "T1", MailAttachOutputFile = true, MailAttachLog = true };
                 }, templates));
                 var mail = Received(name);
                 Assert.Equal("ops@localhost", mail.To.Mailboxes.Single().Address);
                 Assert.Contains("Output:" + Path.Combine(c.Root, "files", "out.csv"), mail.TextBody);
-                var attachment = (MimeKit.MimePart)mail.Attachments.Single();
+                Assert.Contains(mail.Attachments, a => ((MimeKit.MimePart)a).FileName.EndsWith(".xml"));
+                var attachment = (MimeKit.MimePart)mail.Attachments.Single(a => ((MimeKit.MimePart)a).FileName == "out.csv");
                 using (var text = new MemoryStream()) {
                     attachment.Content.DecodeTo(text);
                     Assert.Equal(Csv, System.Text.Encoding.UTF8.GetString(text.ToArray()).TrimStart('\uFEFF').Replace("\"", ""));
