@@ -107,8 +107,8 @@ namespace DataIntegrator.Tests {
             using (var c = new TestConfig()) {
                 Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:5000");
                 string credentials = Path.Combine(c.Root, "credentials"), bucket = "gardetra-" + Guid.NewGuid().ToString("N");
-                File.WriteAllText(credentials, "[gardetra]\naws_access_key_id = S3RVER\naws_secret_access_key = S3RVER\nregion = us-east-1\n");
-                using (var s3 = new Amazon.S3.AmazonS3Client(new Amazon.Runtime.BasicAWSCredentials("S3RVER", "S3RVER"), Amazon.RegionEndpoint.USEast1))
+                File.WriteAllText(credentials, "[gardetra]\naws_access_key_id = testing\naws_secret_access_key = testing\nregion = us-east-1\n");
+                using (var s3 = new Amazon.S3.AmazonS3Client(new Amazon.Runtime.BasicAWSCredentials("testing", "testing"), Amazon.RegionEndpoint.USEast1))
                     s3.PutBucket(bucket);
                 var storage = new FileStorageSetting { FileStorageType = GardetraFileStorageType.AWSS3,
                     File_AwsS3Setting = new AwsS3Setting { ConfigFileFullPath = credentials, Profile = "gardetra", BucketName = bucket, FolderName = "in" } };
