@@ -67,10 +67,14 @@ namespace DataIntegrator.Tests {
         static string Side(string kind) => kind == "my" ? "my" : "pg";
         static string Schema(string kind) => kind == "my" ? TestConfig.Database : "public";
 
+        /// <summary>Saves the settings to the config folder, reads them back as the service does and runs the mapping.</summary>
         static MappingWorkResult Run(TestConfig c, TableMappingSetting m, TableMappingSetting input = null, string runId = "") {
-            var conns = new[] { "pg", "my", "odbc" }.Select(k => Conn(c, k)).ToList();
-            using (var worker = new DataIntegratorWorker(c.System, m, conns, new List<MailTemplateSetting>(),
-                new WorkerAgentSetting { WorkerAgentID = "localhost" }, new ScheduleSetting { ScheduleName = "" }, input ?? new TableMappingSetting(), runId))
+            foreach (var k in new[] { "pg", "my", "odbc" }) c.Save(Conn(c, k), SettingFileType.Connection, k);
+            foreach (var x in new[] { m, input }.Where(x => x != null)) c.Save(x, SettingFileType.Mapping, x.MappingID);
+            var maps = DataIntegratorUtils.LoadMappingSettingList(c.ConfigFolder);
+            using (var worker = new DataIntegratorWorker(c.System, maps.Single(x => x.MappingID == m.MappingID), DataIntegratorUtils.LoadConnectionSettingList(c.ConfigFolder),
+                new List<MailTemplateSetting>(), new WorkerAgentSetting { WorkerAgentID = "localhost" }, new ScheduleSetting { ScheduleName = "" },
+                maps.SingleOrDefault(x => x.MappingID == m.InputMappingID) ?? new TableMappingSetting(), runId))
                 return worker.CopyData();
         }
 
