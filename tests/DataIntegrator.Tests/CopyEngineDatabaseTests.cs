@@ -37,29 +37,34 @@ namespace DataIntegrator.Tests {
             else TestConfig.PostgresSql(sql);
         }
 
-        static string Dump(string kind, string table) {
-            string sql = $"SELECT id, name, qty FROM {table} ORDER BY id";
+        /// <summary>The rows of a query (by default t_dst), each row's values run together, rows joined by commas.</summary>
+        static string Dump(string kind, string sql = "SELECT id, name, qty FROM t_dst ORDER BY id") {
             var rows = new List<string>();
-            if (kind == "my") using (var cn = new MySqlConnection(MyCs)) {
-                cn.Open(); using (var r = new MySqlCommand(sql, cn).ExecuteReader()) while (r.Read()) rows.Add($"{r[0]}{r[1]}{r[2]}");
-            } else using (var cn = new Npgsql.NpgsqlConnection($"Host=127.0.0.1;Username=postgres;Password={TestConfig.PostgresPassword};Database={TestConfig.Database}")) {
-                cn.Open(); using (var r = new Npgsql.NpgsqlCommand(sql, cn).ExecuteReader()) while (r.Read()) rows.Add($"{r[0]}{r[1]}{r[2]}");
+            using (var cn = kind == "my" ? (System.Data.Common.DbConnection)new MySqlConnection(MyCs)
+                : new Npgsql.NpgsqlConnection($"Host=127.0.0.1;Username=postgres;Password={TestConfig.PostgresPassword};Database={TestConfig.Database}")) {
+                cn.Open();
+                var cmd = cn.CreateCommand(); cmd.CommandText = sql;
+                using (var r = cmd.ExecuteReader()) while (r.Read()) rows.Add(string.Concat(Enumerable.Range(0, r.FieldCount).Select(r.GetValue)));
             }
             return string.Join(",", rows);
         }
 
         static string MyCs => $"Server=127.0.0.1;Uid=root;Pwd={TestConfig.MariaDbPassword};Database={TestConfig.Database}";
 
-        /// <summary>Source table t_src and target t_dst (id primary key, name, qty) on the given kinds.</summary>
+        /// <summary>Source table t_src and target t_dst (id primary key, name, qty) on the given kinds, and a mapping between them.</summary>
         static TableMappingSetting Tables(string src, string dst, string srcRows = Rows, string dstRows = null) {
             Sql(Side(src), "DROP TABLE IF EXISTS t_src; CREATE TABLE t_src(id int primary key, name varchar(20), qty int); INSERT INTO t_src VALUES " + srcRows);
             Sql(Side(dst), "DROP TABLE IF EXISTS t_dst; CREATE TABLE t_dst(id int primary key, name varchar(20), qty int)" + (dstRows == null ? "" : "; INSERT INTO t_dst VALUES " + dstRows));
+            return Map(src, dst, "t_src", "t_dst", "id", "name", "qty");
+        }
+
+        static TableMappingSetting Map(string src, string dst, string from, string to, params string[] columns) {
             var m = new TableMappingSetting {
                 MappingID = DataIntegratorUtils.GetNewID(SettingFileType.Mapping), MappingName = "copy", ConnectionIDFrom = src, ConnectionIDTo = dst,
-                SchemaNameFrom = Schema(src), TableNameFrom = "t_src", SchemaNameTo = Schema(dst), TableNameTo = "t_dst",
+                SchemaNameFrom = Schema(src), TableNameFrom = from, SchemaNameTo = Schema(dst), TableNameTo = to,
                 SelectMode = SelectTableMode.Table, UpdateMode = DataUpdateMode.Append
             };
-            m.ColumnMappings = new[] { "id", "name", "qty" }.Select(n => new ColumnMappingSetting { ColumnNameFrom = n, ColumnNameTo = n, ColumnPKTo = n == "id" ? 1 : 0 }).ToList();
+            m.ColumnMappings = columns.Select(n => new ColumnMappingSetting { ColumnNameFrom = n, ColumnNameTo = n, ColumnPKTo = n == "id" ? 1 : 0 }).ToList();
             return m;
         }
 
@@ -94,42 +99,47 @@ namespace DataIntegrator.Tests {
             using (var c = new TestConfig()) {
                 var m = Tables(src, dst);
                 Assert.Equal(MappingWorkResult.HaveData, Run(c, m));
-                Assert.Equal("1a10,2b20", Dump(Side(dst), "t_dst"));
+                Assert.Equal("1a10,2b20", Dump(Side(dst)));
                 var log = Logs(c, m).Single();
                 Assert.Equal(OperationStatus.Succeeded, log.Status);
             }
         }
 
+        /// <summary>overwrite is Append with delete before (the replace that the CLI offers); deleteMerge is Merge with delete before.</summary>
         [Theory]
         [InlineData("pg", "append")]
         [InlineData("pg", "mergePk")]
         [InlineData("pg", "mergeColumns")]
         [InlineData("pg", "overwrite")]
         [InlineData("pg", "custom")]
+        [InlineData("pg", "deleteMerge")]
         [InlineData("my", "append")]
         [InlineData("my", "mergePk")]
         [InlineData("my", "mergeColumns")]
         [InlineData("my", "overwrite")]
         [InlineData("my", "custom")]
+        [InlineData("my", "deleteMerge")]
         public void UpdateModes(string kind, string mode) {
             using (var c = new TestConfig()) {
                 var m = Tables(kind, kind, "(1,'a',10),(2,'b',20)", mode == "append" ? "(3,'c',30)" : "(2,'x',0),(3,'c',30)");
-                if (mode.StartsWith("merge")) m.UpdateMode = DataUpdateMode.Merge;
+                if (mode.Contains("erge")) m.UpdateMode = DataUpdateMode.Merge;
                 if (mode == "mergeColumns") {
                     m.MergeKeyStrategy = MergeKeyStrategy.ByColumns;
                     m.MergeKeyColumns.Add(new DataIntegratorStudio.Common.TableColumnInfo { ColumnName = "id" });
                     m.ColumnMappings[0].ColumnPKTo = 0;
                 }
-                if (mode == "overwrite") m.DeleteTargetDataBeforeUpdate = true;
+                m.DeleteTargetDataBeforeUpdate = mode == "overwrite" || mode == "deleteMerge";
                 if (mode == "custom") {
                     m.UpdateMode = DataUpdateMode.Custom;
                     m.CustomDataUpdateSqlDetail = $"UPDATE t_dst SET qty = qty + 1 WHERE id IN (SELECT id FROM {m.StagingTableNameFullName(Type(kind), DataSourceProductName.Unknown)})";
                 }
                 Assert.Equal(MappingWorkResult.HaveData, Run(c, m));
-                string expected = mode == "append" ? "1a10,2b20,3c30" : mode == "overwrite" ? "1a10,2b20" : mode == "custom" ? "2x1,3c30" : "1a10,2b20,3c30";
-                Assert.Equal(expected, Dump(kind, "t_dst"));
+                string expected = mode == "append" ? "1a10,2b20,3c30" : mode == "overwrite" || mode == "deleteMerge" ? "1a10,2b20" : mode == "custom" ? "2x1,3c30" : "1a10,2b20,3c30";
+                Assert.Equal(expected, Dump(kind));
+                Assert.Equal("0", Dump(kind, $"SELECT count(*) FROM information_schema.tables WHERE table_name = '{m.StagingTableName}'"));
             }
         }
+
         [Fact]
         public void RunsPreAndPostSql() {
             using (var c = new TestConfig()) {
@@ -139,7 +149,7 @@ namespace DataIntegrator.Tests {
                 m.HavePreprocessorTarget = true; m.PreprocessorTargetSqlDetail = "INSERT INTO t_dst VALUES (9,'z',90)";
                 m.HavePostprocessorTarget = true; m.PostprocessorTargetSqlDetail = "UPDATE t_dst SET name = upper(name)";
                 Assert.Equal(MappingWorkResult.HaveData, Run(c, m));
-                Assert.Equal("1A20,2B40,9Z90", Dump("my", "t_dst"));
+                Assert.Equal("1A20,2B40,9Z90", Dump("my"));
                 Assert.Equal(0L, TestConfig.PostgresScalar("SELECT count(*) FROM t_src"));
             }
         }
@@ -156,25 +166,25 @@ namespace DataIntegrator.Tests {
                 TestConfig.PostgresSql("INSERT INTO t_src VALUES (3,'c',30, clock_timestamp() AT TIME ZONE 'UTC')");
                 Assert.Equal(MappingWorkResult.HaveData, Run(c, m));
                 Assert.Equal(MappingWorkResult.NoData, Run(c, m));
-                Assert.Equal("1a10,2b20,3c30", Dump("pg", "t_dst"));
+                Assert.Equal("1a10,2b20,3c30", Dump("pg"));
             }
         }
 
         [Theory]
-        [InlineData("pg", "PerRow")]
-        [InlineData("pg", "Batch")]
-        [InlineData("my", "Batch")]
-        public void CustomSelectBindsInputMappingRows(string kind, string mode) {
+        [InlineData("pg", "PerRow", "@k", "NpgsqlDbType.Integer")]
+        [InlineData("pg", "Batch", "@k", "NpgsqlDbType.Integer")]
+        [InlineData("my", "Batch", "@k", "MySqlDbType.Int32")]
+        [InlineData("odbc", "PerRow", "?", "OdbcType.Int")]
+        public void CustomSelectBindsInputMappingRows(string kind, string mode, string parameter, string type) {
             using (var c = new TestConfig()) {
                 var m = Tables(kind, "pg", "(1,'a',10),(2,'b',20),(3,'c',30)");
                 Sql(Side(kind), "DROP TABLE IF EXISTS t_keys; CREATE TABLE t_keys(k int); INSERT INTO t_keys VALUES (1),(3)");
-                var input = Tables(kind, kind, "(1,'a',10),(2,'b',20),(3,'c',30)");
-                input.TableNameFrom = "t_keys"; input.ColumnMappings = new List<ColumnMappingSetting> { new ColumnMappingSetting { ColumnNameFrom = "k", ColumnNameTo = "k" } };
+                var input = Map(kind, kind, "t_keys", "t_keys", "k");
                 m.InputMappingID = input.MappingID; m.BindParameterProcessingMode = mode;
-                m.SelectMode = SelectTableMode.CustomeSql; m.CustomSqlFrom = "SELECT id, name, qty FROM t_src WHERE id = @k";
-                m.ParameterMappings.Add(new BindParameterSetting { SourceColumnName = "k", ParameterName = "@k", ParameterType = kind == "my" ? "MySqlDbType.Int32" : "NpgsqlDbType.Integer" });
+                m.SelectMode = SelectTableMode.CustomeSql; m.CustomSqlFrom = "SELECT id, name, qty FROM t_src WHERE id = " + parameter;
+                m.ParameterMappings.Add(new BindParameterSetting { SourceColumnName = "k", ParameterName = parameter == "?" ? "?1" : parameter, ParameterType = type });
                 Assert.Equal(MappingWorkResult.HaveData, Run(c, m, input));
-                Assert.Equal("1a10,3c30", Dump("pg", "t_dst"));
+                Assert.Equal("1a10,3c30", Dump("pg"));
             }
         }
 
@@ -192,6 +202,7 @@ namespace DataIntegrator.Tests {
                 Assert.Equal(MappingWorkResult.Error, Run(c, m));
                 Assert.Equal("success,nodata,failure", string.Join(",", Enumerable.Range(0, 3).Select(i => TestConfig.PostgresScalar($"SELECT what FROM t_done OFFSET {i} LIMIT 1"))));
                 var logs = Logs(c, m);
+                Assert.Matches($@"ExecutionLog/\d{{4}}/\d{{8}}/\d{{2}}/copy_{m.MappingID}_0_\d{{14}}\.\d{{3}}_0\.xml$", logs[0].OperationList.Last().DetailMessage);
                 Assert.Equal(new[] { OperationStatus.Succeeded, OperationStatus.Succeeded, OperationStatus.Failed }, logs.Select(l => l.Status).ToArray());
                 Assert.Contains(logs[2].OperationList, d => d.Operation == OperationFlag.MappingTask && d.ErrorMessage.Contains("t_missing"));
             }
@@ -210,7 +221,7 @@ namespace DataIntegrator.Tests {
                 var log = Logs(c, m).Single();
                 Assert.Equal(OperationStatus.Failed, log.Status);
                 Assert.Contains(log.OperationList, d => d.Operation == OperationFlag.MappingTask && d.ErrorMessage.Contains(table == "t_src" ? column : table));
-                Assert.Equal("5e50", Dump(kind, "t_dst"));
+                Assert.Equal("5e50", Dump(kind));
             }
         }
     }
