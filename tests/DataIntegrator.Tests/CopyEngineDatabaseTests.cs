@@ -185,6 +185,9 @@ namespace DataIntegrator.Tests {
                 m.ParameterMappings.Add(new BindParameterSetting { SourceColumnName = "k", ParameterName = parameter == "?" ? "?1" : parameter, ParameterType = type });
                 Assert.Equal(MappingWorkResult.HaveData, Run(c, m, input));
                 Assert.Equal("1a10,3c30", Dump("pg"));
+                var logs = Logs(c, m);  // the input mapping's operation, then one per row (PerRow) or one for all rows
+                Assert.Equal(mode == "PerRow" ? 3 : 2, logs.Count);
+                Assert.All(logs, l => Assert.Equal(OperationStatus.Succeeded, l.Status));
             }
         }
 
@@ -209,18 +212,20 @@ namespace DataIntegrator.Tests {
         }
 
         [Theory]
-        [InlineData("pg", "t_missing", "id")]
-        [InlineData("my", "t_missing", "id")]
-        [InlineData("pg", "t_src", "no_such")]
-        [InlineData("my", "t_src", "no_such")]
-        public void WrongInputEndsInError(string kind, string table, string column) {
+        [InlineData("pg", "t_missing", "id", "t_dst")]
+        [InlineData("my", "t_missing", "id", "t_dst")]
+        [InlineData("pg", "t_src", "no_such", "t_dst")]
+        [InlineData("my", "t_src", "no_such", "t_dst")]
+        [InlineData("pg", "t_src", "id", "t_missing")]
+        [InlineData("my", "t_src", "id", "t_missing")]
+        public void WrongInputEndsInError(string kind, string from, string column, string to) {
             using (var c = new TestConfig()) {
                 var m = Tables(kind, kind, dstRows: "(5,'e',50)");
-                m.TableNameFrom = table; m.ColumnMappings[0].ColumnNameFrom = column;
+                m.TableNameFrom = from; m.ColumnMappings[0].ColumnNameFrom = column; m.TableNameTo = to;
                 Assert.Equal(MappingWorkResult.Error, Run(c, m));
                 var log = Logs(c, m).Single();
                 Assert.Equal(OperationStatus.Failed, log.Status);
-                Assert.Contains(log.OperationList, d => d.Operation == OperationFlag.MappingTask && d.ErrorMessage.Contains(table == "t_src" ? column : table));
+                Assert.Contains(log.OperationList, d => d.Operation == OperationFlag.MappingTask && d.ErrorMessage.Contains(column == "id" ? "t_missing" : column));
                 Assert.Equal("5e50", Dump(kind));
             }
         }
