@@ -105,7 +105,8 @@ namespace DataIntegrator.Tests {
             }
         }
 
-        /// <summary>overwrite is Append with delete before (the replace that the CLI offers); deleteMerge is Merge with delete before.</summary>
+        /// <summary>overwrite is Append with delete before (the replace that the CLI offers); deleteMerge is Merge with delete before;
+        /// tempMerge is Merge through a temporary staging table.</summary>
         [Theory]
         [InlineData("pg", "append")]
         [InlineData("pg", "mergePk")]
@@ -113,12 +114,14 @@ namespace DataIntegrator.Tests {
         [InlineData("pg", "overwrite")]
         [InlineData("pg", "custom")]
         [InlineData("pg", "deleteMerge")]
+        [InlineData("pg", "tempMerge")]
         [InlineData("my", "append")]
         [InlineData("my", "mergePk")]
         [InlineData("my", "mergeColumns")]
         [InlineData("my", "overwrite")]
         [InlineData("my", "custom")]
         [InlineData("my", "deleteMerge")]
+        [InlineData("my", "tempMerge")]
         public void UpdateModes(string kind, string mode) {
             using (var c = new TestConfig()) {
                 var m = Tables(kind, kind, "(1,'a',10),(2,'b',20)", mode == "append" ? "(3,'c',30)" : "(2,'x',0),(3,'c',30)");
@@ -129,6 +132,7 @@ namespace DataIntegrator.Tests {
                     m.ColumnMappings[0].ColumnPKTo = 0;
                 }
                 m.DeleteTargetDataBeforeUpdate = mode == "overwrite" || mode == "deleteMerge";
+                m.CreateStagingTableAsTempTable = mode == "tempMerge";
                 if (mode == "custom") {
                     m.UpdateMode = DataUpdateMode.Custom;
                     m.CustomDataUpdateSqlDetail = $"UPDATE t_dst SET qty = qty + 1 WHERE id IN (SELECT id FROM {m.StagingTableNameFullName(Type(kind), DataSourceProductName.Unknown)})";
@@ -137,6 +141,7 @@ namespace DataIntegrator.Tests {
                 string expected = mode == "append" ? "1a10,2b20,3c30" : mode == "overwrite" || mode == "deleteMerge" ? "1a10,2b20" : mode == "custom" ? "2x1,3c30" : "1a10,2b20,3c30";
                 Assert.Equal(expected, Dump(kind));
                 Assert.Equal("0", Dump(kind, $"SELECT count(*) FROM information_schema.tables WHERE table_name = '{m.StagingTableName}'"));
+                Assert.Equal(OperationStatus.Succeeded, Logs(c, m).Single().Status);
             }
         }
 

@@ -2052,7 +2052,7 @@ namespace DataIntegratorCommon.Utils
                     // For ordinary staging tables the connection is closed first, then the
                     // truncate and the drop run through the ExecuteQuery overload that takes no
                     // count. The truncate applies only to Oracle temporary staging. SQL Server
-                    // temporary staging is not dropped here. BigQuery, Oracle GLOBAL and Oracle
+                    // and PostgreSQL temporary staging, gone with the session, is not dropped here. BigQuery, Oracle GLOBAL and Oracle
                     // private staging are excluded because the blocks above handle them.
                     if ((!bigQueryTempTableCreated && !useOracleGlobalTemporaryStaging && !TableMappingSettingTask.IsOraclePrivateStagingTable(connTaskTo.DbType)
                         && !TableMappingSettingTask.KeepStagingTable) && oracleStagingCleanupRequired)
@@ -2072,7 +2072,7 @@ namespace DataIntegratorCommon.Utils
                                 , "", "", OperationLogFileName);
                         }
 
-                        if (!TableMappingSettingTask.CreateStagingTableAsTempTable || connTaskTo.DbType != Common.CommonEnums.DatabaseType.SQLServer)
+                        if (!TableMappingSettingTask.CreateStagingTableAsTempTable || (connTaskTo.DbType != Common.CommonEnums.DatabaseType.SQLServer && connTaskTo.DbType != Common.CommonEnums.DatabaseType.PostgreSQL))
                         {
 
                             queryString = TableMappingSettingTask.GetDropTempTableSql(connTaskTo.DbType, connTaskTo.ConnTaskSetting.DbProductName);
