@@ -1,13 +1,21 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using DataIntegratorCommon.Common;
+using DataIntegratorCommon.Common.TreeNode;
+using DataIntegratorCommon.Database;
+using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
+using DataIntegratorStudio.Component;
 using DataIntegratorStudio.Components;
 using DataIntegratorStudio.Properties;
+using DataIntegratorStudio.Setting;
+using DataIntegratorStudio.Tools;
 
 namespace DataIntegratorStudio.Common
 {
@@ -310,6 +318,577 @@ namespace DataIntegratorStudio.Common
         }
     }
 
+    /// <summary>
+    /// Studio 共通処理。起動時に読み込んだ設定一覧を保持し、画面部品の共通設定・入力チェック・メッセージ表示を行う。
+    /// </summary>
+    internal static class StudioUtils
+    {
+        #region 共有データ（メイン画面が起動時に設定フォルダから読み込む）
+
+        public static GardetraSystemSettings SystemSettings;
+        public static LicenseSetting CurrentLicense = new LicenseSetting();
+        public static WorkerAgentSetting CurrentWorkerAgentSetting = new WorkerAgentSetting();
+        public static List<ConnectionTaskSetting> ConnectionSettingList = new List<ConnectionTaskSetting>();
+        public static List<TableMappingSetting> TableMappingSettingList = new List<TableMappingSetting>();
+        public static List<GroupSetting> GroupSettingList = new List<GroupSetting>();
+        public static List<MailTemplateSetting> MailTemplateSettingList = new List<MailTemplateSetting>();
+        public static List<WorkerAgentSetting> WorkerAgentSettingList = new List<WorkerAgentSetting>();
+        public static List<ScheduleSetting> ScheduleSettingList = new List<ScheduleSetting>();
+        /// <summary>
+        /// 接続ごとのテーブル一覧のキャッシュ（GetTableList が使う）
+        /// </summary>
+        public static List<ConnectionTableList> ConnectionTableListList = new List<ConnectionTableList>();
+
+        /// <summary>
+        /// 起動中に表示するスプラッシュ画面。モーダルダイアログを出す前に隠す。
+        /// </summary>
+        public static Form splashScreen;
+
+        /// <summary>
+        /// ログ詳細画面（一つだけ開き、使い回す）
+        /// </summary>
+        public static FrmLogDetail frmDetail;
+
+        #endregion
+
+        #region メッセージ
+
+        public static void ShowErrorMsg(string message)
+        {
+            MessageBox.Show(message, StudioConsts.SystemName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
+
+        public static void ShowWarningMsg(string message)
+        {
+            MessageBox.Show(message, StudioConsts.SystemName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
+
+        public static void ShowInfoMsg(string message)
+        {
+            MessageBox.Show(message, StudioConsts.SystemName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+
+        /// <summary>
+        /// はい／いいえの確認。はいのとき true。
+        /// </summary>
+        public static bool ShowConfirmMsg(string message)
+        {
+            return MessageBox.Show(message, StudioConsts.SystemName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+        }
+
+        public static DialogResult ShowConfirmMsgYesNoCancel(string message)
+        {
+            return MessageBox.Show(message, StudioConsts.SystemName, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+        }
+
+        #endregion
+
+        #region 入力チェック（不備があればメッセージを出してその部品にフォーカスし、false を返す）
+
+        private static bool Fail(Control control, string message)
+        {
+            ShowWarningMsg(message);
+            control.Focus();
+            return false;
+        }
+
+        public static bool IsTextBoxEntried(TextBox textBox, string message)
+        {
+            return !string.IsNullOrWhiteSpace(textBox.Text) || Fail(textBox, message);
+        }
+
+        public static bool IsRichTextBoxEntried(RichTextBox textBox, string message)
+        {
+            return !string.IsNullOrWhiteSpace(textBox.Text) || Fail(textBox, message);
+        }
+
+        public static bool IsTextBoxNumber(TextBox textBox, string message)
+        {
+            return int.TryParse(textBox.Text.Trim(), out _) || Fail(textBox, message);
+        }
+
+        /// <summary>
+        /// 未選択（-1）と、先頭の空行の選択を未選択とみなす。
+        /// </summary>
+        public static bool IsComboBoxSelected(ComboBox comboBox, string message)
+        {
+            return (comboBox.SelectedIndex >= 0 && !string.IsNullOrWhiteSpace(comboBox.Text)) || Fail(comboBox, message);
+        }
+
+        public static bool IsTreeViewSelected(TreeView treeView, string message)
+        {
+            return treeView.SelectedNode != null || Fail(treeView, message);
+        }
+
+        public static bool IsCheckedListBoxSelected(CheckedListBox listBox, string message)
+        {
+            return listBox.CheckedItems.Count > 0 || Fail(listBox, message);
+        }
+
+        public static bool IsFileExists(TextBox textBox, string message)
+        {
+            return File.Exists(textBox.Text.Trim()) || Fail(textBox, message);
+        }
+
+        public static bool IsDirectoryExists(TextBox textBox, string message)
+        {
+            return Directory.Exists(textBox.Text.Trim()) || Fail(textBox, message);
+        }
+
+        #endregion
+
+        #region 画面の共通設定
+
+        /// <summary>
+        /// 設定のフォント名。未設定のときは既定のフォント。
+        /// </summary>
+        public static string GetFontName()
+        {
+            string font = SystemSettings?.StudioEnvironmentSettings?.Font;
+            return string.IsNullOrWhiteSpace(font) ? SystemFonts.DefaultFont.FontFamily.Name : font;
+        }
+
+        /// <summary>
+        /// 配下の全コントロールのフォントを設定のフォントにする（サイズ・スタイルはそのまま）。
+        /// </summary>
+        public static void SetAllControlsFont(Control control)
+        {
+            string fontName = GetFontName();
+            if (control.Font.Name != fontName)
+                control.Font = new Font(fontName, control.Font.Size, control.Font.Style);
+            foreach (Control child in control.Controls)
+                SetAllControlsFont(child);
+        }
+
+        /// <summary>
+        /// フォーム共通の設定。isDialog が true のときは親の中央に開き、タスクバーに出さない。
+        /// </summary>
+        public static void SetDefaultForm(Form form, bool isDialog = false)
+        {
+            form.Icon = Resources.gardetra32;
+            form.AutoScaleMode = AutoScaleMode.Font;
+            if (isDialog)
+            {
+                form.StartPosition = FormStartPosition.CenterParent;
+                form.ShowInTaskbar = false;
+                form.MinimizeBox = false;
+            }
+            SetAllControlsFont(form);
+        }
+
+        /// <summary>
+        /// 画面の作業領域に収まる大きさにする。
+        /// </summary>
+        public static void SetDefaultFormSize(Form form)
+        {
+            Rectangle area = Screen.FromControl(form).WorkingArea;
+            form.Size = new Size(Math.Min(form.Width, area.Width), Math.Min(form.Height, area.Height));
+        }
+
+        /// <summary>
+        /// 現在の大きさ（デザイン時の大きさ）を最小サイズにする。作業領域より大きくはしない。
+        /// </summary>
+        public static void SetDefaultFormMinSize(Form form)
+        {
+            Rectangle area = Screen.FromControl(form).WorkingArea;
+            form.MinimumSize = new Size(Math.Min(form.Width, area.Width), Math.Min(form.Height, area.Height));
+        }
+
+        /// <summary>
+        /// 処理中はフォームを操作不可にし、待機カーソルにする。
+        /// </summary>
+        public static void SetBusy(Form form, bool busy)
+        {
+            form.UseWaitCursor = busy;
+            form.Enabled = !busy;
+            Cursor.Current = busy ? Cursors.WaitCursor : Cursors.Default;
+            if (busy) form.Refresh();
+        }
+
+        /// <summary>
+        /// DisplayMember / ValueMember を設定済みのコンボボックスの共通設定。
+        /// </summary>
+        public static void SetDefaultBoundComboBox(ComboBox comboBox)
+        {
+            comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+        }
+
+        /// <summary>
+        /// 設定（GardetraSettings）の一覧をバインドしたコンボボックスは DisplayText を表示し ValueText を値とする。
+        /// </summary>
+        public static void SetDefaultCmboBox(ComboBox comboBox)
+        {
+            if (comboBox.DataSource is System.Collections.IEnumerable list && list.Cast<object>().FirstOrDefault() is GardetraSettings)
+            {
+                comboBox.DisplayMember = nameof(GardetraSettings.DisplayText);
+                comboBox.ValueMember = nameof(GardetraSettings.ValueText);
+            }
+            SetDefaultBoundComboBox(comboBox);
+        }
+
+        private static string GetItemValue(ComboBox comboBox, object item)
+        {
+            if (item is ComboItem comboItem) return comboItem.Value;
+            if (item is GardetraSettings setting) return setting.ValueText;
+            if (comboBox.DataSource != null && !string.IsNullOrEmpty(comboBox.ValueMember))
+                return Convert.ToString(comboBox.FilterItemOnProperty(item, comboBox.ValueMember));
+            return Convert.ToString(item);
+        }
+
+        /// <summary>
+        /// 値が一致する項目を選択する。無いときは未選択（-1）にする。null は空文字として扱う。
+        /// </summary>
+        public static void SetComboBoxValue(ComboBox comboBox, string value)
+        {
+            value = value ?? string.Empty;
+            for (int i = 0; i < comboBox.Items.Count; i++)
+            {
+                if ((GetItemValue(comboBox, comboBox.Items[i]) ?? string.Empty) == value)
+                {
+                    comboBox.SelectedIndex = i;
+                    return;
+                }
+            }
+            comboBox.SelectedIndex = -1;
+        }
+
+        /// <summary>
+        /// スキーマ名とテーブル名が一致する TableInfo を選択する。
+        /// </summary>
+        public static void SetTableInfoComboBoxValue(ComboBox comboBox, string schemaName, string tableName)
+        {
+            for (int i = 0; i < comboBox.Items.Count; i++)
+            {
+                if (comboBox.Items[i] is TableInfo info
+                    && (info.SchemaName ?? string.Empty) == (schemaName ?? string.Empty)
+                    && (info.TableName ?? string.Empty) == (tableName ?? string.Empty))
+                {
+                    comboBox.SelectedIndex = i;
+                    return;
+                }
+            }
+            comboBox.SelectedIndex = -1;
+        }
+
+        /// <summary>
+        /// 一覧表示用 DataGridView の共通設定。
+        /// </summary>
+        public static void SetDefaultDataGridView(DataGridView dgv, Color headerColor, bool allowAddRow = true, bool allowDeleteRow = false, bool autoResize = false)
+        {
+            dgv.AllowUserToAddRows = allowAddRow;
+            dgv.AllowUserToDeleteRows = allowDeleteRow;
+            dgv.AllowUserToResizeRows = false;
+            dgv.RowHeadersVisible = false;
+            dgv.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            dgv.MultiSelect = false;
+            dgv.BackgroundColor = StudioConsts.DgvBackgroundColor;
+            dgv.GridColor = StudioConsts.DgvGridColor;
+            dgv.BorderStyle = BorderStyle.None;
+            dgv.EnableHeadersVisualStyles = false;
+            dgv.ColumnHeadersDefaultCellStyle.BackColor = headerColor;
+            dgv.ColumnHeadersDefaultCellStyle.ForeColor = StudioConsts.DgvListForeColor;
+            dgv.ColumnHeadersDefaultCellStyle.SelectionBackColor = headerColor;
+            dgv.DefaultCellStyle.BackColor = StudioConsts.DgvListBackColor;
+            dgv.DefaultCellStyle.ForeColor = StudioConsts.DgvListForeColor;
+            dgv.DefaultCellStyle.SelectionBackColor = headerColor;
+            dgv.DefaultCellStyle.SelectionForeColor = StudioConsts.DgvListSelectionForeColor;
+            dgv.AutoSizeColumnsMode = autoResize ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
+        }
+
+        /// <summary>
+        /// マッピング明細グリッドの共通設定（行の高さ・罫線）。
+        /// </summary>
+        public static void SetMappingDetailGridStyle(DataGridView dgv)
+        {
+            dgv.RowTemplate.Height = StudioConsts.DetailRowTemplateHeight;
+            dgv.BackgroundColor = StudioConsts.DgvBackgroundColor;
+            dgv.GridColor = StudioConsts.DgvGridColor;
+            dgv.BorderStyle = BorderStyle.None;
+            dgv.EnableHeadersVisualStyles = false;
+            dgv.AllowUserToResizeRows = false;
+        }
+
+        /// <summary>
+        /// マッピング画面の操作ボタンの共通設定。primary のボタンは強調色にする。
+        /// </summary>
+        public static void SetMappingActionButton(Button button, bool primary)
+        {
+            button.FlatStyle = FlatStyle.Flat;
+            button.FlatAppearance.BorderColor = StudioConsts.DgvGridColor;
+            button.BackColor = primary ? StudioConsts.ColorMapping : StudioConsts.DgvListBackColor;
+            button.ForeColor = StudioConsts.DgvListForeColor;
+            button.MinimumSize = new Size(96, 32);
+            button.AutoSize = true;
+            button.UseVisualStyleBackColor = false;
+        }
+
+        /// <summary>
+        /// 一覧をバインドし直す。
+        /// </summary>
+        public static void BindDataGridViewDatasource(DataGridView dgv, object dataSource)
+        {
+            dgv.DataSource = null;
+            dgv.DataSource = dataSource;
+        }
+
+        /// <summary>
+        /// ValueText（ID）が一致する行を現在行にする。
+        /// </summary>
+        public static void SetDataGridViewCurrentRow(DataGridView dgv, string id)
+        {
+            foreach (DataGridViewRow row in dgv.Rows)
+            {
+                if (row.DataBoundItem is GardetraSettings setting && setting.ValueText == id)
+                {
+                    DataGridViewCell cell = row.Cells.Cast<DataGridViewCell>().FirstOrDefault(c => c.Visible);
+                    if (cell != null) dgv.CurrentCell = cell;
+                    row.Selected = true;
+                    return;
+                }
+            }
+        }
+
+        #endregion
+
+        #region ファイル・フォルダ選択
+
+        public static void OpenFile(TextBox textBox)
+        {
+            using (var dialog = new OpenFileDialog())
+            {
+                if (File.Exists(textBox.Text))
+                {
+                    dialog.InitialDirectory = Path.GetDirectoryName(textBox.Text);
+                    dialog.FileName = Path.GetFileName(textBox.Text);
+                }
+                if (dialog.ShowDialog() == DialogResult.OK) textBox.Text = dialog.FileName;
+            }
+        }
+
+        public static void OpenDirectory(TextBox textBox)
+        {
+            using (var dialog = new FolderBrowserDialog())
+            {
+                if (Directory.Exists(textBox.Text)) dialog.SelectedPath = textBox.Text;
+                if (dialog.ShowDialog() == DialogResult.OK) textBox.Text = dialog.SelectedPath;
+            }
+        }
+
+        /// <summary>
+        /// 対象ファイル一覧（上限 FileListMaxCount 件）を表示する。
+        /// </summary>
+        public static void ShowTargetFileListInfo(GardetraFileInfo[] files)
+        {
+            files = files ?? new GardetraFileInfo[0];
+            var text = new System.Text.StringBuilder();
+            foreach (var file in files.Take(StudioConsts.FileListMaxCount))
+                text.AppendLine(file.LastModifiedDate.ToString("yyyy/MM/dd HH:mm:ss") + "  " + file.FileName);
+            if (files.Length > StudioConsts.FileListMaxCount)
+                text.AppendLine("... (" + files.Length + ")");
+            ShowInfoMsg(text.Length == 0 ? "0" : text.ToString());
+        }
+
+        #endregion
+
+        #region HTML 表示
+
+        public static string HtmlEncode(string text)
+        {
+            return System.Net.WebUtility.HtmlEncode(text ?? string.Empty);
+        }
+
+        /// <summary>
+        /// 改行と空白を保ったまま HTML にする。
+        /// </summary>
+        public static string HtmlEncodePre(string text)
+        {
+            return HtmlEncode(text).Replace("\r\n", "\n").Replace("  ", "&nbsp; ").Replace("\n", "<br/>");
+        }
+
+        public static void navigeteHtml(WebBrowser webBrowser, string html)
+        {
+            webBrowser.DocumentText = html ?? string.Empty;
+        }
+
+        #endregion
+
+        #region ツリー
+
+        /// <summary>
+        /// TreeNodeData を再帰的に TreeNode にして追加する。Tag に TreeNodeData を持たせる。
+        /// </summary>
+        public static void AddNodeToTreeView(TreeNodeData data, TreeNodeCollection nodes)
+        {
+            if (data == null) return;
+            TreeNode node = nodes.Add(data.Name);
+            node.Tag = data;
+            if (data.Children == null) return;
+            foreach (TreeNodeData child in data.Children)
+                AddNodeToTreeView(child, node.Nodes);
+        }
+
+        /// <summary>
+        /// テキストと階層（Level）が一致する最初のノード。無ければ null。
+        /// </summary>
+        public static TreeNode FindTreeViewNodeByName(TreeNodeCollection nodes, string name, int depth)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                if (node.Text == name && node.Level == depth) return node;
+                TreeNode found = FindTreeViewNodeByName(node.Nodes, name, depth);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        public static TreeNode GetXMLFileSelectedNode(TreeView treeView)
+        {
+            return treeView.SelectedNode;
+        }
+
+        #endregion
+
+        #region 設定
+
+        public static CommonEnums.DatabaseType GetDatabaseTypeFromString(string text)
+        {
+            return Enum.TryParse(text, true, out CommonEnums.DatabaseType type) ? type : CommonEnums.DatabaseType.Unknown;
+        }
+
+        /// <summary>
+        /// RDB の接続だけを返す。
+        /// </summary>
+        public static List<ConnectionTaskSetting> GetLstConnnectionSettingRdb(List<ConnectionTaskSetting> list)
+        {
+            return list.Where(c => DataIntegratorUtils.IsDatabaseTypeRDB(c.DbType)).ToList();
+        }
+
+        /// <summary>
+        /// 追加・マージの SQL を作れる接続先（TableMappingSetting.GetAppendSql と同じ範囲）。
+        /// </summary>
+        public static bool IsDataBaseAutoMergeAppendEnabled(CommonEnums.DatabaseType dbType, CommonEnums.DataSourceProductName dbProductName)
+        {
+            return dbType == CommonEnums.DatabaseType.Oracle
+                || dbType == CommonEnums.DatabaseType.SQLServer
+                || dbType == CommonEnums.DatabaseType.MySQL
+                || dbType == CommonEnums.DatabaseType.PostgreSQL
+                || dbProductName == CommonEnums.DataSourceProductName.BigQuery
+                || dbProductName == CommonEnums.DataSourceProductName.Snowflake;
+        }
+
+        /// <summary>
+        /// ステージング表を一時表で作れる接続先（TableMappingSetting.GetCreateStagingTableSql が一時表を作るもの）。
+        /// </summary>
+        public static bool IsTempStagingTableSupported(CommonEnums.DatabaseType dbType, CommonEnums.DataSourceProductName dbProductName)
+        {
+            return dbType == CommonEnums.DatabaseType.Oracle || dbType == CommonEnums.DatabaseType.PostgreSQL;
+        }
+
+        /// <summary>
+        /// グループの一覧を、種類ごとの対象グループだけにしてコンボボックスにバインドする。先頭は「グループなし」の空行。
+        /// </summary>
+        public static void LoadGroupList(CommonEnums.SettingFileType type, BindingList<GroupSetting> list, ComboBox comboBox)
+        {
+            IEnumerable<GroupSetting> groups = GroupSettingList ?? new List<GroupSetting>();
+            switch (type)
+            {
+                case CommonEnums.SettingFileType.Connection: groups = groups.Where(g => g.IsConnectionTarget); break;
+                case CommonEnums.SettingFileType.Mapping: groups = groups.Where(g => g.IsMappingTarget); break;
+                case CommonEnums.SettingFileType.Schedule: groups = groups.Where(g => g.IsSchedulerTarget); break;
+            }
+            list = new BindingList<GroupSetting>(groups.ToList());
+            list.Insert(0, new GroupSetting());
+            comboBox.DataSource = list;
+            SetDefaultCmboBox(comboBox);
+        }
+
+        /// <summary>
+        /// 接続・マッピング・スケジュールのどれかが使っているグループなら true。message に使用先の名前を入れる。
+        /// </summary>
+        public static bool IsGroupBeenUsing(string groupId, ref string message)
+        {
+            var users = new List<string>();
+            users.AddRange(ConnectionSettingList.Where(x => x.GroupID == groupId).Select(x => x.ConnectionName));
+            users.AddRange(TableMappingSettingList.Where(x => x.GroupID == groupId).Select(x => x.MappingName));
+            users.AddRange(ScheduleSettingList.Where(x => x.GroupID == groupId).Select(x => x.ScheduleName));
+            message = string.Join(Environment.NewLine, users);
+            return users.Count > 0;
+        }
+
+        /// <summary>
+        /// マッピングの成功時・失敗時・データなし時の処理が使っているメールテンプレートなら true。message にマッピング名を入れる。
+        /// </summary>
+        public static bool IsMailTempleteBeenUsing(string mailTemplateId, ref string message)
+        {
+            var users = TableMappingSettingList
+                .Where(x => new[] { x.ProcessorOnSuccess, x.ProcessorOnFailure, x.ProcessorOnNoData }
+                    .Any(p => p != null && p.ProcessorMailTemplateID == mailTemplateId))
+                .Select(x => x.MappingName)
+                .ToList();
+            message = string.Join(Environment.NewLine, users);
+            return users.Count > 0;
+        }
+
+        /// <summary>
+        /// 設定ファイル（&lt;ID&gt;.config）を削除する。
+        /// </summary>
+        public static void DeleteSettingFile(string configFilePath, CommonEnums.SettingFileType type, string id)
+        {
+            string fileName = DataIntegratorUtils.GetSettingFileName(configFilePath, type, id);
+            if (File.Exists(fileName)) File.Delete(fileName);
+        }
+
+        /// <summary>
+        /// 接続のテーブル一覧。キャッシュ（ConnectionTableListList と設定フォルダの ConnectionTableList）にあればそれを使い、
+        /// 無いときか forceRefreshFromDB のときは DB から取得してキャッシュを更新する。
+        /// </summary>
+        public static void GetTableList(string connectionId, List<ConnectionTableList> cache, ref List<TableInfo> tables,
+            DatabaseAccess access, bool includeViews, bool showAllSchemas, string configFilePath, bool forceRefreshFromDB = false)
+        {
+            string fileName = DataIntegratorUtils.GetSettingFileName(configFilePath, CommonEnums.SettingFileType.ConnectionTableList, connectionId);
+            ConnectionTableList cached = cache.Find(x => x.ConnectionID == connectionId);
+            if (cached == null && !forceRefreshFromDB && File.Exists(fileName))
+            {
+                cached = (ConnectionTableList)GardetraSettings.LoadFromXml(fileName, typeof(ConnectionTableList));
+                if (cached != null) cache.Add(cached);
+            }
+            if (cached != null && !forceRefreshFromDB)
+            {
+                tables = cached.TableList.Where(t => includeViews || !t.IsView).ToList();
+                return;
+            }
+
+            var fetched = new List<TableInfo>();
+            access.GetTableList(ref fetched, includeViews, showAllSchemas);
+            if (cached == null)
+            {
+                cached = new ConnectionTableList { ConnectionID = connectionId };
+                cache.Add(cached);
+            }
+            cached.TableList = fetched;
+            cached.WriteToXml(fileName, typeof(ConnectionTableList), CurrentWorkerAgentSetting?.WorkerAgentID);
+            tables = fetched.ToList();
+        }
+
+        /// <summary>
+        /// マージキーの設定画面を開く。OK のとき設定を差し替えて true。
+        /// </summary>
+        public static bool ShowMergeSetting(ref TableMappingSetting tableMappingSetting)
+        {
+            using (var form = new FrmMappingMergeKeyDetail())
+            {
+                form.SetMappingSetting(tableMappingSetting);
+                if (form.ShowDialog() != DialogResult.OK) return false;
+                tableMappingSetting = form.GetTableMappingSetting();
+                return true;
+            }
+        }
+
+        #endregion
+    }
+
+    // SqlChangeDetector / StudioConsts / StudioEnums / StudioSalesforceUtils と重複（各クラスのファイルをビルドに使う）
+#if STUDIO_UTILS_REPEATS
     class SqlChangeDetector
     {
         public static bool ShouldRefreshMetadata(string oldSql, string newSql)
@@ -503,4 +1082,5 @@ namespace DataIntegratorStudio.Common
         }
 
     }
+#endif
 }

@@ -1,10 +1,8 @@
 using System.Windows.Forms;
 
 using DataIntegratorCommon.Common;
-using DataIntegratorCommon.DataModels;
 using DataIntegratorCommon.Utils;
 
-using DataIntegratorStudio.DataIntegratorService;
 using DataIntegratorStudio.Common;
 using DataIntegratorStudio.Properties;
 

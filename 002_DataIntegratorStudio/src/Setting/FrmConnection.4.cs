@@ -6,7 +6,6 @@ using DataIntegratorStudio.Common;
 using DataIntegratorCommon.Utils;
 using DataIntegratorCommon.Common;
 
-using DataIntegratorCommon.Log;
 using System.Timers;
 using System.Windows.Forms;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
-using DataIntegratorStudio.assist;
 using DataIntegratorStudio.Common;
 using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
@@ -10,10 +9,7 @@ using DataIntegratorCommon.Common;
 using System.Data.SqlClient;
 using Cdbc;
 using DataIntegratorStudio.Component;
-using DataIntegratorStudio.Library;
-using DataIntegratorCommon.Connect;
 using System.IO;
-using DataIntegratorCommon.Exception;
 using System.Security.Cryptography;
 
 namespace DataIntegratorStudio.setting

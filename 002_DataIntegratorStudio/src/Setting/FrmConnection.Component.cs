@@ -1,6 +1,3 @@
-using Component;
-using DataIntegratorCommon.Constants;
-using DataIntegratorCommon.DataAccessor;
 using DataIntegratorStudio.Common;
 using DataIntegratorStudio.Component;
 using DataIntegratorStudio.Setting;

@@ -5,7 +5,6 @@ using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Setting;
 using DataIntegratorStudio.Component;
 using DataIntegratorStudio.Common;
-using Log4NetLibrary;
 using System.ComponentModel;
 
 namespace DataIntegratorStudio.setting

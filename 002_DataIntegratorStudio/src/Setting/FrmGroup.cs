@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using DataIntegratorCommon.Agent;
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;

@@ -6,16 +6,11 @@ using System.Linq;
 using System.Windows.Forms;
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Database;
-using DataIntegratorCommon.Driver;
-using DataIntegratorCommon.Logger;
-using DataIntegratorCommon.ProcessManager;
 using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
 using DataIntegratorStudio.Common;
 using DataIntegratorStudio.Properties;
-using DataIntegratorCommon.Enum;
 using Cdbc;
-using Cdbc.Common;
 
 namespace DataIntegratorStudio.Setting
 {

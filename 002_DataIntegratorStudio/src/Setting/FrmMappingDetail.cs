@@ -10,8 +10,7 @@ using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
 using DataIntegratorStudio.Common;
 using System.Threading;
-using DataIntegratorCommon.Setting.strage;
-using DataIntegratorCommon.Storage;
+using static DataIntegratorCommon.Common.CommonEnums;
 
 
 namespace DataIntegratorStudio.Setting

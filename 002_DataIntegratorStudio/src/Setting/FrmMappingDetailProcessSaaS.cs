@@ -2,7 +2,6 @@ using DataIntegratorStudio.Common;
 using DataIntegratorStudio.Properties;
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Database;
-using DataIntegratorCommon.OS;
 using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
 using System;

@@ -1,6 +1,5 @@
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Setting;
-using DataIntegratorCommon.SourceDB;
 using DataIntegratorCommon.Utils;
 using DataIntegratorStudio.Common;
 using DataIntegratorStudio.Components;
