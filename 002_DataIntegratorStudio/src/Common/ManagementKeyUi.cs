@@ -210,7 +210,7 @@ namespace DataIntegratorStudio.Common
                                 GardetraWorkerBasicSetting selected = (basic ?? new GardetraWorkerBasicSetting()).Clone();
                                 selected.ConfigFilePath = dialog.SelectedPath;
                                 if (string.IsNullOrEmpty(selected.WorkerAgentID))
-                                    selected.WorkerAgentID = DataIntegratorUtils.GetNewID(DataIntegratorCommon.Common.CommonEnums.SettingFileType.WAID);
+                                    selected.WorkerAgentID = DataIntegratorUtils.GetNewID(DataIntegratorCommon.Common.CommonEnums.SettingFileType.WorkerAgent);
                                 try
                                 {
                                     // With no GardetraSystem.config present, the folder is treated as

@@ -531,7 +531,7 @@ namespace DataIntegratorStudio.Common
             if (item is ComboItem comboItem) return comboItem.Value;
             if (item is GardetraSettings setting) return setting.ValueText;
             if (comboBox.DataSource != null && !string.IsNullOrEmpty(comboBox.ValueMember))
-                return Convert.ToString(comboBox.FilterItemOnProperty(item, comboBox.ValueMember));
+                return Convert.ToString(TypeDescriptor.GetProperties(item)[comboBox.ValueMember]?.GetValue(item));
             return Convert.ToString(item);
         }
 
@@ -652,10 +652,11 @@ namespace DataIntegratorStudio.Common
 
         #region ファイル・フォルダ選択
 
-        public static void OpenFile(TextBox textBox)
+        public static void OpenFile(TextBox textBox, string filter = null)
         {
             using (var dialog = new OpenFileDialog())
             {
+                if (!string.IsNullOrEmpty(filter)) dialog.Filter = filter;
                 if (File.Exists(textBox.Text))
                 {
                     dialog.InitialDirectory = Path.GetDirectoryName(textBox.Text);

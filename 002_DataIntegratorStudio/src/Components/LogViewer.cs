@@ -100,10 +100,10 @@ namespace DataIntegratorStudio.Components
             // The selected groups are read before their lists are reloaded and set again
             // afterwards. Otherwise the reload would lose the user's filter.
             var FilterMappingGroup = GetMappingGroupID();
-            StudioUtils.LoadGroupList(CommonEnums.SettingFileType.MappingSetting, LstGroupSettingMapping, cbMappingGroup);
+            StudioUtils.LoadGroupList(CommonEnums.SettingFileType.Mapping, LstGroupSettingMapping, cbMappingGroup);
             StudioUtils.SetComboBoxValue(cbMappingGroup, FilterMappingGroup);
             var FilterScheduleGroup = GetScheduleGroupID();
-            StudioUtils.LoadGroupList(CommonEnums.SettingFileType.Scheduler, LstGroupSettingScheduler, cbSchedulerGroup);
+            StudioUtils.LoadGroupList(CommonEnums.SettingFileType.Schedule, LstGroupSettingScheduler, cbSchedulerGroup);
             StudioUtils.SetComboBoxValue(cbSchedulerGroup, FilterScheduleGroup);
         }
         #endregion
@@ -143,9 +143,9 @@ namespace DataIntegratorStudio.Components
             cbStatus.ItemHeight = 20;//增大ComboxBox的Item高度
             cbStatus.Items.Clear();
             cbStatus.Items.Add("");
-            cbStatus.Items.Add(OperationStatus.processing.ToString());
-            cbStatus.Items.Add(OperationStatus.Success.ToString());
-            cbStatus.Items.Add(OperationStatus.Warning.ToString());
+            cbStatus.Items.Add(OperationStatus.Started.ToString());
+            cbStatus.Items.Add(OperationStatus.Succeeded.ToString());
+            cbStatus.Items.Add(OperationStatus.Ended_With_Warnning.ToString());
             cbStatus.Items.Add(OperationStatus.Failed.ToString());
             cbStatus.SelectedIndex = 0;
 
@@ -386,7 +386,7 @@ namespace DataIntegratorStudio.Components
             SetCurrentViewLogDate(new TimeRange(dTimeRangeStart, dTimeRangeEnd));
 
             string strLogFolder = GetLogFolder(logTargetDate);
-            var strLogFolderRoot = DataIntegratorUtils.GetLogRootPath(StudioUtils.SystemSettings, CommonEnums.GardetraLogType.OperationHistory);
+            var strLogFolderRoot = DataIntegratorUtils.GetLogRootPath(StudioUtils.SystemSettings, CommonEnums.GardetraLogType.ExecutionLog);
             AddLogFileWatcher(strLogFolder);
 
             // The grid is rebound at once, emptied by the reset, before the background load fills
@@ -460,8 +460,8 @@ namespace DataIntegratorStudio.Components
 
         private string GetLogFolder(DateTime logTargetDate)
         {
-            return OperationLogs.GetOperatioLogPathDay(DataIntegratorUtils.GetLogRootPath(StudioUtils.SystemSettings, CommonEnums.GardetraLogType.OperationHistory),
-                logTargetDate,CommonEnums.GardetraFileStorageType.Hour);
+            return OperationLogs.GetOperatioLogPathDay(DataIntegratorUtils.GetLogRootPath(StudioUtils.SystemSettings, CommonEnums.GardetraLogType.ExecutionLog),
+                logTargetDate,CommonEnums.GardetraFileStorageType.FileSystem);
         }
 
         private void AddLogFileWatcher(string LogFolder)
@@ -818,11 +818,11 @@ namespace DataIntegratorStudio.Components
 
             if (e.ColumnIndex == this.ColStatus.Index)
             {
-                if (((OperationLogs)dgvLog.Rows[e.RowIndex].DataBoundItem).Status == OperationStatus.processing)
+                if (((OperationLogs)dgvLog.Rows[e.RowIndex].DataBoundItem).Status == OperationStatus.Started)
                 {
                     e.Value = Resources.processing;
                 }
-                else if (((OperationLogs)dgvLog.Rows[e.RowIndex].DataBoundItem).Status == OperationStatus.Success)
+                else if (((OperationLogs)dgvLog.Rows[e.RowIndex].DataBoundItem).Status == OperationStatus.Succeeded)
                 {
                     e.Value = Resources.succeeded;
                 }
@@ -830,7 +830,7 @@ namespace DataIntegratorStudio.Components
                 {
                     e.Value = Resources.failed;
                 }
-                else if (((OperationLogs)dgvLog.Rows[e.RowIndex].DataBoundItem).Status == OperationStatus.Warning)
+                else if (((OperationLogs)dgvLog.Rows[e.RowIndex].DataBoundItem).Status == OperationStatus.Ended_With_Warnning)
                 {
                     e.Value = Resources.warning_16;
                 }
@@ -920,7 +920,7 @@ namespace DataIntegratorStudio.Components
 
                 Image img = Resources.blank;
 
-                if (text == OperationStatus.Success.ToString())
+                if (text == OperationStatus.Succeeded.ToString())
                 {
                     img = Resources.succeeded;
                 }
@@ -928,11 +928,11 @@ namespace DataIntegratorStudio.Components
                 {
                     img = Resources.failed;
                 }
-                else if (text == OperationStatus.processing.ToString())
+                else if (text == OperationStatus.Started.ToString())
                 {
                     img = Resources.processing;
                 }
-                else if (text == OperationStatus.Warning.ToString())
+                else if (text == OperationStatus.Ended_With_Warnning.ToString())
                 {
                     img = Resources.warning_16;
                 }

@@ -111,17 +111,17 @@ namespace DataIntegratorStudio.setting
             // here although SetDatabaseTypeList offers it only for web services.
             pnlFile.Visible = (rbFile.Checked || rbWebServiceApi.Checked)
                               && (DatabaseType.TsvFiles.ToString() == dbType
-                                  || DatabaseType.CsvFiles.ToString() == dbType
+                                  || DatabaseType.CSV.ToString() == dbType
                                   || DatabaseType.FixedLengthRawDataFiles.ToString() == dbType
                                   || DatabaseType.ParquetFiles.ToString() == dbType
-                                  || DatabaseType.JsonFiles.ToString() == dbType);
+                                  || DatabaseType.JSON.ToString() == dbType);
 
             // The caption is updated only for file types, so with any other type it keeps the last
             // file type shown.
-            if (DatabaseType.TsvFiles.ToString() == dbType || DatabaseType.CsvFiles.ToString() == dbType
+            if (DatabaseType.TsvFiles.ToString() == dbType || DatabaseType.CSV.ToString() == dbType
                                                            || DatabaseType.FixedLengthRawDataFiles.ToString() == dbType
                                                            || DatabaseType.ParquetFiles.ToString() == dbType
-                                                           || DatabaseType.JsonFiles.ToString() == dbType)
+                                                           || DatabaseType.JSON.ToString() == dbType)
             {
                 lblFile.Text = dbType;
             }
@@ -144,21 +144,21 @@ namespace DataIntegratorStudio.setting
                                     (rbLocal.Checked && StudioUtils.GetDatabaseTypeFromString(dbType) !=
                                      DatabaseType.CdbcDriver);
 
-            lblUserPasswordCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.Password.ToString();
-            lblUserPskCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.PRIVATE_SHARED_KEY.ToString();
+            lblUserPasswordCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.Basic.ToString();
+            lblUserPskCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.UserPsk.ToString();
 
-            txtUserPasswordCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.Password.ToString();
-            txtUserPskCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.PRIVATE_SHARED_KEY.ToString();
+            txtUserPasswordCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.Basic.ToString();
+            txtUserPskCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.UserPsk.ToString();
 
-            lblUserIdCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.Password.ToString()
-                                    || cbUserAuthMethod.Text == CdbcUserAuthMethod.PRIVATE_SHARED_KEY.ToString();
-            txtUserIdCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.Password.ToString()
-                                    || cbUserAuthMethod.Text == CdbcUserAuthMethod.PRIVATE_SHARED_KEY.ToString();
+            lblUserIdCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.Basic.ToString()
+                                    || cbUserAuthMethod.Text == CdbcUserAuthMethod.UserPsk.ToString();
+            txtUserIdCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.Basic.ToString()
+                                    || cbUserAuthMethod.Text == CdbcUserAuthMethod.UserPsk.ToString();
 
-            lblApplicationIdCdbc.Visible = cbApplicationAuthMethod.Text == CdbcApplicationAuthMethod.PRIVATE_SHARED_KEY.ToString();
-            txtApplicationIdCdbc.Visible = cbApplicationAuthMethod.Text == CdbcApplicationAuthMethod.PRIVATE_SHARED_KEY.ToString();
-            lblApplicationPskCdbc.Visible = cbApplicationAuthMethod.Text == CdbcApplicationAuthMethod.PRIVATE_SHARED_KEY.ToString();
-            txtApplicationPskCdbc.Visible = cbApplicationAuthMethod.Text == CdbcApplicationAuthMethod.PRIVATE_SHARED_KEY.ToString();
+            lblApplicationIdCdbc.Visible = cbApplicationAuthMethod.Text == CdbcApplicationAuthMethod.ApplicationPsk.ToString();
+            txtApplicationIdCdbc.Visible = cbApplicationAuthMethod.Text == CdbcApplicationAuthMethod.ApplicationPsk.ToString();
+            lblApplicationPskCdbc.Visible = cbApplicationAuthMethod.Text == CdbcApplicationAuthMethod.ApplicationPsk.ToString();
+            txtApplicationPskCdbc.Visible = cbApplicationAuthMethod.Text == CdbcApplicationAuthMethod.ApplicationPsk.ToString();
 
             txtOracleSid.Enabled = rbOracleSid.Checked;
             txtOracleServiceName.Enabled = rbOracleServiceName.Checked;
@@ -231,7 +231,7 @@ namespace DataIntegratorStudio.setting
                 cbDatabase.Items.Add(new Component.ComboItem(
                     DatabaseType.TsvFiles.ToString(), DatabaseType.TsvFiles.ToString()));
                 cbDatabase.Items.Add(new Component.ComboItem(
-                    DatabaseType.CsvFiles.ToString(), DatabaseType.CsvFiles.ToString()));
+                    DatabaseType.CSV.ToString(), DatabaseType.CSV.ToString()));
                 cbDatabase.Items.Add(new Component.ComboItem(
                     DatabaseType.FixedLengthRawDataFiles.ToString(), DatabaseType.FixedLengthRawDataFiles.ToString()));
                 cbDatabase.Items.Add(new Component.ComboItem(
@@ -243,13 +243,13 @@ namespace DataIntegratorStudio.setting
                 cbDatabase.Items.Add(new Component.ComboItem(
                     DatabaseType.TsvFiles.ToString(), DatabaseType.TsvFiles.ToString()));
                 cbDatabase.Items.Add(new Component.ComboItem(
-                    DatabaseType.CsvFiles.ToString(), DatabaseType.CsvFiles.ToString()));
+                    DatabaseType.CSV.ToString(), DatabaseType.CSV.ToString()));
                 cbDatabase.Items.Add(new Component.ComboItem(
                     DatabaseType.FixedLengthRawDataFiles.ToString(), DatabaseType.FixedLengthRawDataFiles.ToString()));
                 cbDatabase.Items.Add(new Component.ComboItem(
                     DatabaseType.ParquetFiles.ToString(), DatabaseType.ParquetFiles.ToString()));
                 cbDatabase.Items.Add(new Component.ComboItem(
-                    DatabaseType.JsonFiles.ToString(), DatabaseType.JsonFiles.ToString()));
+                    DatabaseType.JSON.ToString(), DatabaseType.JSON.ToString()));
             }
 
             if (rbSaaS.Checked)
@@ -322,7 +322,7 @@ namespace DataIntegratorStudio.setting
 
                 // delete caches
                 StudioUtils.DeleteSettingFile(StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath,
-                    SettingFileType.ConnectionListCache, tempConnectionTaskSetting.ConnectionID);
+                    SettingFileType.ConnectionTableList, tempConnectionTaskSetting.ConnectionID);
 
                 return true;
             }

@@ -75,7 +75,7 @@ namespace DataIntegratorStudio.setting
                         if (!StudioUtils.IsTextBoxEntried(txtOracleADBService, string.Format(Resources.MsgNotInput, lblOracleADBService.Text))) return false;
                     }
                 }
-                else if (databaseType == CommonEnums.DatabaseType.Sqlserver)      
+                else if (databaseType == CommonEnums.DatabaseType.SQLServer)      
                 {
                     // A user id and password are needed for SQL authentication and for a custom
                     // URL, but not for Windows authentication.
@@ -159,10 +159,10 @@ namespace DataIntegratorStudio.setting
                 // The chosen method is matched by comparing the combo text with the enum member's
                 // name, so the combo items must be spelled exactly as the enum names. Any method
                 // other than BASIC or OAUTH_CC needs no user fields.
-                if (cbUserAuthMethod.Text == CommonEnums.CdbcUserAuthMethod.BASIC.ToString()) {
+                if (cbUserAuthMethod.Text == CommonEnums.CdbcUserAuthMethod.Basic.ToString()) {
                     if (!StudioUtils.IsTextBoxEntried(txtUserIdCdbc, string.Format(Resources.MsgNotInput, lblUserIdCdbc.Text))) return false;
                     if (!StudioUtils.IsTextBoxEntried(txtUserPasswordCdbc, string.Format(Resources.MsgNotInput, lblUserPasswordCdbc.Text))) return false;
-                } else if (cbUserAuthMethod.Text == CommonEnums.CdbcUserAuthMethod.OAUTH_CC.ToString()) {
+                } else if (cbUserAuthMethod.Text == CommonEnums.CdbcUserAuthMethod.UserPsk.ToString()) {
                     if (!StudioUtils.IsTextBoxEntried(txtUserIdCdbc, string.Format(Resources.MsgNotInput, lblUserIdCdbc.Text))) return false;
                     if (!StudioUtils.IsTextBoxEntried(txtUserPskCdbc, string.Format(Resources.MsgNotInput, lblUserPskCdbc.Text))) return false;
                 }
@@ -170,7 +170,7 @@ namespace DataIntegratorStudio.setting
                 if (!StudioUtils.IsComboBoxSelected(cbApplicationAuthMethod, string.Format(Resources.MsgNotSelect, lblApplicationAuthMethod.Text))) return false;
                 // Only OAUTH_CC requires an application id and key. Any other application method
                 // passes with both fields left empty.
-                if (cbApplicationAuthMethod.Text == CommonEnums.CdbcApplicationAuthMethod.OAUTH_CC.ToString()) {
+                if (cbApplicationAuthMethod.Text == CommonEnums.CdbcApplicationAuthMethod.ApplicationPsk.ToString()) {
                     if (!StudioUtils.IsTextBoxEntried(txtApplicationIdCdbc, string.Format(Resources.MsgNotInput, lblApplicationIdCdbc.Text))) return false;
                     if (!StudioUtils.IsTextBoxEntried(txtApplicationPskCdbc, string.Format(Resources.MsgNotInput, lblApplicationPskCdbc.Text))) return false;
                 }

@@ -46,8 +46,8 @@ namespace DataIntegratorStudio.setting
 
             if (this.rbLocal.Checked)
             {
-                retVal.DbAccessWay = CommonEnums.AccessWay.LOCAL;
-                if( retVal.DbType == CommonEnums.DatabaseType.ORACLE)
+                retVal.DbAccessWay = CommonEnums.AccessWay.Local;
+                if( retVal.DbType == CommonEnums.DatabaseType.Oracle)
                 {
                     retVal.ORACLE_UserId = this.txtOracleUserId.Text;
                     // Secrets go through setters that take the system ID and are never assigned as
@@ -60,7 +60,7 @@ namespace DataIntegratorStudio.setting
                     // flag are still saved.
                     if(this.rbOracleBasic.Checked)
                     {
-                        retVal.ORACLE_connectionWay = CommonEnums.LocalDatabaseConnectionSet.BASIC;
+                        retVal.ORACLE_connectionWay = CommonEnums.LocalDatabaseConnectionSet.Basic;
                         retVal.ORACLE_HOST = this.txtOracleHost.Text;
                         // A blank or non-numeric port fails TryParse and leaves ORACLE_PORT
                         // unassigned, so it keeps the value a new ConnectionTaskSetting starts
@@ -77,12 +77,12 @@ namespace DataIntegratorStudio.setting
                     }
                     else if(this.rbOracleCustomeOdpUrl.Checked)
                     {
-                        retVal.ORACLE_connectionWay = CommonEnums.LocalDatabaseConnectionSet.CUSTOME_ODP;
+                        retVal.ORACLE_connectionWay = CommonEnums.LocalDatabaseConnectionSet.URL;
                         retVal.ORACLE_local_ConnectionString = this.txtOracleConnectionString.Text;
                     }
                     else if(this.rbOracleCloudWallet.Checked)
                     {
-                        retVal.ORACLE_connectionWay = CommonEnums.LocalDatabaseConnectionSet.CLOUD_WALLET;
+                        retVal.ORACLE_connectionWay = CommonEnums.LocalDatabaseConnectionSet.CloudWallet;
                         retVal.ORACLE_CloudWallet_Path = this.txtOracleADBWalletDir.Text;
                         retVal.ORACLE_CloudWallet_service = this.txtOracleADBService.Text;
                     }
@@ -96,12 +96,12 @@ namespace DataIntegratorStudio.setting
                     // with a custom connection string.
                     if (this.rbODBCBasic.Checked)
                     {
-                        retVal.ODBC_connectionWay = CommonEnums.LocalDatabaseConnectionSet.BASIC;
+                        retVal.ODBC_connectionWay = CommonEnums.LocalDatabaseConnectionSet.Basic;
                         retVal.ODBC_DSN = this.txtODBCDSN.Text;
                     }
                     else if (this.rbODBCCustomeUrl.Checked)
                     {
-                        retVal.ODBC_connectionWay = CommonEnums.LocalDatabaseConnectionSet.CUSTOME_ODP;
+                        retVal.ODBC_connectionWay = CommonEnums.LocalDatabaseConnectionSet.URL;
                         retVal.ODBC_local_ConnectionString = this.txtODBCConnectionString.Text;
                     }
                     retVal.ODBC_UserId = this.txtODBCUserId.Text;
@@ -113,7 +113,7 @@ namespace DataIntegratorStudio.setting
                 {
                     if (this.rbDB2Basic.Checked)
                     {
-                        retVal.DB2_connectionWay = CommonEnums.LocalDatabaseConnectionSet.BASIC;
+                        retVal.DB2_connectionWay = CommonEnums.LocalDatabaseConnectionSet.Basic;
                         retVal.DB2_HOST = this.txtDB2Host.Text;
                         if (int.TryParse(this.txtDB2Port.Text, out int _port))
                         { retVal.DB2_PORT = _port; }
@@ -121,7 +121,7 @@ namespace DataIntegratorStudio.setting
                     }
                     else if (this.rbDB2CustomeUrl.Checked)
                     {
-                        retVal.DB2_connectionWay = CommonEnums.LocalDatabaseConnectionSet.CUSTOME_ODP;
+                        retVal.DB2_connectionWay = CommonEnums.LocalDatabaseConnectionSet.URL;
                         retVal.DB2_local_ConnectionString = this.txtDB2ConnectionString.Text;
                     }
                     retVal.DB2_SCHEMA = this.txtDB2Schema.Text;
@@ -129,26 +129,26 @@ namespace DataIntegratorStudio.setting
                     retVal.SetDB2UserPassword(this.txtDB2UserPassword.Text, StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                     retVal.UseTransaction = this.pcbTransactionSupportDb2.Checked;
                 }
-                else if(retVal.DbType == CommonEnums.DatabaseType.MSSQLServer)
+                else if(retVal.DbType == CommonEnums.DatabaseType.SQLServer)
                 {
                     // SQL authentication and Windows authentication store the same host and
                     // database and differ only in the connection way. The user ID and password
                     // below are saved in both cases.
                     if (this.rbSqlServerSqlAuth.Checked)
                     {
-                        retVal.SQLServer_connectionWay = CommonEnums.LocalDatabaseConnectionSet.BASIC;
+                        retVal.SQLServer_connectionWay = CommonEnums.LocalDatabaseConnectionSet.Basic;
                         retVal.SQLServer_HOST = this.txtSqlServerHost.Text;
                         retVal.SQLServer_DATABASE = this.txtSqlServerDatabase.Text;
                     }
                     else if (this.rbSqlServerWindowsAuth.Checked)
                     {
-                        retVal.SQLServer_connectionWay = CommonEnums.LocalDatabaseConnectionSet.WINDOWS;
+                        retVal.SQLServer_connectionWay = CommonEnums.LocalDatabaseConnectionSet.WindowsAuthentication;
                         retVal.SQLServer_HOST = this.txtSqlServerHost.Text;
                         retVal.SQLServer_DATABASE = this.txtSqlServerDatabase.Text;
                     }
                     else if (this.rbSqlServerCustomeUrl.Checked)
                     {
-                        retVal.SQLServer_connectionWay = CommonEnums.LocalDatabaseConnectionSet.CUSTOME_ODP;
+                        retVal.SQLServer_connectionWay = CommonEnums.LocalDatabaseConnectionSet.URL;
                         retVal.SQLServer_local_ConnectionString = this.txtSqlServerConnectionString.Text;
                     }
                     retVal.SQLServer_SCHEMA = this.txtSqlServerSchema.Text;
@@ -160,7 +160,7 @@ namespace DataIntegratorStudio.setting
                 {
                     if (this.rbMySQLBasic.Checked)
                     {
-                        retVal.MySQL_connectionWay = CommonEnums.LocalDatabaseConnectionSet.BASIC;
+                        retVal.MySQL_connectionWay = CommonEnums.LocalDatabaseConnectionSet.Basic;
                         retVal.MySQL_HOST = this.txtMySQLHost.Text;
                         if (int.TryParse(this.txtMySQLPort.Text, out int _port))
                         { retVal.MySQL_PORT = _port; }
@@ -168,7 +168,7 @@ namespace DataIntegratorStudio.setting
                     }
                     else if (this.rbMySQLCustomeUrl.Checked)
                     {
-                        retVal.MySQL_connectionWay = CommonEnums.LocalDatabaseConnectionSet.CUSTOME_ODP;
+                        retVal.MySQL_connectionWay = CommonEnums.LocalDatabaseConnectionSet.URL;
                         retVal.MySQL_local_ConnectionString = this.txtMySQLConnectionString.Text;
                     }
                     retVal.MySQL_SCHEMA = this.txtMySQLSchema.Text;
@@ -180,7 +180,7 @@ namespace DataIntegratorStudio.setting
                 { 
                     if (this.rbPostgreSQLBasic.Checked)
                     {
-                        retVal.PostgreSQL_connectionWay = CommonEnums.LocalDatabaseConnectionSet.BASIC;
+                        retVal.PostgreSQL_connectionWay = CommonEnums.LocalDatabaseConnectionSet.Basic;
                         retVal.PostgreSQL_HOST = this.txtPostgreSQLHost.Text;
                         if (int.TryParse(this.txtPostgreSQLPort.Text, out int _port))
                         { retVal.PostgreSQL_PORT = _port; }
@@ -188,7 +188,7 @@ namespace DataIntegratorStudio.setting
                     }
                     else if (this.rbPostgreSQLUrl.Checked)
                     {
-                        retVal.PostgreSQL_connectionWay = CommonEnums.LocalDatabaseConnectionSet.CUSTOME_ODP;
+                        retVal.PostgreSQL_connectionWay = CommonEnums.LocalDatabaseConnectionSet.URL;
                         retVal.PostgreSQL_local_ConnectionString = this.txtPostgreSQLConnectionString.Text;
                     }
                     retVal.PostgreSQL_SCHEMA = this.txtPostgreSQLSchema.Text;
@@ -215,20 +215,20 @@ namespace DataIntegratorStudio.setting
             }
             else if (this.rbRemote.Checked)
             {
-                retVal.DbAccessWay = CommonEnums.AccessWay.REMOTE;
+                retVal.DbAccessWay = CommonEnums.AccessWay.Cdbc;
                 retVal.CDBC_EndpointAddress = this.txtEndpointAddressCdbc.Text;
 
                 // The combo text must match the enum name exactly, as ToString produces it. Any
                 // other text, including an empty selection, falls into NONE.
-                if (this.cbUserAuthMethod.Text == CommonEnums.CdbcUserAuthMethod.PASSWORD.ToString()) 
+                if (this.cbUserAuthMethod.Text == CommonEnums.CdbcUserAuthMethod.Basic.ToString()) 
                 {
-                    retVal.CDBC_UserAuthMethod = CommonEnums.CdbcUserAuthMethod.PASSWORD;
+                    retVal.CDBC_UserAuthMethod = CommonEnums.CdbcUserAuthMethod.Basic;
                     retVal.CDBC_UserId = this.txtUserIdCdbc.Text;
                     retVal.SetCDBCUserPassword(this.txtUserPasswordCdbc.Text, StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                 }
-                else if (this.cbUserAuthMethod.Text == CommonEnums.CdbcUserAuthMethod.PSK.ToString())
+                else if (this.cbUserAuthMethod.Text == CommonEnums.CdbcUserAuthMethod.UserPsk.ToString())
                 {
-                    retVal.CDBC_UserAuthMethod = CommonEnums.CdbcUserAuthMethod.PSK;
+                    retVal.CDBC_UserAuthMethod = CommonEnums.CdbcUserAuthMethod.UserPsk;
                     retVal.CDBC_UserId = this.txtUserIdCdbc.Text;
                     retVal.SetCDBCUserPsk(this.txtUserPskCdbc.Text, StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                 }
@@ -237,7 +237,7 @@ namespace DataIntegratorStudio.setting
                     // NONE clears the user credentials. This keeps values from the other methods
                     // out of the setting. The fields are assigned null directly because no secret
                     // is being stored.
-                    retVal.CDBC_UserAuthMethod = CommonEnums.CdbcUserAuthMethod.NONE;
+                    retVal.CDBC_UserAuthMethod = CommonEnums.CdbcUserAuthMethod.None;
                     retVal.CDBC_UserId = string.Empty;
                     retVal.CDBC_UserPsk = null;
                     retVal.CDBC_UserPassword = null;
@@ -245,15 +245,15 @@ namespace DataIntegratorStudio.setting
 
                 // Any application method other than PSK is saved as NONE, with its ID and key
                 // cleared.
-                if (this.cbApplicationAuthMethod.Text == CommonEnums.CdbcApplicationAuthMethod.PSK.ToString())
+                if (this.cbApplicationAuthMethod.Text == CommonEnums.CdbcApplicationAuthMethod.ApplicationPsk.ToString())
                 {
-                    retVal.CDBC_ApplicationAuthMethod = CommonEnums.CdbcApplicationAuthMethod.PSK;
+                    retVal.CDBC_ApplicationAuthMethod = CommonEnums.CdbcApplicationAuthMethod.ApplicationPsk;
                     retVal.CDBC_ApplicationId = this.txtApplicationIdCdbc.Text;
                     retVal.SetCDBCApplicationPsk(this.txtApplicationPskCdbc.Text, StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                 }
                 else
                 { 
-                    retVal.CDBC_ApplicationAuthMethod = CommonEnums.CdbcApplicationAuthMethod.NONE;
+                    retVal.CDBC_ApplicationAuthMethod = CommonEnums.CdbcApplicationAuthMethod.None;
                     retVal.CDBC_ApplicationId = string.Empty;
                     retVal.CDBC_ApplicationPsk = null;
                 }
@@ -267,14 +267,14 @@ namespace DataIntegratorStudio.setting
             {
                 FileStorageSetting fileStorageSetting = GetFileStorageSetting();
                 
-                retVal.DbAccessWay = CommonEnums.AccessWay.FILE;
+                retVal.DbAccessWay = CommonEnums.AccessWay.File;
                 retVal.FileStorageConfig = fileStorageSetting;
             }
             else if (this.rbSaaS.Checked)
             {
-                retVal.DbAccessWay = CommonEnums.AccessWay.SAAS;
+                retVal.DbAccessWay = CommonEnums.AccessWay.SaaS;
                 // Other SaaS types get only the access way and no SaaS configuration.
-                if (retVal.DbType == CommonEnums.DatabaseType.SALESFORCE)
+                if (retVal.DbType == CommonEnums.DatabaseType.Salesforce)
                 {
                     SalesforceSetting salesforceSetting = new SalesforceSetting();
                     salesforceSetting.AuthDomain = this.txtSalesforceAuthDomain.Text;
@@ -284,7 +284,7 @@ namespace DataIntegratorStudio.setting
                     // unset, and AuthType is unset if no radio button is checked.
                     if(this.rbSalesforceJWTPiivatePEM.Checked)
                     {
-                        salesforceSetting.AuthType = CommonEnums.SalesforceAuthType.JWT_BEARER_FLOW_PRIVATE_PEM;
+                        salesforceSetting.AuthType = CommonEnums.SalesforceAuthType.JwtPrivatePem;
                         salesforceSetting.JwtPrivatePem = new JwtPrivatePemSettings();
                         salesforceSetting.JwtPrivatePem.UserName = this.txtSalesforceUsername.Text;
                         salesforceSetting.JwtPrivatePem.ConsumerKey = this.txtSalesforceClientIdPrivatePem.Text;
@@ -293,7 +293,7 @@ namespace DataIntegratorStudio.setting
                     }
                     else if(this.rbSalesforceJWTCertificate.Checked)
                     {
-                        salesforceSetting.AuthType = CommonEnums.SalesforceAuthType.JWT_BEARER_FLOW_CERT;
+                        salesforceSetting.AuthType = CommonEnums.SalesforceAuthType.JwtCertificate;
                         salesforceSetting.JwtCertificate = new JwtCertificateSettings();
                         salesforceSetting.JwtCertificate.UserName = this.txtSalesforceUsernameJWTCertificate.Text;
                         salesforceSetting.JwtCertificate.ConsumerKey = this.txtSalesforceClientIdJWTCertificate.Text;
@@ -302,7 +302,7 @@ namespace DataIntegratorStudio.setting
                     }
                     else if(this.rbSalesforceClientCredentials.Checked)
                     {
-                        salesforceSetting.AuthType = CommonEnums.SalesforceAuthType.CLIENT_CREDENTIALS_FLOW;
+                        salesforceSetting.AuthType = CommonEnums.SalesforceAuthType.ClientCredentials;
                         salesforceSetting.ClientCredentials = new ClientCredentialsSettings();
                         salesforceSetting.ClientCredentials.ConsumerKey = this.txtSalesforceClientIdCredentials.Text;
                         salesforceSetting.ClientCredentials.SetConsumerSecret(this.txtSalesforceConsumerSecret.Text, StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
@@ -354,27 +354,27 @@ namespace DataIntegratorStudio.setting
                 // unset rather than cleared.
                 if (this.rbWebAuthAnonymous.Checked)
                 {
-                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.ANONYMOUS;
+                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.Anonymous;
                 }
                 else if (this.rbWebAuthBasic.Checked)
                 {
-                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.BASIC;
+                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.Basic;
                     webSetting.Username = txtWebAuthBasicUsername.Text;
                     webSetting.SetPassword(this.txtWebAuthBasicPassword.Text, StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                 }
                 else if (this.rbWebAuthJWT.Checked)
                 {
-                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.JSONWEBTOKEN;
+                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.JWT;
                     // The grant type stays unset if neither radio button is checked. The token
                     // URL, client ID, secret, user name, password and scope are all saved
                     // whichever grant is chosen.
                     if (this.rbWebJwtClientCredentials.Checked)
                     {
-                        webSetting.JWTGrantType = CommonEnums.GardetraWebServiceApiJwtGrantType.CLIENT_CREDENTIALS;
+                        webSetting.JWTGrantType = CommonEnums.GardetraWebServiceApiJwtGrantType.client_credentials;
                     }
                     else if (this.rbWebJwtPassword.Checked)
                     {
-                        webSetting.JWTGrantType = CommonEnums.GardetraWebServiceApiJwtGrantType.PASSWORD;
+                        webSetting.JWTGrantType = CommonEnums.GardetraWebServiceApiJwtGrantType.password;
                     }
                     
                     webSetting.JWTTokenUrl = this.txtWebAuthJwtTokenUrl.Text;
@@ -386,19 +386,19 @@ namespace DataIntegratorStudio.setting
                 }
                 else if (this.rbWebAuthAPIKey.Checked)
                 {
-                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.APIKEY;
+                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.ApiKey;
                     webSetting.ApiKeyHeaderName = this.txtWebAuthApiKeyHeaderName.Text;
                     webSetting.SetApiKey(this.txtWebAuthApiKey.Text, StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                 }
                 else if (this.rbWebAuthDigest.Checked)
                 {
-                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.DIGEST;
+                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.Digest;
                     webSetting.Username = this.txtWebAuthDigestUsername.Text;
                     webSetting.SetPassword(this.txtWebAuthDigestPassword.Text, StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                 }
                 else
                 {
-                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.NONE;
+                    webSetting.AuthenticationWay = CommonEnums.GardetraWebServiceApiAuthentication.Unknown;
                 }
                
 
@@ -406,7 +406,7 @@ namespace DataIntegratorStudio.setting
             }
             else if (this.rbFileFileSystem.Checked)
             {
-                fileStorageSetting.FileStorageType = CommonEnums.GardetraFileStorageType.FILESYSTEM;
+                fileStorageSetting.FileStorageType = CommonEnums.GardetraFileStorageType.FileSystem;
                 fileStorageSetting.File_FilePath = this.txtFilePath.Text;
             }
             else if (this.rbFileFTP.Checked)
@@ -450,7 +450,7 @@ namespace DataIntegratorStudio.setting
             }
             else if (this.rbFileAWSS3.Checked)
             {
-                fileStorageSetting.FileStorageType = CommonEnums.GardetraFileStorageType.AWS_S3;
+                fileStorageSetting.FileStorageType = CommonEnums.GardetraFileStorageType.AWSS3;
                 AwsS3Setting awsS3 = new AwsS3Setting();
                 // The credentials file path and profile name are stored as plain text. The secrets
                 // they point to are not copied into the setting.
@@ -462,7 +462,7 @@ namespace DataIntegratorStudio.setting
             }
             else if (this.rbFileOCIOS.Checked)
             {
-                fileStorageSetting.FileStorageType = CommonEnums.GardetraFileStorageType.OCI_OBJECT_STORAGE;
+                fileStorageSetting.FileStorageType = CommonEnums.GardetraFileStorageType.OCIOS;
                 OciOsSetting ociOS = new OciOsSetting();
                 ociOS.ConfigFileFullPath = this.txtFileOCIOSCredentialsFile.Text;
                 ociOS.Profile = this.txtFileOCIOSProfile.Text;
@@ -473,7 +473,7 @@ namespace DataIntegratorStudio.setting
             }
             else if (this.rbFileGcpCs.Checked)
             {
-                fileStorageSetting.FileStorageType = CommonEnums.GardetraFileStorageType.GCP_CLOUD_STORAGE;
+                fileStorageSetting.FileStorageType = CommonEnums.GardetraFileStorageType.GCPCS;
                 GcpCloudStorageSetting gcpCS = new GcpCloudStorageSetting();
                 gcpCS.ConfigFileFullPath = this.txtFileGcpCsCredentialsFile.Text;
                 gcpCS.BucketName = this.txtFileGcpCsBucketName.Text;
@@ -482,7 +482,7 @@ namespace DataIntegratorStudio.setting
             }
             else if (this.rbFileAzureBs.Checked)
             {
-                fileStorageSetting.FileStorageType = CommonEnums.GardetraFileStorageType.AZURE_BLOB_STORAGE;
+                fileStorageSetting.FileStorageType = CommonEnums.GardetraFileStorageType.AZUREBS;
                 AzureBlobStorageSetting azureBS = new AzureBlobStorageSetting();
                 // The whole connection string goes through the secret setter because it can hold
                 // the account key. The container and folder names are plain.

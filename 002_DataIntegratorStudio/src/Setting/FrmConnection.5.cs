@@ -36,7 +36,7 @@ namespace DataIntegratorStudio.setting
             // Each access way fills only its own group of controls. A DbAccessWay matching no
             // branch leaves every control at its designer default, and the snapshot at the end
             // records that state.
-            if (connTaskSetting.DbAccessWay == CommonEnums.DbAccessWay.Local)
+            if (connTaskSetting.DbAccessWay == CommonEnums.AccessWay.Local)
             {
                 this.rbLocal.Checked = true;
                 StudioUtils.SetComboBoxValue(cbDatabase, connTaskSetting.DbType.ToString());
@@ -50,7 +50,7 @@ namespace DataIntegratorStudio.setting
                     this.txtOracleSchema.Text = connTaskSetting.ORACLE_SCHEMA;
                     this.txtOracleLoginScript.Text = connTaskSetting.ORACLE_LOGINSCRIPT;
                     this.pcbTransactionSupportOracle.Checked = connTaskSetting.UseTransaction;
-                    if (connTaskSetting.ORACLE_connectionWay == CommonEnums.ORACLE_connectionWay.Basic)
+                    if (connTaskSetting.ORACLE_connectionWay == CommonEnums.LocalDatabaseConnectionSet.Basic)
                     {
                         this.rbOracleBasic.Checked = true;
                         this.txtOracleHost.Text = connTaskSetting.ORACLE_HOST;
@@ -72,14 +72,14 @@ namespace DataIntegratorStudio.setting
                         // string does not appear alongside host and port fields.
                         this.txtOracleConnectionString.Text = string.Empty;
                     }
-                    else if (connTaskSetting.ORACLE_connectionWay == CommonEnums.ORACLE_connectionWay.CustomUrl)
+                    else if (connTaskSetting.ORACLE_connectionWay == CommonEnums.LocalDatabaseConnectionSet.URL)
                     {
                         // Custom URL mode fills only the connection string. Host, port and SID
                         // fields keep whatever they already held.
                         this.rbOracleCustomeOdpUrl.Checked = true;
                         this.txtOracleConnectionString.Text = connTaskSetting.ORACLE_local_ConnectionString;
                     }
-                    else if (connTaskSetting.ORACLE_connectionWay == CommonEnums.ORACLE_connectionWay.CloudWallet)
+                    else if (connTaskSetting.ORACLE_connectionWay == CommonEnums.LocalDatabaseConnectionSet.CloudWallet)
                     {
                         // Cloud wallet mode loads the wallet directory and service name only. The
                         // user id, password, schema and login script loaded above still apply.
@@ -94,13 +94,13 @@ namespace DataIntegratorStudio.setting
                     this.txtODBCUserId.Text = connTaskSetting.ODBC_UserId;
                     this.txtODBCPassword.Text = connTaskSetting.GetODBCUserPassword(StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                     this.txtODBCSchema.Text = connTaskSetting.ODBC_SCHEMA;
-                    if (connTaskSetting.ODBC_connectionWay == CommonEnums.ODBC_connectionWay.Basic)
+                    if (connTaskSetting.ODBC_connectionWay == CommonEnums.LocalDatabaseConnectionSet.Basic)
                     {
                         this.rbODBCBasic.Checked = true;
                         this.txtODBCDSN.Text = connTaskSetting.ODBC_DSN;
                         this.txtODBCConnectionString.Text = string.Empty;
                     }
-                    else if (connTaskSetting.ODBC_connectionWay == CommonEnums.ODBC_connectionWay.CustomUrl)
+                    else if (connTaskSetting.ODBC_connectionWay == CommonEnums.LocalDatabaseConnectionSet.URL)
                     {
                         this.rbODBCCustomeUrl.Checked = true;
                         this.txtODBCConnectionString.Text = connTaskSetting.ODBC_local_ConnectionString;
@@ -114,7 +114,7 @@ namespace DataIntegratorStudio.setting
                     this.txtDB2UserPassword.Text = connTaskSetting.GetDB2UserPassword(StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                     this.txtDB2Schema.Text = connTaskSetting.DB2_SCHEMA;
                     this.pcbTransactionSupportDb2.Checked = connTaskSetting.UseTransaction;
-                    if (connTaskSetting.DB2_connectionWay == CommonEnums.DB2_connectionWay.Basic)
+                    if (connTaskSetting.DB2_connectionWay == CommonEnums.LocalDatabaseConnectionSet.Basic)
                     {
                         rbDB2Basic.Checked = true;
                         this.txtDB2Host.Text = connTaskSetting.DB2_HOST;
@@ -122,7 +122,7 @@ namespace DataIntegratorStudio.setting
                         this.txtDB2Database.Text = connTaskSetting.DB2_DATABASE;
                         this.txtDB2ConnectionString.Text = string.Empty;
                     }
-                    else if (connTaskSetting.DB2_connectionWay == CommonEnums.DB2_connectionWay.CustomUrl)
+                    else if (connTaskSetting.DB2_connectionWay == CommonEnums.LocalDatabaseConnectionSet.URL)
                     {
                         this.rbDB2CustomeUrl.Checked = true;
                         this.txtDB2ConnectionString.Text = connTaskSetting.DB2_local_ConnectionString;
@@ -139,33 +139,33 @@ namespace DataIntegratorStudio.setting
 
                     // SQL Server has no port field. The host text is the only server address shown
                     // in Basic and Windows authentication modes.
-                    if (connTaskSetting.SQLServer_connectionWay == CommonEnums.SQLServer_connectionWay.Basic)
+                    if (connTaskSetting.SQLServer_connectionWay == CommonEnums.LocalDatabaseConnectionSet.Basic)
                     {
                         this.rbSqlServerSqlAuth.Checked = true;
                         this.txtSqlServerHost.Text = connTaskSetting.SQLServer_HOST;
                         this.txtSqlServerDatabase.Text = connTaskSetting.SQLServer_DATABASE;
                         this.txtSqlServerConnectionString.Text = string.Empty;
                     }
-                    else if (connTaskSetting.SQLServer_connectionWay == CommonEnums.SQLServer_connectionWay.IntegratedSecurity)
+                    else if (connTaskSetting.SQLServer_connectionWay == CommonEnums.LocalDatabaseConnectionSet.WindowsAuthentication)
                     {
                         this.rbSqlServerWindowsAuth.Checked = true;
                         this.txtSqlServerHost.Text = connTaskSetting.SQLServer_HOST;
                         this.txtSqlServerDatabase.Text = connTaskSetting.SQLServer_DATABASE;
                     }
-                    else if (connTaskSetting.SQLServer_connectionWay == CommonEnums.SQLServer_connectionWay.CustomUrl)
+                    else if (connTaskSetting.SQLServer_connectionWay == CommonEnums.LocalDatabaseConnectionSet.URL)
                     {
                         this.rbSqlServerCustomeUrl.Checked = true;
                         this.txtSqlServerConnectionString.Text = connTaskSetting.SQLServer_local_ConnectionString;
                     }
                 }
-                else if (connTaskSetting.DbType == CommonEnums.DatabaseType.MySql)
+                else if (connTaskSetting.DbType == CommonEnums.DatabaseType.MySQL)
                 {
                     StudioUtils.SetComboBoxValue(cbDatabase, connTaskSetting.DbType.ToString());
                     this.txtMySQLUserId.Text = connTaskSetting.MySQL_UserId;
                     this.txtMySQLUserPassword.Text = connTaskSetting.GetMySQLUserPassword(StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                     this.txtMySQLSchema.Text = connTaskSetting.MySQL_SCHEMA;
                     this.pcbTransactionSupportMySql.Checked = connTaskSetting.UseTransaction;
-                    if (connTaskSetting.MySQL_connectionWay == CommonEnums.MySQL_connectionWay.Basic)
+                    if (connTaskSetting.MySQL_connectionWay == CommonEnums.LocalDatabaseConnectionSet.Basic)
                     {
                         this.rbMySQLBasic.Checked = true;
                         this.txtMySQLHost.Text = connTaskSetting.MySQL_HOST;
@@ -173,7 +173,7 @@ namespace DataIntegratorStudio.setting
                         this.txtMySQLDatabase.Text = connTaskSetting.MySQL_DATABASE;
                         this.txtMySQLConnectionString.Text = string.Empty;
                     }
-                    else if (connTaskSetting.MySQL_connectionWay == CommonEnums.MySQL_connectionWay.CustomUrl)
+                    else if (connTaskSetting.MySQL_connectionWay == CommonEnums.LocalDatabaseConnectionSet.URL)
                     {
                         this.rbMySQLCustomeUrl.Checked = true;
                         this.txtMySQLConnectionString.Text = connTaskSetting.MySQL_local_ConnectionString;
@@ -187,7 +187,7 @@ namespace DataIntegratorStudio.setting
                     this.txtPostgreSQLUserPassword.Text = connTaskSetting.GetPostgreSQLUserPassword(StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                     this.txtPostgreSQLSchema.Text = connTaskSetting.PostgreSQL_SCHEMA;
                     this.pcbTransactionSupportPostgre.Checked = connTaskSetting.UseTransaction;
-                    if (connTaskSetting.PostgreSQL_connectionWay == CommonEnums.PostgreSQL_connectionWay.Basic)
+                    if (connTaskSetting.PostgreSQL_connectionWay == CommonEnums.LocalDatabaseConnectionSet.Basic)
                     {
                         this.rbPostgreSQLBasic.Checked = true;
                         this.txtPostgreSQLHost.Text = connTaskSetting.PostgreSQL_HOST;
@@ -195,14 +195,14 @@ namespace DataIntegratorStudio.setting
                         this.txtPostgreSQLDatabase.Text = connTaskSetting.PostgreSQL_DATABASE;
                         this.txtPostgreSQLConnectionString.Text = string.Empty;
                     }
-                    else if (connTaskSetting.PostgreSQL_connectionWay == CommonEnums.PostgreSQL_connectionWay.CustomUrl)
+                    else if (connTaskSetting.PostgreSQL_connectionWay == CommonEnums.LocalDatabaseConnectionSet.URL)
                     {
                         this.rbPostgreSQLUrl.Checked = true;
                         this.txtPostgreSQLConnectionString.Text = connTaskSetting.PostgreSQL_local_ConnectionString;
                     }
                 }
             }
-            else if (connTaskSetting.DbAccessWay == CommonEnums.DbAccessWay.Remote)
+            else if (connTaskSetting.DbAccessWay == CommonEnums.AccessWay.Cdbc)
             {
                 this.rbRemote.Checked = true;
                 StudioUtils.SetComboBoxValue(cbDatabase, connTaskSetting.DbType.ToString());
@@ -210,12 +210,12 @@ namespace DataIntegratorStudio.setting
                 StudioUtils.SetComboBoxValue(cbUserAuthMethod, connTaskSetting.CDBC_UserAuthMethod.ToString());           
                 // The user id is loaded for both password and TLS-PSK authentication. Only the
                 // matching secret, password or PSK, is decrypted.
-                if (connTaskSetting.CDBC_UserAuthMethod == CommonEnums.CdbcAuthType.UserPassword)
+                if (connTaskSetting.CDBC_UserAuthMethod == CommonEnums.CdbcUserAuthMethod.Basic)
                 {
                     this.txtUserIdCdbc.Text = connTaskSetting.CDBC_UserId;
                     this.txtUserPasswordCdbc.Text = connTaskSetting.GetCDBCUserPassword(StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                 }
-                else if(connTaskSetting.CDBC_UserAuthMethod == CommonEnums.CdbcAuthType.UserTlsPsk)
+                else if(connTaskSetting.CDBC_UserAuthMethod == CommonEnums.CdbcUserAuthMethod.UserPsk)
                 {
                     this.txtUserIdCdbc.Text = connTaskSetting.CDBC_UserId;
                     this.txtUserPskCdbc.Text = connTaskSetting.GetCDBCUserPsk(StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
@@ -225,7 +225,7 @@ namespace DataIntegratorStudio.setting
                 this.cbApplicationAuthMethod.Text = connTaskSetting.CDBC_ApplicationAuthMethod.ToString();
                 // Application id and PSK are loaded only for AppTlsPsk. Any other method leaves
                 // those boxes as they were.
-                if (connTaskSetting.CDBC_ApplicationAuthMethod == CommonEnums.CdbcAuthType.AppTlsPsk)
+                if (connTaskSetting.CDBC_ApplicationAuthMethod == CommonEnums.CdbcApplicationAuthMethod.ApplicationPsk)
                 {
                     this.txtApplicationIdCdbc.Text = connTaskSetting.CDBC_ApplicationId;
                     this.txtApplicationPskCdbc.Text = connTaskSetting.GetCDBCApplicationPsk(StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
@@ -235,7 +235,7 @@ namespace DataIntegratorStudio.setting
                 this.txtRemoteConnectionString.Text = connTaskSetting.CDBC_ConnectionString;
                 this.txtSchemaCdbc.Text = connTaskSetting.CDBC_SCHEMA;
             }
-            else if (connTaskSetting.DbAccessWay == CommonEnums.DbAccessWay.File)
+            else if (connTaskSetting.DbAccessWay == CommonEnums.AccessWay.File)
             {
                 this.rbFile.Checked = true;
                 StudioUtils.SetComboBoxValue(cbDatabase, connTaskSetting.DbType.ToString());
@@ -244,12 +244,12 @@ namespace DataIntegratorStudio.setting
                 if (DataIntegratorUtils.IsDatabaseTypeFile(connTaskSetting.DbType))
                 {
                     StudioUtils.SetComboBoxValue(cbDatabase, connTaskSetting.DbType.ToString());
-                    if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.LocalFileSystem)
+                    if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.FileSystem)
                     {
                         this.rbFileFileSystem.Checked = true;
                         this.txtFilePath.Text = connTaskSetting.FileStorageConfig.File_FilePath;
                     }
-                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.Ftp)
+                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.FTP)
                     {
                         this.rbFileFTP.Checked = true;
                         this.txtFileFTPHost.Text = connTaskSetting.FileStorageConfig.File_FtpSetting.FTP_HOST;
@@ -258,7 +258,7 @@ namespace DataIntegratorStudio.setting
                         this.txtFileFTPUserPassword.Text = connTaskSetting.FileStorageConfig.File_FtpSetting.GetFTPUserPassword(StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                         this.txtFileFTPFolder.Text = connTaskSetting.FileStorageConfig.File_FtpSetting.FTP_FOLDER;
                     }
-                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.Sftp)
+                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.SFTP)
                     {
                         this.rbFileSFTP.Checked = true;
                         this.txtFileSFTPHost.Text = connTaskSetting.FileStorageConfig.File_SshSetting.SSH_HOST;
@@ -279,7 +279,7 @@ namespace DataIntegratorStudio.setting
                         }
                         this.txtFileSFTPFolder.Text = connTaskSetting.FileStorageConfig.File_SshSetting.SSH_FOLDER;
                     }
-                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.AwsS3)
+                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.AWSS3)
                     {
                         this.rbFileAWSS3.Checked = true;
                         this.txtFileAWSS3CredentialsFile.Text = connTaskSetting.FileStorageConfig.File_AwsS3Setting.ConfigFileFullPath;
@@ -287,7 +287,7 @@ namespace DataIntegratorStudio.setting
                         this.txtFileAWSS3BucketName.Text = connTaskSetting.FileStorageConfig.File_AwsS3Setting.BucketName;
                         this.txtFileAWSS3Folder.Text = connTaskSetting.FileStorageConfig.File_AwsS3Setting.FolderName;
                     }
-                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.OciOs)
+                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.OCIOS)
                     {
                         this.rbFileOCIOS.Checked = true;
                         this.txtFileOCIOSCredentialsFile.Text = connTaskSetting.FileStorageConfig.File_OciOsSetting.ConfigFileFullPath;
@@ -296,14 +296,14 @@ namespace DataIntegratorStudio.setting
                         this.txtFileOCIOSBucketName.Text = connTaskSetting.FileStorageConfig.File_OciOsSetting.BucketName;
                         this.txtFileOCIOSFolder.Text = connTaskSetting.FileStorageConfig.File_OciOsSetting.FolderName;
                     }
-                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.GcpCS)
+                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.GCPCS)
                     {
                         this.rbFileGcpCs.Checked = true;
                         this.txtFileGcpCsCredentialsFile.Text = connTaskSetting.FileStorageConfig.File_GcpCloudStorageSetting.ConfigFileFullPath;
                         this.txtFileGcpCsBucketName.Text = connTaskSetting.FileStorageConfig.File_GcpCloudStorageSetting.BucketName;
                         this.txtFileGcpCsFoldertName.Text = connTaskSetting.FileStorageConfig.File_GcpCloudStorageSetting.FolderName;
                     }
-                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.AzureBS)
+                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.AZUREBS)
                     {
                         this.rbFileAzureBs.Checked = true;
                         // The Azure connection string is treated as a secret and decrypted with
@@ -312,7 +312,7 @@ namespace DataIntegratorStudio.setting
                         this.txtFileAzureBsContainerName.Text = connTaskSetting.FileStorageConfig.File_AzureBlobStorageSetting.ContainerName;
                         this.txtFileAzureBsFolderName.Text = connTaskSetting.FileStorageConfig.File_AzureBlobStorageSetting.FolderName;
                     }
-                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.WebServiceApi)
+                    else if (connTaskSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.WEBSERVICEAPI)
                     {
                         this.rbWebServiceApi.Checked = true;
                         StudioUtils.SetComboBoxValue(cbDatabase, connTaskSetting.DbType.ToString());
@@ -343,11 +343,11 @@ namespace DataIntegratorStudio.setting
                             // The grant type only picks a radio button. The token URL, client and
                             // user fields below are loaded for either grant, so switching grants
                             // keeps both sets of values.
-                            if (apiSetting.JWTGrantType == CommonEnums.GardetraWebServiceApiJwtGrantType.ClientCredentials)
+                            if (apiSetting.JWTGrantType == CommonEnums.GardetraWebServiceApiJwtGrantType.client_credentials)
                             {
                                 this.rbWebJwtClientCredentials.Checked = true;
                             }
-                            else if (apiSetting.JWTGrantType == CommonEnums.GardetraWebServiceApiJwtGrantType.Password)
+                            else if (apiSetting.JWTGrantType == CommonEnums.GardetraWebServiceApiJwtGrantType.password)
                             {
                                 this.rbWebJwtPassword.Checked = true;
                             }
@@ -367,7 +367,7 @@ namespace DataIntegratorStudio.setting
                     }
                 }
             }
-            else if (connTaskSetting.DbAccessWay == CommonEnums.DbAccessWay.SaaS)
+            else if (connTaskSetting.DbAccessWay == CommonEnums.AccessWay.SaaS)
             {
                 this.rbSaaS.Checked = true;
                 StudioUtils.SetComboBoxValue(cbDatabase, connTaskSetting.DbType.ToString());
@@ -380,7 +380,7 @@ namespace DataIntegratorStudio.setting
                     txtSalesforceApiVersion.Text = sf.ApiVersion;
                     // Each Salesforce auth type keeps its own consumer key and user name. The
                     // three client id boxes are filled independently.
-                    if (sf.AuthType == CommonEnums.SalesforceAuthType.JwtWithPrivatePem)
+                    if (sf.AuthType == CommonEnums.SalesforceAuthType.JwtPrivatePem)
                     {
                         rbSalesforceJWTPiivatePEM.Checked = true;
                         txtSalesforceUsername.Text = sf.JwtPrivatePem.UserName;
@@ -388,7 +388,7 @@ namespace DataIntegratorStudio.setting
                         txtSalesforcePrivateKeyPem.Text = sf.JwtPrivatePem.GetPrivateKeyPem(StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                         txtSalesforcePrivateKeyPemPassphrass.Text = sf.JwtPrivatePem.GetPassphrase(StudioUtils.SystemSettings.MappingExecutionSettings.GetSystemId());
                     }
-                    else if (sf.AuthType == CommonEnums.SalesforceAuthType.JwtWithCertificate)
+                    else if (sf.AuthType == CommonEnums.SalesforceAuthType.JwtCertificate)
                     {
                         rbSalesforceJWTCertificate.Checked = true;
                         this.txtSalesforceClientIdJWTCertificate.Text = sf.JwtCertificate.ConsumerKey;

@@ -109,15 +109,15 @@ namespace DataIntegratorStudio.setting
             // Each item uses the enum member name as both its value and its display text. Renaming
             // a member of CdbcUserAuthMethod therefore changes both what the user sees and the
             // string the item carries.
-            cbUserAuthMethod.Items.Add(new Component.ComboItem(CommonEnums.CdbcUserAuthMethod.DBUSER.ToString(), CommonEnums.CdbcUserAuthMethod.DBUSER.ToString()));
-            cbUserAuthMethod.Items.Add(new Component.ComboItem(CommonEnums.CdbcUserAuthMethod.BUSINESSUNIT_AND_USER.ToString(), CommonEnums.CdbcUserAuthMethod.BUSINESSUNIT_AND_USER.ToString()));
-            cbUserAuthMethod.Items.Add(new Component.ComboItem(CommonEnums.CdbcUserAuthMethod.BUSINESSUNIT_AND_CDBCGROUP.ToString(), CommonEnums.CdbcUserAuthMethod.BUSINESSUNIT_AND_CDBCGROUP.ToString()));
+            cbUserAuthMethod.Items.Add(new Component.ComboItem(CommonEnums.CdbcUserAuthMethod.Basic.ToString(), CommonEnums.CdbcUserAuthMethod.Basic.ToString()));
+            cbUserAuthMethod.Items.Add(new Component.ComboItem(CommonEnums.CdbcUserAuthMethod.None.ToString(), CommonEnums.CdbcUserAuthMethod.None.ToString()));
+            cbUserAuthMethod.Items.Add(new Component.ComboItem(CommonEnums.CdbcUserAuthMethod.UserPsk.ToString(), CommonEnums.CdbcUserAuthMethod.UserPsk.ToString()));
 
             Common.StudioUtils.SetDefaultCmboBox(cbApplicationAuthMethod);
             // As with the user methods, the enum member name is both the value and the text.
             // Renaming a member of CdbcApplicationAuthMethod changes both.
-            cbApplicationAuthMethod.Items.Add(new Component.ComboItem(CommonEnums.CdbcApplicationAuthMethod.APPLICATIONKEY.ToString(), CommonEnums.CdbcApplicationAuthMethod.APPLICATIONKEY.ToString()));
-            cbApplicationAuthMethod.Items.Add(new Component.ComboItem(CommonEnums.CdbcApplicationAuthMethod.BUSINESSUNIT_AND_CDBC_APPLICATION.ToString(), CommonEnums.CdbcApplicationAuthMethod.BUSINESSUNIT_AND_CDBC_APPLICATION.ToString()));
+            cbApplicationAuthMethod.Items.Add(new Component.ComboItem(CommonEnums.CdbcApplicationAuthMethod.ApplicationPsk.ToString(), CommonEnums.CdbcApplicationAuthMethod.ApplicationPsk.ToString()));
+            cbApplicationAuthMethod.Items.Add(new Component.ComboItem(CommonEnums.CdbcApplicationAuthMethod.None.ToString(), CommonEnums.CdbcApplicationAuthMethod.None.ToString()));
             
             // One manager wraps each tab control that switches between sub-pages. All managers are
             // created here, before the Show calls below, so each exists by the time those calls

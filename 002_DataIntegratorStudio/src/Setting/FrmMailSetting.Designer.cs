@@ -276,7 +276,7 @@ namespace DataIntegratorStudio.Setting
 
                 if (StudioUtils.ShowConfirmMsg(Properties.Resources.MsgConfirmDelete))
                 {
-                    StudioUtils.DeleteSettingFile(StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath, CommonEnums.SettingFileType.MailTemplete, row.MailTemplateId);
+                    StudioUtils.DeleteSettingFile(StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath, CommonEnums.SettingFileType.MailTemplate, row.MailTemplateId);
                     StudioUtils.MailTemplateSettingList = DataIntegratorUtils.LoadMailTemplateSettingList(StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath);
                     BindMailTemplateGrid();
                 }

@@ -42,8 +42,8 @@ namespace DataIntegratorStudio.Setting
             }
 
             // TableFrom Name 
-            if (CurrentDetailTableMappingSetting.SelectMode == CommonEnums.FromSelectMode.TableSelect ||
-                CurrentDetailTableMappingSetting.SelectMode == CommonEnums.FromSelectMode.OdataTableSelect)
+            if (CurrentDetailTableMappingSetting.SelectMode == CommonEnums.SelectTableMode.Table ||
+                CurrentDetailTableMappingSetting.SelectMode == CommonEnums.SelectTableMode.ODATA)
             {
                 if (CurrentDetailTableMappingSetting.TableNameFromFullNameNoQuote != newMappingSetting.TableNameFromFullNameNoQuote)
                 {
@@ -52,7 +52,7 @@ namespace DataIntegratorStudio.Setting
             }
 
             // TableFrom Custom SQL 
-            if (CurrentDetailTableMappingSetting.SelectMode == CommonEnums.FromSelectMode.CustomSelect)
+            if (CurrentDetailTableMappingSetting.SelectMode == CommonEnums.SelectTableMode.CustomeSql)
             {
                 if (!string.Equals(
                     CurrentDetailTableMappingSetting.CustomSqlFrom,
@@ -86,8 +86,8 @@ namespace DataIntegratorStudio.Setting
 
             // TableFrom CSV/Excel
             var tableTypeFrom = GetCurrentDatabaseTypeFrom();
-            if (tableTypeFrom == CommonEnums.DatabaseType.CSVFile ||
-                tableTypeFrom == CommonEnums.DatabaseType.ExcelFile)
+            if (tableTypeFrom == CommonEnums.DatabaseType.CSV ||
+                tableTypeFrom == CommonEnums.DatabaseType.Excel)
             {
                 // For CSV/Excel the column lists are compared by their string form. A renamed,
                 // added or reordered column counts as a change.
@@ -98,7 +98,7 @@ namespace DataIntegratorStudio.Setting
             }
 
             // TableFrom JSON File
-            if (tableTypeFrom == CommonEnums.DatabaseType.JsonFile)
+            if (tableTypeFrom == CommonEnums.DatabaseType.JSON)
             {
                 if (CurrentDetailTableMappingSetting.JsonSettingFrom.ToString() != newMappingSetting.JsonSettingFrom.ToString())
                 {
@@ -107,7 +107,7 @@ namespace DataIntegratorStudio.Setting
             }
 
             // TableFrom XML File
-            if (tableTypeFrom == CommonEnums.DatabaseType.XmlFile)
+            if (tableTypeFrom == CommonEnums.DatabaseType.XML)
             {
                 if (CurrentDetailTableMappingSetting.XmlSettingFrom.ToString() != newMappingSetting.XmlSettingFrom.ToString())
                 {
@@ -162,7 +162,7 @@ namespace DataIntegratorStudio.Setting
                 }
                 // The file name is derived from the config path, the setting type and the
                 // MappingID. The same mapping ID therefore leads to the same file.
-                string settingFile = DataIntegratorUtils.GetSettingFileName(StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath, CommonEnums.SettingFileType.MappingSettingFile, setting.MappingID);
+                string settingFile = DataIntegratorUtils.GetSettingFileName(StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath, CommonEnums.SettingFileType.Mapping, setting.MappingID);
                 // save to setting file
                 setting.WriteToXml(settingFile, typeof(TableMappingSetting), StudioUtils.CurrentWorkerAgentSetting.WorkerAgentID);
 
@@ -295,7 +295,7 @@ namespace DataIntegratorStudio.Setting
                     }
                 }
             }
-            else if (tableTypeFrom == CommonEnums.DatabaseType.CSVFile)
+            else if (tableTypeFrom == CommonEnums.DatabaseType.CSV)
             {
                 // For a web-service source only the URL is required. The file, encoding and start
                 // row checks do not apply.
@@ -328,7 +328,7 @@ namespace DataIntegratorStudio.Setting
                     }
                 }
             }
-            else if (tableTypeFrom == CommonEnums.DatabaseType.ExcelFile)
+            else if (tableTypeFrom == CommonEnums.DatabaseType.Excel)
             {
                 if (IsFromConncetionWebService())
                 {
@@ -365,7 +365,7 @@ namespace DataIntegratorStudio.Setting
                     }
                 }
             }
-            else if (tableTypeFrom == CommonEnums.DatabaseType.JsonFile)
+            else if (tableTypeFrom == CommonEnums.DatabaseType.JSON)
             {
                 if (IsFromConncetionWebService())
                 {
@@ -384,7 +384,7 @@ namespace DataIntegratorStudio.Setting
                     }
                 }
             }
-            else if (tableTypeFrom == CommonEnums.DatabaseType.XmlFile)
+            else if (tableTypeFrom == CommonEnums.DatabaseType.XML)
             {
                 if (IsFromConncetionWebService())
                 {
@@ -455,7 +455,7 @@ namespace DataIntegratorStudio.Setting
                     }
                 }
             }
-            else if (tableTypeTo == CommonEnums.DatabaseType.CSVFile)
+            else if (tableTypeTo == CommonEnums.DatabaseType.CSV)
             {
                 // Check File
                 if (!chkFilenameSameAsSource.Checked)
@@ -489,7 +489,7 @@ namespace DataIntegratorStudio.Setting
                     }
                 }
             }
-            else if (tableTypeTo == CommonEnums.DatabaseType.ExcelFile)
+            else if (tableTypeTo == CommonEnums.DatabaseType.Excel)
             {
                 // Check File
                 if (!chkFilenameSameAsSource.Checked)
@@ -501,7 +501,7 @@ namespace DataIntegratorStudio.Setting
                 }
 
             }
-            else if (tableTypeTo == CommonEnums.DatabaseType.JsonFile)
+            else if (tableTypeTo == CommonEnums.DatabaseType.JSON)
             {
                 // Check File
                 if (!chkFilenameSameAsSource.Checked)
@@ -512,7 +512,7 @@ namespace DataIntegratorStudio.Setting
                     }
                 }
             }
-            else if (tableTypeTo == CommonEnums.DatabaseType.XmlFile)
+            else if (tableTypeTo == CommonEnums.DatabaseType.XML)
             {
                 // Check File
                 if (!chkFilenameSameAsSource.Checked)
@@ -554,7 +554,7 @@ namespace DataIntegratorStudio.Setting
             {
 
                 // XMLFile
-                if (tableTypeFrom == CommonEnums.DatabaseType.JsonFile || tableTypeFrom == CommonEnums.DatabaseType.XmlFile)
+                if (tableTypeFrom == CommonEnums.DatabaseType.JSON || tableTypeFrom == CommonEnums.DatabaseType.XML)
                 {
                     // A JSON or XML source needs a selected record node before the columns can be
                     // checked.
@@ -661,7 +661,7 @@ namespace DataIntegratorStudio.Setting
                         // Merging by primary key is refused when no row is a key. This is checked
                         // only for RDB targets and only when checkMergeMode is set, as SaveData
                         // does.
-                        if (!havePK && rbMerge.Checked && _TableMappingSetting.MergeKeyStrategy == CommonEnums.MERGE_USE_PARIMARY_KEY)
+                        if (!havePK && rbMerge.Checked && _TableMappingSetting.MergeKeyStrategy == CommonEnums.MergeKeyStrategy.ByPrimaryKey)
                         {
                             StudioUtils.ShowWarningMsg(string.Format(Resources.MsgMappingErrorCannotMergeWithoutPK));
                             return false;

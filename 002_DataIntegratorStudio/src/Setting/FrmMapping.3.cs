@@ -72,7 +72,7 @@ namespace DataIntegratorStudio.Setting
             string keyName = tmTemp.TableIncrementalKeyFrom;
             string watermarkText = Resources.CaptionWatermarkNotSet;
             // A watermark applies only to full selects that use watermark retrieval.
-            if (tmTemp.SelectMode != CommonEnums.SelectMode.FullSelect || tmTemp.TableRetrievalModeFrom != CommonEnums.TableRetrievalMode.Watermark)
+            if (tmTemp.SelectMode != CommonEnums.SelectTableMode.Table || tmTemp.TableRetrievalModeFrom != CommonEnums.TableRetrievalMode.Incremental)
             {
                 return;
             }
@@ -320,8 +320,7 @@ namespace DataIntegratorStudio.Setting
             if (WebApiEndpointTemplate.HasBindings(mapping.TableNameFrom))
             {
                 // Bound endpoints support only JSON or gzip JSON responses.
-                if (access.DbType != DataIntegratorCommon.Common.CommonConstants.DataBaseType.WebRequestJson
-                    && access.DbType != DataIntegratorCommon.Common.CommonConstants.DataBaseType.WebRequestJsonGzip)
+                if (access.DbType != DataIntegratorCommon.Common.CommonEnums.DatabaseType.JSON)
                 {
                     throw new NotSupportedException(WebApiEndpointTemplate.GetMessage("ApiBindResponseTypeUnsupported"));
                 }
@@ -341,7 +340,7 @@ namespace DataIntegratorStudio.Setting
                         access.WebRequestConfig.SetTextForSent(StudioUtils.ConnectionSettingList.ToList(), StudioUtils.SystemSettings, access.WebApiWatermarkContext);
 
                         string sampleFile = access.GetDownloadRemoteFile(mapping.TableNameFrom);
-                        if (access.DbType == DataIntegratorCommon.Common.CommonConstants.DataBaseType.WebRequestJson)
+                        if (access.DbType == DataIntegratorCommon.Common.CommonEnums.DatabaseType.JSON)
                         {
                             WebApiEndpointTemplate.ValidateJsonSample(sampleFile);
                             DataIntegratorUtils.GetJsonTreeNodeDataStructureFromFile(sampleFile);
@@ -424,7 +423,7 @@ namespace DataIntegratorStudio.Setting
                 btnCustom.Image = Resources.processing;
             }
 
-            if (_TableMappingSetting.MergeKeyStrategy == DataIntegratorCommon.Common.CommonEnums.MergeKeyStrategy.CustomColumn)
+            if (_TableMappingSetting.MergeKeyStrategy == DataIntegratorCommon.Common.CommonEnums.MergeKeyStrategy.ByColumns)
             {
                 btnMerge.Image = Resources.processing;
             }
@@ -447,7 +446,7 @@ namespace DataIntegratorStudio.Setting
                 // Only the merge strategy and its columns are taken from the dialog's copy. The
                 // rest of the edited setting stays as is.
                 _TableMappingSetting.MergeKeyStrategy = tm.MergeKeyStrategy;
-                if (tm.MergeKeyStrategy == DataIntegratorCommon.Common.CommonEnums.MergeKeyStrategy.CustomColumn)
+                if (tm.MergeKeyStrategy == DataIntegratorCommon.Common.CommonEnums.MergeKeyStrategy.ByColumns)
                 {
                     // The columns are cloned so the stored list shares no objects with the
                     // temporary mapping.

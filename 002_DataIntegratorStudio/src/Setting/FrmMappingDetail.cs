@@ -107,11 +107,11 @@ namespace DataIntegratorStudio.Setting
             // web mode.
             this.btnReadFileDetail.Tag = string.Empty;
 			bool isWebApi = DataIntegratorCommon.Utils.DataIntegratorUtils.IsDatabaseFileWebAPI(ConnFrom.DbType);
-			bool isFileWeb = !isWebApi && ConnFrom.FileStorageConfig != null && ConnFrom.FileStorageConfig.FileStorageType == GardetraFileStorageType.Web;
+			bool isFileWeb = !isWebApi && ConnFrom.FileStorageConfig != null && ConnFrom.FileStorageConfig.FileStorageType == GardetraFileStorageType.WEBSERVICEAPI;
 
 			if (isWebApi || isFileWeb)
 			{
-				if (ConnFrom.DbType == DatabaseType.API_ODATA)
+				if (ConnFrom.DbType == DatabaseType.OData)
 				{
 					this.lblReadFileDetail.Text = "OData";
 					// OData has no detail dialog, so the button is hidden.
@@ -123,7 +123,7 @@ namespace DataIntegratorStudio.Setting
 					this.lblReadFileDetail.Text = "Web Service / API";
 					// This tag sends btnReadFileDetail_Click to the web request dialog instead of
 					// the file reader dialog.
-					this.btnReadFileDetail.Tag = GardetraFileStorageType.Web.ToString();
+					this.btnReadFileDetail.Tag = GardetraFileStorageType.WEBSERVICEAPI.ToString();
 				}
 				// The single/list choice does not apply to web sources, so the group is hidden and
 				// the label is moved to y 60 in its panel.
@@ -335,12 +335,12 @@ namespace DataIntegratorStudio.Setting
 			// Only file sources have a read file setting to show; others are skipped.
 			if (DataIntegratorUtils.IsDatabaseTypeFile(this.DbTypeFrom))
 			{
-				this.rbReadFileSingle.Checked = r.ReadFileListType == FileListType.Single;
+				this.rbReadFileSingle.Checked = r.ReadFileListType == FileListType.SingleFile;
 				// Only the stored option is enabled, so the list type can be changed only through
 				// the read file detail dialog.
-				this.rbReadFileSingle.Enabled = r.ReadFileListType == FileListType.Single;
-				this.rbReadFileFileList.Checked = r.ReadFileListType == FileListType.List;
-				this.rbReadFileFileList.Enabled = r.ReadFileListType == FileListType.List;
+				this.rbReadFileSingle.Enabled = r.ReadFileListType == FileListType.SingleFile;
+				this.rbReadFileFileList.Checked = r.ReadFileListType == FileListType.FilePattern;
+				this.rbReadFileFileList.Enabled = r.ReadFileListType == FileListType.FilePattern;
 			}
 		}
 
@@ -396,7 +396,7 @@ namespace DataIntegratorStudio.Setting
 			else if (this.rbDataUpdateMerge.Checked)
 			{
 				// For Merge the image marks a custom key strategy rather than stored SQL.
-				if (this._TableMappingSetting.MergeKeyStrategy == UpdateModeBehaviorType.Custom)
+				if (this._TableMappingSetting.MergeKeyStrategy == MergeKeyStrategy.ByColumns)
 				{
 					this.btnDataUpdate.Image = Properties.Resources.processing;
 					if (System.Threading.Thread.CurrentThread.CurrentCulture.Name == "ja-JP")
@@ -464,7 +464,7 @@ namespace DataIntegratorStudio.Setting
 				if (StudioUtils.ShowMergeSetting(ref tableMappingSetting))
 				{
 					this._TableMappingSetting.MergeKeyStrategy = tableMappingSetting.MergeKeyStrategy;
-					if (tableMappingSetting.MergeKeyStrategy == UpdateModeBehaviorType.Custom)
+					if (tableMappingSetting.MergeKeyStrategy == MergeKeyStrategy.ByColumns)
 					{
 						// Deep copy, so the working copy shares no column objects with the
 						// discarded clone.
@@ -489,7 +489,7 @@ namespace DataIntegratorStudio.Setting
 		private void btnReadFileDetail_Click(object sender, EventArgs e)
 		{
 			// Use web api
-			if (DataIntegratorUtils.NvlStr(btnReadFileDetail.Tag) == GardetraFileStorageType.Web.ToString())
+			if (DataIntegratorUtils.NvlStr(btnReadFileDetail.Tag) == GardetraFileStorageType.WEBSERVICEAPI.ToString())
 			{
 				var frmWebAPI = new FrmWebRequestDetail();
 				// The web dialog gets a clone, so nothing changes unless it returns OK. The
@@ -655,7 +655,7 @@ namespace DataIntegratorStudio.Setting
 			// GetTableMappingSetting writes the list type into it.
 			if (tableMapping.ReadFileSettingFrom != null)
 			{
-				this.rbReadFileFileList.Checked = tableMapping.ReadFileSettingFrom.ReadFileListType == FileListType.List;
+				this.rbReadFileFileList.Checked = tableMapping.ReadFileSettingFrom.ReadFileListType == FileListType.FilePattern;
 			}
 
 			this.rbSourcePreYes.Checked = tableMapping.HavePreprocessorSource;
@@ -722,11 +722,11 @@ namespace DataIntegratorStudio.Setting
 				if (this.rbReadFileFileList.Checked)
 				{
 					// For file sources the list type comes from the radio, not the stored value.
-					ret.ReadFileSettingFrom.ReadFileListType = FileListType.List;
+					ret.ReadFileSettingFrom.ReadFileListType = FileListType.FilePattern;
 				}
 				else
 				{
-					ret.ReadFileSettingFrom.ReadFileListType = FileListType.Single;
+					ret.ReadFileSettingFrom.ReadFileListType = FileListType.SingleFile;
 				}
 			}
 
@@ -1025,7 +1025,7 @@ namespace DataIntegratorStudio.Setting
 				this.SetStagingDetailButton(this.btnStagingDetail, this._TableMappingSetting.HaveStagingDetail);
 
 				// Only SQL Server rewrites the staging name to match the temp-table choice.
-				if (this.DbTypeTo == DatabaseType.MSSQL)
+				if (this.DbTypeTo == DatabaseType.SQLServer)
 				{
 					this.txtStagingTableName.Text = DataIntegratorUtils.GetSqlserverTempTableName(
 						this.txtStagingTableName.Text,

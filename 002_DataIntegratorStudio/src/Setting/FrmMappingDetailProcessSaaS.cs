@@ -103,11 +103,11 @@ namespace DataIntegratorStudio.Setting
 
             if (rbSaveAll.Checked)
             {
-                oResultFile.Mode = ResultFileSetting.ResultFilegSaveMode.All;
+                oResultFile.Mode = ResultFileSetting.ResultFilegSaveMode.SaveAll;
             }
             else
             {
-                oResultFile.Mode = ResultFileSetting.ResultFilegSaveMode.FailedToFinallyOnly;
+                oResultFile.Mode = ResultFileSetting.ResultFilegSaveMode.SaveOnlyWhenFailed;
             }
 
             return oResultFile;
@@ -124,14 +124,14 @@ namespace DataIntegratorStudio.Setting
                 txtOutputOtherFolder.Text = ResultFile.OutputFolder;
             }
 
-            txtOutputSystemFolder.Text = DataIntegratorUtils.GetLogRootPath(StudioUtils.SystemSettings, CommonEnums.GardetraLogType.Matching);
+            txtOutputSystemFolder.Text = DataIntegratorUtils.GetLogRootPath(StudioUtils.SystemSettings, CommonEnums.GardetraLogType.SalesforceResult);
             // This is called directly because the CheckedChanged handler is attached after the
             // designer sets the initial value, and it does not fire when the value is unchanged.
             SetOputFolderVisible();
 
             chkCreateSubfolderByDate.Checked = ResultFile.CreateSubfolderByDate;
 
-            if (ResultFile.Mode == ResultFileSetting.ResultFilegSaveMode.All)
+            if (ResultFile.Mode == ResultFileSetting.ResultFilegSaveMode.SaveAll)
             {
                 rbSaveAll.Checked = true;
             }
@@ -169,11 +169,11 @@ namespace DataIntegratorStudio.Setting
             List<TableInfo> oTableInfoList = new List<TableInfo>();
             switch (mapping.SelectMode)
             {
-                case EnumSelectMode.Table:
+                case CommonEnums.SelectTableMode.Table:
                     oTableInfoList.Add(new TableInfo(mapping.SchemaNameFrom, mapping.TableNameFrom));
                     StudioUtils.SetTableInfoComboBoxValue(cbTableFrom, mapping.SchemaNameFrom, mapping.TableNameFrom);
                     break;
-                case EnumSelectMode.CustomSQL:
+                case CommonEnums.SelectTableMode.CustomeSql:
                     ConnectionTaskSetting oConnectionSetting = new ConnectionTaskSetting();
                     // If the source connection is not found, the table list stays empty.
                     bool blnSourceExists = DataIntegratorUtils.FindConnectionSettingByID(StudioUtils.ConnectionSettingList, mapping.ConnectionIDFrom, ref oConnectionSetting);

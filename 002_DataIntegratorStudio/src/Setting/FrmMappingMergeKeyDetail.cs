@@ -90,7 +90,7 @@ namespace DataIntegratorStudio.Setting
             tabeMapping.MergeKeyColumns.Clear();
             if (this.rbByPrimaryKeys.Checked)
             {
-                tabeMapping.MergeKeyStrategy = DataIntegratorCommon.Common.CommonEnums.MergeKeyStrategy.ByPrimaryKeys;
+                tabeMapping.MergeKeyStrategy = DataIntegratorCommon.Common.CommonEnums.MergeKeyStrategy.ByPrimaryKey;
             }
             else
             {
@@ -156,7 +156,7 @@ namespace DataIntegratorStudio.Setting
         bool IsDataEdited()
         {
             var currentMergeKeyStrategy = this.rbByPrimaryKeys.Checked
-                ? DataIntegratorCommon.Common.CommonEnums.MergeKeyStrategy.ByPrimaryKeys
+                ? DataIntegratorCommon.Common.CommonEnums.MergeKeyStrategy.ByPrimaryKey
                 : DataIntegratorCommon.Common.CommonEnums.MergeKeyStrategy.ByColumns;
 
             // Under primary keys, ticks are ignored. Under columns, only the set of ticked names

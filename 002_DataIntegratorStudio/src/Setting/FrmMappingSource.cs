@@ -110,11 +110,11 @@ namespace DataIntegratorStudio.Setting
 
             string keyword = "";
 
-            if ((int)_TableMappingSetting.SelectMode == (int)EnumToLoad.TableAndView)
+            if ((int)_TableMappingSetting.SelectMode == (int)CommonEnums.SelectTableMode.Table)
             {
                 keyword = _TableMappingSetting.TableFilterFrom;
             }
-            else if ((int)_TableMappingSetting.SelectMode == (int)EnumToLoad.CustomSql)
+            else if ((int)_TableMappingSetting.SelectMode == (int)CommonEnums.SelectTableMode.CustomeSql)
             {
                 keyword = _TableMappingSetting.CustomSqlFrom;
             }
@@ -125,7 +125,7 @@ namespace DataIntegratorStudio.Setting
 
             // Only SQL Server lets the user toggle BindTarget per row. Other databases show a
             // fixed arrow with a blank header.
-            if (ConnectionFrom.DbType == DatabaseType.SqlServer)
+            if (ConnectionFrom.DbType == DatabaseType.SQLServer)
             {
                 isBindtargetEditable = true;
             }
@@ -423,23 +423,23 @@ namespace DataIntegratorStudio.Setting
                 {
                     typeList = DatabaseParameterUtils.OracleTypeMap.Keys.ToList();
                 }
-                else if (connectionSetting.DbType == DatabaseType.SqlServer)
+                else if (connectionSetting.DbType == DatabaseType.SQLServer)
                 {
                     typeList = DatabaseParameterUtils.SqlServerTypeMap.Keys.ToList();
                 }
-                else if (connectionSetting.DbType == DatabaseType.Postgre)
+                else if (connectionSetting.DbType == DatabaseType.PostgreSQL)
                 {
                     typeList = DatabaseParameterUtils.PostgreTypeMap.Keys.ToList();
                 }
-                else if (connectionSetting.DbType == DatabaseType.MySql)
+                else if (connectionSetting.DbType == DatabaseType.MySQL)
                 {
                     typeList = DatabaseParameterUtils.MySqlTypeMap.Keys.ToList();
                 }
-                else if (connectionSetting.DbType == DatabaseType.Db2)
+                else if (connectionSetting.DbType == DatabaseType.DB2)
                 {
                     typeList = DatabaseParameterUtils.DB2TypeMap.Keys.ToList();
                 }
-                else if (connectionSetting.DbType == DatabaseType.Odbc)
+                else if (connectionSetting.DbType == DatabaseType.ODBC)
                 {
                     typeList = DatabaseParameterUtils.OdbcTypeMap.Keys.ToList();
                 }

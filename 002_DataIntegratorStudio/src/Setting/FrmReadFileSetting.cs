@@ -36,7 +36,7 @@ namespace DataIntegratorStudio.Setting
                 string fileFolder = string.Empty;
                 string protocolText = string.Empty;
                 // ファイル種類毎に設定ファイルの場所を取得
-                if (connectionSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.Local)
+                if (connectionSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.FileSystem)
                 {
                     fileFolder = connectionSetting.FileStorageConfig.File_FilePath;
                     // Local storage has no protocol or host, so the protocol label and its caption
@@ -51,19 +51,19 @@ namespace DataIntegratorStudio.Setting
                 {
                     protocolText = "sftp://" + connectionSetting.FileStorageConfig.File_SshSetting.SSH_HOST;
                     fileFolder = connectionSetting.FileStorageConfig.File_SshSetting.SSH_FOLDER;
-                }else if (connectionSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.AWS_S3)
+                }else if (connectionSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.AWSS3)
                 {
                     protocolText = "s3://" + connectionSetting.FileStorageConfig.File_AwsS3Setting.BucketName;
                     fileFolder = connectionSetting.FileStorageConfig.File_AwsS3Setting.FolderName;
-                }else if (connectionSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.OCI_OS)
+                }else if (connectionSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.OCIOS)
                 {
                     protocolText = "OCI Object Storage > " + connectionSetting.FileStorageConfig.File_OciOsSetting.BucketName;
                     fileFolder = connectionSetting.FileStorageConfig.File_OciOsSetting.FolderName;
-                }else if (connectionSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.GCP_CLOUD_STORAGE)
+                }else if (connectionSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.GCPCS)
                 {
                     protocolText = "GCP Cloud Storage > " + connectionSetting.FileStorageConfig.File_GcpCloudStorageSetting.BucketName;
                     fileFolder = connectionSetting.FileStorageConfig.File_GcpCloudStorageSetting.FolderName;
-                }else if (connectionSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.AZURE_BLOB_STORAGE)
+                }else if (connectionSetting.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.AZUREBS)
                 {
                     protocolText = "Azure Blob Storage > " + connectionSetting.FileStorageConfig.File_AzureBlobStorageSetting.ContainerName;
                     fileFolder = connectionSetting.FileStorageConfig.File_AzureBlobStorageSetting.FolderName;
@@ -74,7 +74,7 @@ namespace DataIntegratorStudio.Setting
             }
 
             ReadFileSetting readFileSetting = tableMappingSetting.ReadFileSettingFrom;
-            if (readFileSetting.ReadFileListType == CommonEnums.FileListType.Single)
+            if (readFileSetting.ReadFileListType == CommonEnums.FileListType.SingleFile)
             {
                 rbReadFileSingle.Checked = true;
                 // In single mode the file name shown comes from the mapping's TableNameFrom, not
@@ -110,7 +110,7 @@ namespace DataIntegratorStudio.Setting
                 rbOrderbyModifyedDate.Checked = true;
             }
 
-            if (readFileSetting.ReadFileSortAction == CommonEnums.FileSortAction.Asc)
+            if (readFileSetting.ReadFileSortAction == CommonEnums.FileSortAction.ASC)
             {
                 rbOrderActionAsc.Checked = true;
             }
@@ -140,14 +140,14 @@ namespace DataIntegratorStudio.Setting
             ReadFileSetting readFileSetting = new ReadFileSetting();
             if (rbReadFileSingle.Checked)
             {
-                readFileSetting.ReadFileListType = CommonEnums.FileListType.Single;
+                readFileSetting.ReadFileListType = CommonEnums.FileListType.SingleFile;
                 // In single mode the typed file name is stored in FileMask, so FileMask holds
                 // either a file name or a mask depending on ReadFileListType.
                 readFileSetting.FileMask = txtFileName.Text;
             }
             else
             {
-                readFileSetting.ReadFileListType = CommonEnums.FileListType.List;
+                readFileSetting.ReadFileListType = CommonEnums.FileListType.FilePattern;
                 readFileSetting.FileMask = txtFileMask.Text;
             }
 
@@ -169,15 +169,15 @@ namespace DataIntegratorStudio.Setting
             }
             else
             {
-                readFileSetting.ReadFileSortBy = CommonEnums.FileSortBy.ModifiedDate;
+                readFileSetting.ReadFileSortBy = CommonEnums.FileSortBy.UpdateDatetime;
             }
             if (rbOrderActionAsc.Checked)
             {
-                readFileSetting.ReadFileSortAction = CommonEnums.FileSortAction.Asc;
+                readFileSetting.ReadFileSortAction = CommonEnums.FileSortAction.ASC;
             }
             else
             {
-                readFileSetting.ReadFileSortAction = CommonEnums.FileSortAction.Desc;
+                readFileSetting.ReadFileSortAction = CommonEnums.FileSortAction.DESC;
             }
 
             return readFileSetting;
@@ -284,7 +284,7 @@ namespace DataIntegratorStudio.Setting
                 {
                     ConnectionTask task = new ConnectionTask(connectionSetting, StudioUtils.SystemSettings);
                     ReadFileSetting readFileSetting = GetReadFileSetting().Clone();
-                    FileListInfo fileListInfo = task.DbAccess.GetFileInfoList(readFileSetting);
+                    GardetraFileInfo[] fileListInfo = task.DbAccess.GetFileInfoList(readFileSetting);
                     StudioUtils.ShowTargetFileListInfo(fileListInfo);
                 }
             }

@@ -25,11 +25,11 @@ namespace DataIntegratorStudio.Setting
         public CommonEnums.SchedulerIncrementalExeMode IncrementalExeMode
         {
             get => rbPerTaskWatermark.Checked
-                ? CommonEnums.SchedulerIncrementalExeMode.UseThresholdPerTask
-                : CommonEnums.SchedulerIncrementalExeMode.UseThreshold;
+                ? CommonEnums.SchedulerIncrementalExeMode.PerTaskWatermark
+                : CommonEnums.SchedulerIncrementalExeMode.UnifiedWatermark;
             set
             {
-                if (value == CommonEnums.SchedulerIncrementalExeMode.UseThresholdPerTask)
+                if (value == CommonEnums.SchedulerIncrementalExeMode.PerTaskWatermark)
                     rbPerTaskWatermark.Checked = true;
                 else
                     rbUnifiedWatermark.Checked = true;

@@ -45,7 +45,7 @@ namespace DataIntegratorStudio.Setting
                 // to the new connection, so ConnTo and StagingDetail can be set in either order.
                 IsTempStagingTableSupported = _connTo != null
                     && StudioUtils.IsTempStagingTableSupported(_connTo.DbType, _connTo.DbProductName)
-                    && _connTo.DbAccessWay == CommonEnums.DatabaseAccessWay.ODBC;
+                    && _connTo.DbAccessWay == CommonEnums.AccessWay.Local;
                 ApplyStagingDetail();
             }
         }
@@ -86,7 +86,7 @@ namespace DataIntegratorStudio.Setting
             };
         }
 
-        private bool IsOracle => _connTo != null && _connTo.DbType == CommonEnums.DatabaseType.ODBCOracle;
+        private bool IsOracle => _connTo != null && _connTo.DbType == CommonEnums.DatabaseType.Oracle;
         /// <summary>
         /// Outside Oracle, rbPrivate is the single generic temporary option, so it never counts as
         /// Private.

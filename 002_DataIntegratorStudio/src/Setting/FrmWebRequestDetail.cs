@@ -103,13 +103,13 @@ namespace DataIntegratorStudio.Setting
             {
                 rbPost.Checked = true;
 
-                if (SettingFrom.RequestBodyType == CommonEnums.WebRequestBodyType.Dynamic)
+                if (SettingFrom.RequestBodyType == CommonEnums.WebRequestBodyType.DbSelect)
                 {
                     rbBodyDynamicGeneration.Checked = true;
                     StudioUtils.SetComboBoxValue(cbConnection, SettingFrom.ConnectionID);
                     txtSQL.Text = SettingFrom.SqlText;
                 }
-                else if (SettingFrom.RequestBodyType == CommonEnums.WebRequestBodyType.FixedText)
+                else if (SettingFrom.RequestBodyType == CommonEnums.WebRequestBodyType.Text)
                 {
                     rbBodyFixedText.Checked = true;
                     txtBodyText.Text = SettingFrom.BodyText;
@@ -149,10 +149,10 @@ namespace DataIntegratorStudio.Setting
                 txtOffsetParamName.Text = SettingFrom.PagingSetting.OffsetParamName;
                 txtLimitParamNameOffset.Text = SettingFrom.PagingSetting.LimitParamName;
             }
-            else if (SettingFrom.PagingSetting.PagingMode == CommonEnums.WebServiceApiPagingMode.LinkBased)
+            else if (SettingFrom.PagingSetting.PagingMode == CommonEnums.WebServiceApiPagingMode.Link)
             {
                 rbPagingLink.Checked = true;
-                if (SettingFrom.PagingSetting.NextSource == CommonEnums.WebServiceApiNextSource.Header)
+                if (SettingFrom.PagingSetting.NextSource == CommonEnums.WebServiceApiNextSource.HttpHeader)
                 {
                     rbPagingLinkHead.Checked = true;
                 }
@@ -175,7 +175,7 @@ namespace DataIntegratorStudio.Setting
                     }
                 }
             }
-            else if (SettingFrom.PagingSetting.PagingMode == CommonEnums.WebServiceApiPagingMode.CursorBased)
+            else if (SettingFrom.PagingSetting.PagingMode == CommonEnums.WebServiceApiPagingMode.Cursor)
             {
                 rbPagingCursor.Checked = true;
                 txtCursorParamName.Text = SettingFrom.PagingSetting.CursorParamName;
@@ -269,7 +269,7 @@ namespace DataIntegratorStudio.Setting
 
                 if (rbBodyDynamicGeneration.Checked) // 動的生成
                 {
-                    setting.RequestBodyType = CommonEnums.WebRequestBodyType.Dynamic;
+                    setting.RequestBodyType = CommonEnums.WebRequestBodyType.DbSelect;
                     // Index 0 of the combo box is the blank item added in BindConnectionComboBox.
                     // This cast needs some item selected, and the blank item yields its default
                     // ConnectionID.
@@ -278,7 +278,7 @@ namespace DataIntegratorStudio.Setting
                 }
                 else // 固定テキスト
                 {
-                    setting.RequestBodyType = CommonEnums.WebRequestBodyType.FixedText;
+                    setting.RequestBodyType = CommonEnums.WebRequestBodyType.Text;
                     setting.BodyText = txtBodyText.Text;
                 }
             }
@@ -314,7 +314,7 @@ namespace DataIntegratorStudio.Setting
 
                 if (rbPagingLink.Checked)
                 {
-                    setting.PagingSetting.PagingMode = CommonEnums.WebServiceApiPagingMode.LinkBased;
+                    setting.PagingSetting.PagingMode = CommonEnums.WebServiceApiPagingMode.Link;
 
                     if (selectednode != null)
                     {
@@ -324,7 +324,7 @@ namespace DataIntegratorStudio.Setting
 
                     if (rbPagingLinkHead.Checked)
                     {
-                        setting.PagingSetting.NextSource = CommonEnums.WebServiceApiNextSource.Header;
+                        setting.PagingSetting.NextSource = CommonEnums.WebServiceApiNextSource.HttpHeader;
                     }
                     else if (rbPagingLinkBody.Checked)
                     {
@@ -334,7 +334,7 @@ namespace DataIntegratorStudio.Setting
                 }
                 else if (rbPagingCursor.Checked)
                 {
-                    setting.PagingSetting.PagingMode = CommonEnums.WebServiceApiPagingMode.CursorBased;
+                    setting.PagingSetting.PagingMode = CommonEnums.WebServiceApiPagingMode.Cursor;
                     setting.PagingSetting.CursorParamName = txtCursorParamName.Text;
                     if (selectednode != null)
                     {

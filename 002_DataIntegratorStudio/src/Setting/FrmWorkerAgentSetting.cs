@@ -29,7 +29,7 @@ namespace DataIntegratorStudio.Setting
         private WorkerAgentSetting SavedAgentSetting;
         private ManagementKeyChange pendingKeyChange;
         private bool updatingManagementKeys;
-        private ManagementKeyMode displayedKeyMode = ManagementKeyMode.System;
+        private ManagementKeyMode displayedKeyMode = ManagementKeyMode.SystemManaged;
         private string verifiedFolder;
         private bool validatingFolder;
         private readonly string basicSettingsPath;
@@ -139,7 +139,7 @@ namespace DataIntegratorStudio.Setting
                     txtWorkerAgentName.Text = lWorkerAgentSetting.WorkerAgentName;
                     switch (lWorkerAgentSetting.HighAvailabilityNodeType)
                     {
-                        case CommonEnums.HighAvailabilityNode.None:
+                        case CommonEnums.HighAvailabilityNode.Single:
                             pchkHaOn.Checked = false;
                             break;
 
@@ -237,7 +237,7 @@ namespace DataIntegratorStudio.Setting
             }
             else
             {
-                workerAgentSetting.HighAvailabilityNodeType = CommonEnums.HighAvailabilityNode.None;
+                workerAgentSetting.HighAvailabilityNodeType = CommonEnums.HighAvailabilityNode.Single;
             }
                 
             //so setting has edited
@@ -315,7 +315,7 @@ namespace DataIntegratorStudio.Setting
                             case CommonEnums.HighAvailabilityNode.Secondary:
                                 existsSecondary = true;
                                 break;
-                            case CommonEnums.HighAvailabilityNode.None:
+                            case CommonEnums.HighAvailabilityNode.Single:
                                 isMember = true;
                                 break;
 
@@ -415,7 +415,7 @@ namespace DataIntegratorStudio.Setting
             bool clusterMember = systemSettings != null && !ClientIdProtection.IsProtected(systemSettings.MappingExecutionSettings.ClientId);
             // HA is refused unless the Customer key is shown or the folder already holds an
             // unprotected cluster configuration.
-            if (pchkHaOn.Checked && displayedKeyMode != ManagementKeyMode.Customer && !clusterMember)
+            if (pchkHaOn.Checked && displayedKeyMode != ManagementKeyMode.CustomerManaged && !clusterMember)
             {
                 throw new ManagementKeyException(ManagementKeyUi.Text("Cluster"));
             }
@@ -424,9 +424,9 @@ namespace DataIntegratorStudio.Setting
             // dialog; Customer mode asks the user and stops the save if the user cancels.
             if (pendingKeyChange == null && systemSettings == null)
             {
-                if (displayedKeyMode == ManagementKeyMode.System)
+                if (displayedKeyMode == ManagementKeyMode.SystemManaged)
                 {
-                    pendingKeyChange = ManagementKeySettings.Prepare(GetWorkerBasictSetting(), ManagementKeyMode.System, null, null, false);
+                    pendingKeyChange = ManagementKeySettings.Prepare(GetWorkerBasictSetting(), ManagementKeyMode.SystemManaged, null, null, false);
                 }
                 else if (!ConfigureManagementKey(displayedKeyMode, false))
                 {
@@ -489,7 +489,7 @@ namespace DataIntegratorStudio.Setting
             DataIntegratorCommon.Setting.WorkerAgentSetting newSetting = GetWorkerAgentSetting(true);
             string workerAgentSettingFilePath = DataIntegratorUtils.GetSettingFileName(
                 StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath,
-                CommonEnums.SettingFileType.WorkerAgentSetting, newSetting.WorkerAgentID);
+                CommonEnums.SettingFileType.WorkerAgent, newSetting.WorkerAgentID);
             newSetting.WriteToXml(workerAgentSettingFilePath, typeof(DataIntegratorCommon.Setting.WorkerAgentSetting), newSetting.WorkerAgentID);
 
             // Remember that the settings have been saved.
@@ -594,12 +594,12 @@ namespace DataIntegratorStudio.Setting
 
         private void rbSystemManagementKey_CheckedChanged(object sender, EventArgs e)
         {
-            ManagementModeChanged(rbSystemManagementKey, ManagementKeyMode.System);
+            ManagementModeChanged(rbSystemManagementKey, ManagementKeyMode.SystemManaged);
         }
 
         private void rbCustomerManagementKey_CheckedChanged(object sender, EventArgs e)
         {
-            ManagementModeChanged(rbCustomerManagementKey, ManagementKeyMode.Customer);
+            ManagementModeChanged(rbCustomerManagementKey, ManagementKeyMode.CustomerManaged);
         }
 
         private void btnManagementKeyChange_Click(object sender, EventArgs e)
@@ -611,7 +611,7 @@ namespace DataIntegratorStudio.Setting
                 return;
             }
 
-            ConfigureManagementKey(ManagementKeyMode.Customer, true);
+            ConfigureManagementKey(ManagementKeyMode.CustomerManaged, true);
         }
 
         private void txtConfigFilePath_Validated(object sender, EventArgs e)
@@ -644,8 +644,8 @@ namespace DataIntegratorStudio.Setting
                 GardetraSystemSettings settings = pendingKeyChange?.SystemSettings ?? (File.Exists(settingsPath)
                     ? ManagementKeySettings.ReadExisting(basic) : null);
                 displayedKeyMode = settings != null && ClientIdProtection.IsProtected(settings.MappingExecutionSettings.ClientId)
-                    ? ClientIdProtection.GetMode(settings.MappingExecutionSettings.ClientId) : ManagementKeyMode.System;
-                rbSystemManagementKey.Checked = displayedKeyMode == ManagementKeyMode.System;
+                    ? ClientIdProtection.GetMode(settings.MappingExecutionSettings.ClientId) : ManagementKeyMode.SystemManaged;
+                rbSystemManagementKey.Checked = displayedKeyMode == ManagementKeyMode.SystemManaged;
                 rbCustomerManagementKey.Checked = !rbSystemManagementKey.Checked;
                 btnManagementKeyChange.Enabled = rbCustomerManagementKey.Checked;
                 
@@ -704,7 +704,7 @@ namespace DataIntegratorStudio.Setting
             try
             {
                 // HA needs Customer mode, so System mode is refused while HA is on.
-                if (mode == ManagementKeyMode.System && pchkHaOn.Checked)
+                if (mode == ManagementKeyMode.SystemManaged && pchkHaOn.Checked)
                 {
                     // A cluster can contain only one stable logical worker identity.
                     throw new ManagementKeyException(ManagementKeyUi.Text("Cluster"));
@@ -714,11 +714,11 @@ namespace DataIntegratorStudio.Setting
                 var current = File.Exists(Path.Combine(basic.ConfigFilePath, "GardetraSystem.config"))
                     ? ManagementKeySettings.ReadExisting(basic) : null;
                 bool customer = current != null && ClientIdProtection.IsProtected(current.MappingExecutionSettings.ClientId)
-                    && ClientIdProtection.GetMode(current.MappingExecutionSettings.ClientId) == ManagementKeyMode.Customer;
+                    && ClientIdProtection.GetMode(current.MappingExecutionSettings.ClientId) == ManagementKeyMode.CustomerManaged;
                 // An existing Customer key picked again without rotation means registering the key
                 // on this machine. Otherwise, when a Customer key exists, the dialog asks for the
                 // old key.
-                bool register = customer && mode == ManagementKeyMode.Customer && !rotate;
+                bool register = customer && mode == ManagementKeyMode.CustomerManaged && !rotate;
                 using (var dialog = new ManagementKeyDialog(mode, customer && !register, register, false, false))
                 {
                     dialog.Verify = (selectedMode, oldKey, newKey) =>
@@ -779,11 +779,11 @@ namespace DataIntegratorStudio.Setting
                     if (!ManagementKeyUi.CanRead(settings))
                     {
                         if (!ClientIdProtection.IsProtected(settings.MappingExecutionSettings.ClientId) ||
-                            ClientIdProtection.GetMode(settings.MappingExecutionSettings.ClientId) != ManagementKeyMode.Customer)
+                            ClientIdProtection.GetMode(settings.MappingExecutionSettings.ClientId) != ManagementKeyMode.CustomerManaged)
                         {
                             throw new ManagementKeyException(ManagementKeyUi.Text("RecoveryHelp"));
                         }
-                        if (!ConfigureManagementKey(ManagementKeyMode.Customer, false))
+                        if (!ConfigureManagementKey(ManagementKeyMode.CustomerManaged, false))
                         {
                             // A cancelled key dialog counts as a failed check. It is caught below
                             // and produces no error message.

@@ -10,6 +10,7 @@ namespace DataIntegratorStudio.Setting
         public bool CreateStagingTableAsTempTable { get; set; }
         public bool KeepStagingTableDataBeforeLoadingData { get; set; }
         public string ProcessorSqlDetailBeforeLoadingData { get; set; }
+        public DataIntegratorCommon.Common.CommonEnums.OracleTemporaryTableType OracleTemporaryTableType { get; set; } = DataIntegratorCommon.Common.CommonEnums.OracleTemporaryTableType.Global;
 
         public TableMappingStagingDetail()
         {

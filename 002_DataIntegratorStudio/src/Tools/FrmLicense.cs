@@ -66,8 +66,8 @@ namespace DataIntegratorStudio.Tools
 
             // Only Professional and Advanced get the full certificate background; every other
             // edition shows the free one.
-            if (licenseSetting.Edition == LicenseEdition.Professional
-                || licenseSetting.Edition == LicenseEdition.Advanced)
+            if (licenseSetting.Edition == LicenseEdition.Standard
+                || licenseSetting.Edition == LicenseEdition.Enterprise)
             {
                 pnlCertificate.BackgroundImage = Resources.certificate;
             }
@@ -224,7 +224,7 @@ namespace DataIntegratorStudio.Tools
             {
                 LicenseNo = "SE0000RICC000000",
                 Licensee = " 株式会社　○○テクノロジーラボ",
-                Edition = LicenseEdition.Professional,
+                Edition = LicenseEdition.Standard,
                 SubscriptionPeriodFrom = DateTime.Now,
                 SubscriptionPeriodTo = DateTime.Now.AddMonths(24),
                 TotalLicenses = 5

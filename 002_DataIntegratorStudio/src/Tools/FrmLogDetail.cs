@@ -177,8 +177,8 @@ namespace DataIntegratorStudio.Tools
                 }
 
                 //操作が開始と完了する行は強調表現に 
-                if (log.OperationList[i].Operation == OperationFlag.MappingStart ||
-                    log.OperationList[i].Operation == OperationFlag.MappingEnd)
+                if (log.OperationList[i].Operation == OperationFlag.Operation ||
+                    log.OperationList[i].Operation == OperationFlag.MappingTask)
                 {
                     body = "<tr><td class=\"emphasis\">{0}</td><td class=\"emphasis\">{1}</td><td class=\"emphasis\">{2}</td><td class=\"emphasis\">{3}</td></tr>";
                 }
@@ -201,7 +201,7 @@ namespace DataIntegratorStudio.Tools
                 string message = log.OperationList[i].Message;
                 // Message is compared with the enum names as text, so only an exact "Error" or
                 // "Canceled" is shown in red.
-                if (message == OperationStatus.Error.ToString() ||
+                if (message == OperationStatus.Failed.ToString() ||
                     message == OperationStatus.Canceled.ToString())
                 {
                     message = "<span class=\"error\" >" + HttpUtility.HtmlEncode(message) + "</span><br />";

@@ -317,26 +317,26 @@ namespace DataIntegratorStudio.Tools {
             // mode replaces it with the SQL text. An unknown mode leaves the caption empty.
             string sourceName = tableMappingSetting.TableNameFrom;
             string sourceText = string.Empty;
-            if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectMode.Mode_Table) {
+            if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectTableMode.Table) {
                 sourceText = this.lblTable.Text;
-            } else if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectMode.Mode_CustomSql) {
+            } else if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectTableMode.CustomeSql) {
                 sourceText = this.lblCustomSql.Text;
                 sourceName = tableMappingSetting.CustomSqlFrom;
-            } else if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectMode.Mode_Excel) {
+            } else if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectTableMode.Excel) {
                 sourceText = this.lblExcelFile.Text;
-            } else if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectMode.Mode_Csv) {
+            } else if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectTableMode.CSV) {
                 sourceText = this.lblCsvFile.Text;
-            } else if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectMode.Mode_Json) {
+            } else if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectTableMode.JSON) {
                 sourceText = this.lblJsonFile.Text;
             }
             // Any target type that is not Excel, CSV or JSON is labelled as a table. That includes
             // both RDB and SaaS targets.
             string targetText = string.Empty;
-            if (conTo.DbType == DataIntegratorCommon.Common.CommonEnums.DatabaseType.DB_Excel) {
+            if (conTo.DbType == DataIntegratorCommon.Common.CommonEnums.DatabaseType.Excel) {
                 targetText = this.lblExcelFile.Text;
-            } else if (conTo.DbType == DataIntegratorCommon.Common.CommonEnums.DatabaseType.DB_Csv) {
+            } else if (conTo.DbType == DataIntegratorCommon.Common.CommonEnums.DatabaseType.CSV) {
                 targetText = this.lblCsvFile.Text;
-            } else if (conTo.DbType == DataIntegratorCommon.Common.CommonEnums.DatabaseType.DB_Json) {
+            } else if (conTo.DbType == DataIntegratorCommon.Common.CommonEnums.DatabaseType.JSON) {
                 targetText = this.lblJsonFile.Text;
 
             } else {
@@ -350,13 +350,13 @@ namespace DataIntegratorStudio.Tools {
             // caption stays empty.
             string tableFilter = tableMappingSetting.TableFilterFrom;
             string retrievalModeText = string.Empty;
-            if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectMode.Mode_Table) {
+            if (tableMappingSetting.SelectMode == DataIntegratorCommon.Common.CommonEnums.SelectTableMode.Table) {
                 retrievalModeText = this.lblRetrievalMode.Text;
                 // Only the exact culture name "ja-JP" gets the Japanese wording. Every other
                 // culture, including other Japanese cultures, falls through to English.
                 if (System.Threading.Thread.CurrentThread.CurrentCulture.Name == "ja-JP") {
                     // 抽出モードの表示
-                    if (tableMappingSetting.TableRetrievalModeFrom == DataIntegratorCommon.Common.CommonEnums.TableRetrievalMode.All) {
+                    if (tableMappingSetting.TableRetrievalModeFrom == DataIntegratorCommon.Common.CommonEnums.TableRetrievalMode.AllData) {
                         tableFilter = "全件";
                     } else if (tableMappingSetting.TableRetrievalModeFrom == DataIntegratorCommon.Common.CommonEnums.TableRetrievalMode.Filter) {
                         tableFilter = "条件指定:" + tableMappingSetting.TableFilterFrom;
@@ -377,7 +377,7 @@ namespace DataIntegratorStudio.Tools {
                     }
                 } else {
                     // 抽出モードの表示
-                    if (tableMappingSetting.TableRetrievalModeFrom == DataIntegratorCommon.Common.CommonEnums.TableRetrievalMode.All) {
+                    if (tableMappingSetting.TableRetrievalModeFrom == DataIntegratorCommon.Common.CommonEnums.TableRetrievalMode.AllData) {
                         tableFilter = "All Data";
                     } else if (tableMappingSetting.TableRetrievalModeFrom == DataIntegratorCommon.Common.CommonEnums.TableRetrievalMode.Filter) {
                         tableFilter = "Filter:" + tableMappingSetting.TableFilterFrom;
@@ -844,11 +844,11 @@ namespace DataIntegratorStudio.Tools {
             } else {
                 // For RDB targets the update detail follows UpdateMode. A mode other than
                 // CopyMerge, Append or Custom leaves the detail empty.
-                if (tableMappingSetting.UpdateMode == DataIntegratorCommon.Common.CommonEnums.UpdateMode.CopyMerge) {
+                if (tableMappingSetting.UpdateMode == DataIntegratorCommon.Common.CommonEnums.DataUpdateMode.Merge) {
                     dataUpdateDetail = tableMappingSetting.GetCopyMergeSql(conTo.DbType, conTo.DbProductName);
-                } else if (tableMappingSetting.UpdateMode == DataIntegratorCommon.Common.CommonEnums.UpdateMode.Append) {
+                } else if (tableMappingSetting.UpdateMode == DataIntegratorCommon.Common.CommonEnums.DataUpdateMode.Append) {
                     dataUpdateDetail = tableMappingSetting.GetAppendSql(conTo.DbType, conTo.DbProductName);
-                } else if (tableMappingSetting.UpdateMode == DataIntegratorCommon.Common.CommonEnums.UpdateMode.Custom) {
+                } else if (tableMappingSetting.UpdateMode == DataIntegratorCommon.Common.CommonEnums.DataUpdateMode.Custom) {
                     dataUpdateDetail = tableMappingSetting.CustomDataUpdateSqlDetail;
                 }
                 html.AppendLine(GetFlowDetail("processgreen", lblDataUpdate.Name, StudioUtils.HtmlEncode(this.lblDataUpdate.Text), dataUpdateDetail, totalNodeSquence));
@@ -939,13 +939,13 @@ namespace DataIntegratorStudio.Tools {
             // A system-directory setting shows the resolved log root for the ID sync log type, not
             // the stored folder.
             if ((rfs.OutputFolderIsUseSystemDir)) {
-                outFolder = DataIntegratorCommon.Utils.DataIntegratorUtils.GetLogRootPath(StudioUtils.SystemSettings, DataIntegratorCommon.Common.CommonEnums.GardetraLogType.SalesforceIdSync);
+                outFolder = DataIntegratorCommon.Utils.DataIntegratorUtils.GetLogRootPath(StudioUtils.SystemSettings, DataIntegratorCommon.Common.CommonEnums.GardetraLogType.SalesforceResult);
             } else {
                 outFolder = rfs.OutputFolder;
             }
             if (System.Threading.Thread.CurrentThread.CurrentCulture.Name == "ja-JP") {
                 // Any mode other than AllResults is described as saving failed rows only.
-                if ((rfs.Mode == DataIntegratorCommon.Setting.ResultFileSetting.ResultFilegSaveMode.AllResults)) {
+                if ((rfs.Mode == DataIntegratorCommon.Setting.ResultFileSetting.ResultFilegSaveMode.SaveAll)) {
                     html.Append("全ての結果を保存<br />");
                 } else {
                     html.Append("エラーの結果だけを保存<br />");
@@ -953,7 +953,7 @@ namespace DataIntegratorStudio.Tools {
                 html.Append("保存フォルダー：" + outFolder + "<br />");
                 html.Append("ファイル名：" + rfs.ResultsFileNamePattern + "<br />");
             } else {
-                if ((rfs.Mode == DataIntegratorCommon.Setting.ResultFileSetting.ResultFilegSaveMode.AllResults)) {
+                if ((rfs.Mode == DataIntegratorCommon.Setting.ResultFileSetting.ResultFilegSaveMode.SaveAll)) {
                     html.Append("Save all results.<br />");
                 } else {
                     html.Append("Save only when there are failed rows.<br />");
@@ -1028,7 +1028,7 @@ namespace DataIntegratorStudio.Tools {
             html.AppendLine("<tr><td class='flowdetail'>");
             // Oracle targets get an explanatory caption above the create statement. The SQL is
             // generated per database type and product in both cases.
-            if (DbType == DataIntegratorCommon.Common.CommonEnums.DatabaseType.DB_Oracle) {
+            if (DbType == DataIntegratorCommon.Common.CommonEnums.DatabaseType.Oracle) {
                 html.AppendLine(StudioUtils.HtmlEncode(lblCreateStagingTableComment.Text));
                 html.AppendLine(StudioUtils.HtmlEncodePre(tableMappingSetting.GetCreateStagingTableSql(DbType, connTo.DbProductName)));
             } else {
@@ -1091,14 +1091,14 @@ namespace DataIntegratorStudio.Tools {
             if (CustomProcessor.HaveFileOperationProcessor) {
                 // A file operation of None is skipped even when the file-operation flag is on.
                 // Backup is checked separately below.
-                if (CustomProcessor.FileOperation != DataIntegratorCommon.Common.CommonEnums.FileOperationType.None) {
+                if (CustomProcessor.FileOperation != DataIntegratorCommon.Common.CommonEnums.FileOperationType.DoNothing) {
                     html.AppendLine("<tr><td colspan='2' class='flowdetail head'>");
                     html.AppendLine(StudioUtils.HtmlEncode(lblFileTreatment.Text));
                     html.AppendLine("</td></tr>");
                     html.AppendLine("<tr><td colspan='2' class='flowdetail'>");
                     html.AppendLine(StudioUtils.HtmlEncode(CustomProcessor.FileOperation.ToString()));
                     html.AppendLine("</td></tr>");
-                    if (CustomProcessor.FileOperation == DataIntegratorCommon.Common.CommonEnums.FileOperationType.MoveFile) {
+                    if (CustomProcessor.FileOperation == DataIntegratorCommon.Common.CommonEnums.FileOperationType.Move) {
                         string sDestFolder = "";
                         // Moving to the same folder shows the localized "same folder" caption
                         // instead of a path.
@@ -1215,14 +1215,14 @@ namespace DataIntegratorStudio.Tools {
             DateTime RunDate = DateTime.Now;
             string stampString = "yyyyMMddHHmmss";
             string outFile = "";
-            if (fileRenameType == DataIntegratorCommon.Common.CommonEnums.FileRenameType.SameName) {
+            if (fileRenameType == DataIntegratorCommon.Common.CommonEnums.FileRenameType.SameFileName) {
                 outFile = "Same Filename  (" + FileName + ")";
-            } else if (fileRenameType == DataIntegratorCommon.Common.CommonEnums.FileRenameType.AddSuffix) {
+            } else if (fileRenameType == DataIntegratorCommon.Common.CommonEnums.FileRenameType.AddPrefix) {
                 outFile = "{" + stampString + "}." + FileName + Environment.NewLine;
                 outFile = outFile + "e.g ";
 
                 outFile = outFile + RunDate.ToString(stampString) + "." + FileName;
-            } else if (fileRenameType == DataIntegratorCommon.Common.CommonEnums.FileRenameType.ExtensionBefore) {
+            } else if (fileRenameType == DataIntegratorCommon.Common.CommonEnums.FileRenameType.AddMiddle) {
                 // Path helpers split off the last extension only, so "a.tar.gz" becomes "a.tar"
                 // plus ".gz".
                 outFile = Path.GetFileNameWithoutExtension(FileName);
@@ -1230,7 +1230,7 @@ namespace DataIntegratorStudio.Tools {
                 outFile = outFile + "e.g " + Path.GetFileNameWithoutExtension(FileName);
                 outFile = outFile + "." + RunDate.ToString(stampString) + Path.GetExtension(FileName);
 
-            } else if (fileRenameType == DataIntegratorCommon.Common.CommonEnums.FileRenameType.AddExtension) {
+            } else if (fileRenameType == DataIntegratorCommon.Common.CommonEnums.FileRenameType.AddSuffix) {
                 outFile = FileName;
                 outFile = outFile + ".{" + stampString + "}" + Environment.NewLine + "e.g " + FileName;
                 outFile = outFile + "." + RunDate.ToString(stampString);

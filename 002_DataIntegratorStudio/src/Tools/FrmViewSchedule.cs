@@ -80,8 +80,8 @@ namespace DataIntegratorStudio.Tools
 
         private void LoadGroupListAll()
         {
-            StudioUtils.LoadGroupList(CommonEnums.SettingFileType.TableMapping, this.LstGroupSettingMapping, cbMappingGroup);
-            StudioUtils.LoadGroupList(CommonEnums.SettingFileType.Scheduler, this.LstGroupSettingScheduler, cbSchedulerGroup);
+            StudioUtils.LoadGroupList(CommonEnums.SettingFileType.Mapping, this.LstGroupSettingMapping, cbMappingGroup);
+            StudioUtils.LoadGroupList(CommonEnums.SettingFileType.Schedule, this.LstGroupSettingScheduler, cbSchedulerGroup);
         }
 
         /// <summary>
