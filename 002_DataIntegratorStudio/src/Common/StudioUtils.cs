@@ -477,6 +477,18 @@ namespace DataIntegratorStudio.Common
         }
 
         /// <summary>
+        /// 背景パネルをフォームのクライアント領域いっぱいに広げ、背景画像を敷いて最背面に置く。
+        /// </summary>
+        public static void SetFormBakcground(Form form, Panel background)
+        {
+            background.BackgroundImage = Resources.panelbackground;
+            background.BackgroundImageLayout = ImageLayout.Stretch;
+            background.Location = new Point(0, 0);
+            background.Size = form.ClientSize;
+            background.SendToBack();
+        }
+
+        /// <summary>
         /// 画面の作業領域に収まる大きさにする。
         /// </summary>
         public static void SetDefaultFormSize(Form form)
@@ -762,6 +774,14 @@ namespace DataIntegratorStudio.Common
         public static List<ConnectionTaskSetting> GetLstConnnectionSettingRdb(List<ConnectionTaskSetting> list)
         {
             return list.Where(c => DataIntegratorUtils.IsDatabaseTypeRDB(c.DbType)).ToList();
+        }
+
+        /// <summary>
+        /// マッピング先に選べる接続（OData は読み取り専用なので除く）。
+        /// </summary>
+        public static List<ConnectionTaskSetting> GetLstConnnectionSettingTo(List<ConnectionTaskSetting> list)
+        {
+            return list.Where(c => !DataIntegratorUtils.IsDatabaseTypeOdata(c.DbType)).ToList();
         }
 
         /// <summary>

@@ -369,6 +369,96 @@ namespace DataIntegratorStudio.Properties {
             }
         }
 
+        internal static string MenuFile {
+            get {
+                return ResourceManager.GetString("MenuFile", resourceCulture);
+            }
+        }
+
+        internal static string MenuExit {
+            get {
+                return ResourceManager.GetString("MenuExit", resourceCulture);
+            }
+        }
+
+        internal static string MenuSettings {
+            get {
+                return ResourceManager.GetString("MenuSettings", resourceCulture);
+            }
+        }
+
+        internal static string MenuTools {
+            get {
+                return ResourceManager.GetString("MenuTools", resourceCulture);
+            }
+        }
+
+        internal static string MenuConnection {
+            get {
+                return ResourceManager.GetString("MenuConnection", resourceCulture);
+            }
+        }
+
+        internal static string MenuMapping {
+            get {
+                return ResourceManager.GetString("MenuMapping", resourceCulture);
+            }
+        }
+
+        internal static string MenuMappingSelect {
+            get {
+                return ResourceManager.GetString("MenuMappingSelect", resourceCulture);
+            }
+        }
+
+        internal static string MenuMailSetting {
+            get {
+                return ResourceManager.GetString("MenuMailSetting", resourceCulture);
+            }
+        }
+
+        internal static string MenuWorkerAgentSetting {
+            get {
+                return ResourceManager.GetString("MenuWorkerAgentSetting", resourceCulture);
+            }
+        }
+
+        internal static string MenuScheduleIncrementalSettings {
+            get {
+                return ResourceManager.GetString("MenuScheduleIncrementalSettings", resourceCulture);
+            }
+        }
+
+        internal static string MenuViewSchedule {
+            get {
+                return ResourceManager.GetString("MenuViewSchedule", resourceCulture);
+            }
+        }
+
+        internal static string MenuLogViewer {
+            get {
+                return ResourceManager.GetString("MenuLogViewer", resourceCulture);
+            }
+        }
+
+        internal static string MenuMappingDetailView {
+            get {
+                return ResourceManager.GetString("MenuMappingDetailView", resourceCulture);
+            }
+        }
+
+        internal static string MenuImportConfigs {
+            get {
+                return ResourceManager.GetString("MenuImportConfigs", resourceCulture);
+            }
+        }
+
+        internal static string MenuLicense {
+            get {
+                return ResourceManager.GetString("MenuLicense", resourceCulture);
+            }
+        }
+
         internal static Bitmap blank {
             get {
                 return GetImage("blank");

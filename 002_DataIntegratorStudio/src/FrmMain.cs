@@ -1,0 +1,156 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DataIntegratorCommon.Setting;
+using DataIntegratorCommon.Utils;
+using DataIntegratorStudio.Common;
+using DataIntegratorStudio.Properties;
+using DataIntegratorStudio.Setting;
+using DataIntegratorStudio.Tools;
+
+namespace DataIntegratorStudio
+{
+    /// <summary>
+    /// メイン画面。メニューから各画面を開く。起動時と各画面を閉じた後に、設定フォルダから設定一覧を読み直す。
+    /// </summary>
+    public class FrmMain : Form
+    {
+        private readonly MenuStrip menu = new MenuStrip { Name = "menuMain" };
+
+        /// <summary>
+        /// スプラッシュを出して設定を読み込み、メイン画面を作る。管理キー画面で終了を選ぶと null。
+        /// </summary>
+        internal static FrmMain Load()
+        {
+            StudioUtils.splashScreen = CreateSplash();
+            StudioUtils.splashScreen.Show();
+            Application.DoEvents();
+            try
+            {
+                StudioUtils.SystemSettings = ManagementKeyUi.LoadForStudio(StudioAuthenticationUi.LocalSettingsPath);
+                LoadSettingLists();
+                return new FrmMain();
+            }
+            catch (OperationCanceledException)
+            {
+                CloseSplash();
+                return null;
+            }
+            catch (Exception e)
+            {
+                CloseSplash();
+                StudioUtils.ShowErrorMsg(e.Message);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// StudioUtils が持つ設定一覧を設定フォルダから読み込む。
+        /// </summary>
+        internal static void LoadSettingLists()
+        {
+            GardetraWorkerBasicSetting basic = StudioUtils.SystemSettings.WorkerBasicSetting;
+            string configPath = basic.ConfigFilePath;
+            StudioUtils.ConnectionSettingList = DataIntegratorUtils.LoadConnectionSettingList(configPath);
+            StudioUtils.TableMappingSettingList = DataIntegratorUtils.LoadMappingSettingList(configPath);
+            StudioUtils.GroupSettingList = DataIntegratorUtils.LoadGroupSettingList(configPath);
+            StudioUtils.MailTemplateSettingList = DataIntegratorUtils.LoadMailTemplateSettingList(configPath);
+            StudioUtils.WorkerAgentSettingList = DataIntegratorUtils.LoadWorkerAgentSettingList(configPath);
+            StudioUtils.ScheduleSettingList = DataIntegratorUtils.LoadScheduleSettingList(configPath);
+            StudioUtils.CurrentWorkerAgentSetting = StudioUtils.WorkerAgentSettingList.FirstOrDefault(x => x.WorkerAgentID == basic.WorkerAgentID)
+                ?? new WorkerAgentSetting { WorkerAgentID = basic.WorkerAgentID };
+            StudioUtils.CurrentLicense = LicenseSetting.LoadFromLicFile(basic.LicenseNo, DataIntegratorUtils.GetLicenseFileName()) ?? new LicenseSetting();
+        }
+
+        private static Form CreateSplash()
+        {
+            var splash = new Form
+            {
+                Name = "frmSplash",
+                FormBorderStyle = FormBorderStyle.None,
+                StartPosition = FormStartPosition.CenterScreen,
+                ShowInTaskbar = false,
+                Size = new Size(420, 160),
+                BackColor = StudioConsts.ColorConnection,
+            };
+            splash.Controls.Add(new Label { Text = StudioConsts.SystemName, Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter, Font = new Font(SystemFonts.DefaultFont.FontFamily, 14F) });
+            return splash;
+        }
+
+        private static void CloseSplash()
+        {
+            if (StudioUtils.splashScreen == null) return;
+            StudioUtils.splashScreen.Close();
+            StudioUtils.splashScreen.Dispose();
+            StudioUtils.splashScreen = null;
+        }
+
+        private FrmMain()
+        {
+            Name = "FrmMain";
+            Text = StudioConsts.SystemName;
+            Size = new Size(800, 480);
+            StartPosition = FormStartPosition.CenterScreen;
+            MainMenuStrip = menu;
+
+            var file = new ToolStripMenuItem(Resources.MenuFile) { Name = "menuFile" };
+            var exit = new ToolStripMenuItem(Resources.MenuExit) { Name = "menuExit" };
+            exit.Click += (sender, e) => Close();
+            file.DropDownItems.Add(exit);
+
+            var settings = new ToolStripMenuItem(Resources.MenuSettings) { Name = "menuSettings" };
+            settings.DropDownItems.Add(Item("menuConnection", Resources.MenuConnection, () => new DataIntegratorStudio.setting.FrmConnection()));
+            settings.DropDownItems.Add(Item("menuMapping", Resources.MenuMapping, () => new FrmMapping()));
+            settings.DropDownItems.Add(Item("menuMappingSelect", Resources.MenuMappingSelect, () => new FrmMappingSelect()));
+            settings.DropDownItems.Add(Item("menuMailSetting", Resources.MenuMailSetting, () => new FrmMailSetting()));
+            settings.DropDownItems.Add(Item("menuWorkerAgentSetting", Resources.MenuWorkerAgentSetting, () => new FrmWorkerAgentSetting()));
+            settings.DropDownItems.Add(Item("menuScheduleIncrementalSettings", Resources.MenuScheduleIncrementalSettings, () => new FrmScheduleIncrementalSettings()));
+            StudioAuthenticationUi.AddMenu(settings);
+
+            var tools = new ToolStripMenuItem(Resources.MenuTools) { Name = "menuTools" };
+            tools.DropDownItems.Add(Item("menuViewSchedule", Resources.MenuViewSchedule, () => new FrmViewSchedule()));
+            tools.DropDownItems.Add(Item("menuLogViewer", Resources.MenuLogViewer, () => new FrmLogViewer()));
+            tools.DropDownItems.Add(Item("menuMappingDetailView", Resources.MenuMappingDetailView, () => new FrmMappingDetailView()));
+            tools.DropDownItems.Add(Item("menuImportConfigs", Resources.MenuImportConfigs, () => new FrmImportConfigs()));
+            tools.DropDownItems.Add(Item("menuLicense", Resources.MenuLicense, () => new FrmLicense()));
+
+            menu.Items.AddRange(new ToolStripItem[] { file, settings, tools });
+            Controls.Add(menu);
+            StudioUtils.SetDefaultForm(this);
+
+            Shown += (sender, e) => CloseSplash();
+        }
+
+        /// <summary>
+        /// 画面を開くメニュー項目。画面を閉じた後に設定一覧を読み直す。
+        /// </summary>
+        private ToolStripMenuItem Item(string name, string text, Func<Form> create)
+        {
+            var item = new ToolStripMenuItem(text) { Name = name };
+            item.Click += (sender, e) =>
+            {
+                try
+                {
+                    using (Form form = create())
+                    {
+                        form.ShowDialog(this);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    StudioUtils.ShowErrorMsg(ex.Message);
+                }
+                try
+                {
+                    LoadSettingLists();
+                }
+                catch (Exception ex)
+                {
+                    StudioUtils.ShowErrorMsg(ex.Message);
+                }
+            };
+            return item;
+        }
+    }
+}
