@@ -459,6 +459,42 @@ namespace DataIntegratorStudio.Properties {
             }
         }
 
+        internal static string CaptionWorkerAgentList {
+            get {
+                return ResourceManager.GetString("CaptionWorkerAgentList", resourceCulture);
+            }
+        }
+
+        internal static string ButtonClose {
+            get {
+                return ResourceManager.GetString("ButtonClose", resourceCulture);
+            }
+        }
+
+        internal static string ColumnWorkerAgentId {
+            get {
+                return ResourceManager.GetString("ColumnWorkerAgentId", resourceCulture);
+            }
+        }
+
+        internal static string ColumnWorkerAgentName {
+            get {
+                return ResourceManager.GetString("ColumnWorkerAgentName", resourceCulture);
+            }
+        }
+
+        internal static string ColumnHostName {
+            get {
+                return ResourceManager.GetString("ColumnHostName", resourceCulture);
+            }
+        }
+
+        internal static string ColumnHighAvailabilityNode {
+            get {
+                return ResourceManager.GetString("ColumnHighAvailabilityNode", resourceCulture);
+            }
+        }
+
         internal static Bitmap blank {
             get {
                 return GetImage("blank");

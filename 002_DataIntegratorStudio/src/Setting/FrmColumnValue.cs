@@ -342,7 +342,7 @@ namespace DataIntegratorStudio.Setting
             // FollowsLastResult is evaluated before the new step exists. If the output was
             // tracking the last enabled result, the new step becomes the output. Otherwise an
             // output chosen by hand stays where it was.
-            add.Click += (s,e)=>{var follow=FollowsLastResult();EnableGraph();var item=new ColumnTransformStep{Kind=Get<ColumnTransformKind>(addKind)};if(item.Kind==ColumnTransformKind.Split)item.Separator=string.Empty;InitializeGraphStep(item);working.Transforms.Add(item);if(follow)working.OutputValue=new ColumnValueOperand{Mode=ColumnOperandMode.Step,StepId=item.Id};RefreshSteps(working.Transforms.Count-1);};
+            add.Click += (s,e)=>{var follow=FollowsLastResult();EnableGraph();var item=new ColumnTransformStep{Kind=Get<ColumnTransformKind>(addKind)};if(item.Kind==ColumnTransformKind.Split)item.Separator=string.Empty;InitializeGraphStep(item);working.Transforms.Add(item);if(follow)working.OutputValue=new ColumnValueOperand{Mode=ColumnOperandMode.StepResult,StepId=item.Id};RefreshSteps(working.Transforms.Count-1);};
             up.Click += (s,e)=>MoveStep(-1);
             down.Click += (s,e)=>MoveStep(1);
             ok.Click += (s,e) => Commit();
@@ -391,7 +391,7 @@ namespace DataIntegratorStudio.Setting
         private void UpdateMode()
         {
             var value = Get<ColumnValueMode>(mode);
-            source.Visible = value == ColumnValueMode.Column;
+            source.Visible = value == ColumnValueMode.Source;
             constantType.Visible = value == ColumnValueMode.Constant;
             system.Visible = value == ColumnValueMode.System;
             originDetailLabel.Text = ColumnValueText.Get(value == ColumnValueMode.System ? "System" : value == ColumnValueMode.Constant ? "ConstantType" : "Source");
@@ -487,7 +487,7 @@ namespace DataIntegratorStudio.Setting
         {
             var selected = source.SelectedItem as TableColumnInfo;
             // Parameters are identified by their bind name and columns by their column name.
-            return selected == null ? null : new ColumnValueReference { Kind = selected.SourceKind == SourceColumnKind.Parameter ? ColumnOperandMode.Parameter : ColumnOperandMode.Column, Name = selected.SourceKind == SourceColumnKind.Parameter ? selected.BindParameterName : selected.ColumnName };
+            return selected == null ? null : new ColumnValueReference { Kind = selected.SourceKind == SourceColumnKind.ApiBind ? ColumnOperandMode.Bind : ColumnOperandMode.Column, Name = selected.SourceKind == SourceColumnKind.ApiBind ? selected.BindParameterName : selected.ColumnName };
         }
         /// <summary>
         /// The sample grid is rebuilt only when the set of referenced inputs changes. Values
@@ -503,7 +503,7 @@ namespace DataIntegratorStudio.Setting
             var source = SourceReference();
             // In Column mode the selected source always comes first. Distinct then removes it
             // again if an expression also refers to it.
-            if (working.Mode == ColumnValueMode.Column && source != null) refs.Insert(0, source);
+            if (working.Mode == ColumnValueMode.Source && source != null) refs.Insert(0, source);
             refs = refs.Distinct().ToList();
             if (refs.SequenceEqual(sampleReferences)) return;
             SaveSamples(); sampleReferences.Clear(); sampleReferences.AddRange(refs);
@@ -519,10 +519,10 @@ namespace DataIntegratorStudio.Setting
         {
             Pull();
             ColumnValueEngine.Validate(working); ColumnValuePrivacy.ValidateTarget(working, originalTargetType);
-            if (working.Mode == ColumnValueMode.Column && (source.SelectedItem == null || ((TableColumnInfo)source.SelectedItem).SourceUnavailable)) throw new ColumnValueException(ColumnValueText.Get("SourceRequired"));
+            if (working.Mode == ColumnValueMode.Source && (source.SelectedItem == null || ((TableColumnInfo)source.SelectedItem).SourceUnavailable)) throw new ColumnValueException(ColumnValueText.Get("SourceRequired"));
             // Each reference must match an available source. Parameter names must match exactly,
             // and column names match ignoring case.
-            foreach (var reference in ColumnValueEngine.References(working)) if (!columns.Any(c=>!c.SourceUnavailable && (reference.Kind==ColumnOperandMode.Parameter?c.SourceKind==SourceColumnKind.Parameter&&c.BindParameterName==reference.Name:c.SourceKind==SourceColumnKind.Column&&string.Equals(c.ColumnName,reference.Name,StringComparison.OrdinalIgnoreCase)))) throw new ColumnValueException(ColumnValueText.Get("Missing",reference));
+            foreach (var reference in ColumnValueEngine.References(working)) if (!columns.Any(c=>!c.SourceUnavailable && (reference.Kind==ColumnOperandMode.Bind?c.SourceKind==SourceColumnKind.ApiBind&&c.BindParameterName==reference.Name:c.SourceKind==SourceColumnKind.Column&&string.Equals(c.ColumnName,reference.Name,StringComparison.OrdinalIgnoreCase)))) throw new ColumnValueException(ColumnValueText.Get("Missing",reference));
         }
         /// <summary>
         /// Only ColumnValueException and ColumnHashKeyException messages are shown. Any other
@@ -551,7 +551,7 @@ namespace DataIntegratorStudio.Setting
                 var source = SourceReference();
                 // Only Column mode reads an origin value from the sample row. All other modes
                 // start the evaluation from DBNull.Value.
-                var origin = working.Mode == ColumnValueMode.Column ? row.Read(source) : DBNull.Value;
+                var origin = working.Mode == ColumnValueMode.Source ? row.Read(source) : DBNull.Value;
                 var trace = new List<ColumnValueTrace>();
                 var output = ColumnValueEngine.Evaluate(working, origin, row, target, 1, trace);
                 foreach (var item in trace) results.Rows.Add(item.Step, item.IsSkipped ? ColumnValueText.Get("NotUsed") : Display(item.Value));
@@ -583,7 +583,7 @@ namespace DataIntegratorStudio.Setting
         private ColumnValueOperand DefaultInput(ColumnTransformStep step)
         {
             var previous = working.Transforms.Take(working.Transforms.IndexOf(step)).LastOrDefault(s => s.Enabled);
-            return previous == null ? new ColumnValueOperand { Mode = ColumnOperandMode.Original } : new ColumnValueOperand { Mode = ColumnOperandMode.Step, StepId = StepId(previous) };
+            return previous == null ? new ColumnValueOperand { Mode = ColumnOperandMode.Origin } : new ColumnValueOperand { Mode = ColumnOperandMode.StepResult, StepId = StepId(previous) };
         }
         /// <summary>
         /// Upgrading with StepId stores the cached temporary ids as the real ids. References shown
@@ -597,7 +597,7 @@ namespace DataIntegratorStudio.Setting
         private bool FollowsLastResult()
         {
             var previous = working.Transforms.LastOrDefault(s => s.Enabled);
-            return !working.IsGraph || previous == null || (working.OutputValue != null && working.OutputValue.Mode == ColumnOperandMode.Step && working.OutputValue.StepId == StepId(previous));
+            return !working.IsGraph || previous == null || (working.OutputValue != null && working.OutputValue.Mode == ColumnOperandMode.StepResult && working.OutputValue.StepId == StepId(previous));
         }
         /// <summary>
         /// The caller runs this before adding the step to Transforms. That way "previous" is the
@@ -608,7 +608,7 @@ namespace DataIntegratorStudio.Setting
             step.Id = Guid.NewGuid().ToString("N");
             step.ResultName = ColumnValueText.EnumLabel(step.Kind);
             var previous = working.Transforms.LastOrDefault(s => s.Enabled);
-            step.Input = previous == null ? new ColumnValueOperand { Mode = ColumnOperandMode.Original } : new ColumnValueOperand { Mode = ColumnOperandMode.Step, StepId = StepId(previous) };
+            step.Input = previous == null ? new ColumnValueOperand { Mode = ColumnOperandMode.Origin } : new ColumnValueOperand { Mode = ColumnOperandMode.StepResult, StepId = StepId(previous) };
             // If and Choose start with their rule's left side and their false branch set to clones
             // of the input. The three operands are therefore separate instances that can be edited
             // independently.
@@ -672,7 +672,7 @@ namespace DataIntegratorStudio.Setting
             outputPanel.Controls.Add(outputValue,1,0);
             // "@origin" stands for the original value. Every other choice value is a step id.
             // Picking an output turns the settings into a graph.
-            outputValue.SelectedValueChanged+=(s,e)=>{if(loading||outputValue.SelectedValue==null)return;var value=Convert.ToString(outputValue.SelectedValue);EnableGraph();working.OutputValue=value=="@origin"?new ColumnValueOperand{Mode=ColumnOperandMode.Original}:new ColumnValueOperand{Mode=ColumnOperandMode.Step,StepId=value};RefreshGraphLabels();RefreshSamples();};
+            outputValue.SelectedValueChanged+=(s,e)=>{if(loading||outputValue.SelectedValue==null)return;var value=Convert.ToString(outputValue.SelectedValue);EnableGraph();working.OutputValue=value=="@origin"?new ColumnValueOperand{Mode=ColumnOperandMode.Origin}:new ColumnValueOperand{Mode=ColumnOperandMode.StepResult,StepId=value};RefreshGraphLabels();RefreshSamples();};
             var buttons = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 6, RowCount = 1, Padding = new Padding(8, 0, 8, 0), Margin = Padding.Empty };
             for (var i = 0; i < 5; i++) buttons.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             buttons.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
@@ -701,13 +701,13 @@ namespace DataIntegratorStudio.Setting
                     steps.Rows[i].Cells[2].Value=step.Kind==ColumnTransformKind.Split||step.Kind==ColumnTransformKind.Join?ColumnValueText.Get("Parts"):!ColumnValueGraph.UsesInput(step)?ColumnValueText.Get("Rule"):DescribeOperand(step.Input ?? DefaultInput(step),step);
                     steps.Rows[i].Cells[3].Value=StepName(step);
                 }
-                var choices = new List<ColumnEnumChoice>{new ColumnEnumChoice{Value="@origin",Text=DescribeOperand(new ColumnValueOperand{Mode=ColumnOperandMode.Original})}};
+                var choices = new List<ColumnEnumChoice>{new ColumnEnumChoice{Value="@origin",Text=DescribeOperand(new ColumnValueOperand{Mode=ColumnOperandMode.Origin})}};
                 choices.AddRange(working.Transforms.Where(s=>s.Enabled).Select(s=>new ColumnEnumChoice{Value=StepId(s),Text=StepLabel(s)}));
                 var lastStep = working.Transforms.LastOrDefault(s=>s.Enabled);
                 // In linear form the output is always the last enabled step, or the origin if
                 // there is none. In graph form it is the stored step output, and any other stored
                 // mode is shown as the origin.
-                var output = working.IsGraph?(working.OutputValue!=null&&working.OutputValue.Mode==ColumnOperandMode.Step?working.OutputValue.StepId:"@origin"):(lastStep==null?"@origin":StepId(lastStep));
+                var output = working.IsGraph?(working.OutputValue!=null&&working.OutputValue.Mode==ColumnOperandMode.StepResult?working.OutputValue.StepId:"@origin"):(lastStep==null?"@origin":StepId(lastStep));
                 outputValue.DataSource=choices;outputValue.SelectedValue=output;
             }finally{loading=before;}
         }
@@ -737,12 +737,12 @@ namespace DataIntegratorStudio.Setting
             // example, removing row 3 of 3 while the output is step 3 moves the output to the last
             // enabled step of the remaining two, or to the origin if none is enabled.
             var affectsOutput=index==working.Transforms.Count-1
-                ?working.IsGraph?working.OutputValue!=null&&working.OutputValue.Mode==ColumnOperandMode.Step&&working.OutputValue.StepId==removed.Id:removed.Enabled
+                ?working.IsGraph?working.OutputValue!=null&&working.OutputValue.Mode==ColumnOperandMode.StepResult&&working.OutputValue.StepId==removed.Id:removed.Enabled
                 :false;
             string detail=null;
             if(affectsOutput){
                 var replacement=snapshot.Transforms.LastOrDefault(s=>s.Enabled);
-                var operand=replacement==null?new ColumnValueOperand{Mode=ColumnOperandMode.Original}:new ColumnValueOperand{Mode=ColumnOperandMode.Step,StepId=replacement.Id};
+                var operand=replacement==null?new ColumnValueOperand{Mode=ColumnOperandMode.Origin}:new ColumnValueOperand{Mode=ColumnOperandMode.StepResult,StepId=replacement.Id};
                 detail=replacement==null?DescribeOperand(operand):ColumnValueText.Get("StepLabel",snapshot.Transforms.IndexOf(replacement)+1,StepName(replacement));
                 if(working.IsGraph)snapshot.OutputValue=operand;
             }
@@ -772,21 +772,21 @@ namespace DataIntegratorStudio.Setting
         private string DescribeOperand(ColumnValueOperand operand,ColumnTransformStep context=null)
         {
             if(operand==null)return ColumnValueText.Get("NoSource");
-            if(operand.Mode==ColumnOperandMode.Expression){
+            if(operand.Mode==ColumnOperandMode.Current){
                 var input=context?.Input ?? (context==null?null:DefaultInput(context));
-                return input!=null && input.Mode!=ColumnOperandMode.Expression ? DescribeOperand(input) : ColumnValueText.Get("Origin");
+                return input!=null && input.Mode!=ColumnOperandMode.Current ? DescribeOperand(input) : ColumnValueText.Get("Origin");
             }
-            if(operand.Mode==ColumnOperandMode.Original){
-                var label=working.Mode==ColumnValueMode.Column?(source.SelectedItem as TableColumnInfo)?.SourceDisplayName:ColumnValueText.EnumLabel(working.Mode);
+            if(operand.Mode==ColumnOperandMode.Origin){
+                var label=working.Mode==ColumnValueMode.Source?(source.SelectedItem as TableColumnInfo)?.SourceDisplayName:ColumnValueText.EnumLabel(working.Mode);
                 return ColumnValueText.Get("Origin")+(string.IsNullOrEmpty(label)?"":"："+label);
             }
-            if(operand.Mode==ColumnOperandMode.Step){
+            if(operand.Mode==ColumnOperandMode.StepResult){
                 var step=working.Transforms.FirstOrDefault(s=>StepId(s)==operand.StepId);
                 return step==null?ColumnValueText.Get("NoSource"):StepLabel(step);
             }
-            if(operand.Mode==ColumnOperandMode.Constant)
+            if(operand.Mode==ColumnOperandMode.Literal)
                 return ColumnValueText.Get("Fixed",operand.Literal!=null&&operand.Literal.Type==ColumnValueType.Null?"NULL":operand.Literal==null?null:operand.Literal.Text);
-            return operand.Mode==ColumnOperandMode.Parameter?"BIND:"+operand.Name:operand.Name;
+            return operand.Mode==ColumnOperandMode.Bind?"BIND:"+operand.Name:operand.Name;
         }
         /// <summary>
         /// Step choices are only the enabled steps before the consumer, so a step can only
@@ -795,11 +795,11 @@ namespace DataIntegratorStudio.Setting
         /// </summary>
         private List<ColumnEnumChoice> OperandChoices(ColumnOperandMode mode,ColumnTransformStep consumer)
         {
-            if(mode==ColumnOperandMode.Step){
+            if(mode==ColumnOperandMode.StepResult){
                 var position=consumer==null?0:working.Transforms.IndexOf(consumer);
                 return working.Transforms.Take(position).Where(s=>s.Enabled).Select(s=>new ColumnEnumChoice{Value=StepId(s),Text=StepLabel(s)}).ToList();
             }
-            return columns.Where(c=>!c.SourceUnavailable&&(mode==ColumnOperandMode.Parameter?c.SourceKind==SourceColumnKind.Parameter:c.SourceKind==SourceColumnKind.Column)).Select(c=>new ColumnEnumChoice{Value=mode==ColumnOperandMode.Parameter?c.BindParameterName:c.ColumnName,Text=mode==ColumnOperandMode.Parameter?c.BindParameterName:c.SourceDisplayName}).GroupBy(c=>(string)c.Value,StringComparer.Ordinal).Select(g=>g.First()).ToList();
+            return columns.Where(c=>!c.SourceUnavailable&&(mode==ColumnOperandMode.Bind?c.SourceKind==SourceColumnKind.ApiBind:c.SourceKind==SourceColumnKind.Column)).Select(c=>new ColumnEnumChoice{Value=mode==ColumnOperandMode.Bind?c.BindParameterName:c.ColumnName,Text=mode==ColumnOperandMode.Bind?c.BindParameterName:c.SourceDisplayName}).GroupBy(c=>(string)c.Value,StringComparer.Ordinal).Select(g=>g.First()).ToList();
         }
         /// <summary>
         /// This supplies an operand to show when the operand property is null. Input falls back to
@@ -812,7 +812,7 @@ namespace DataIntegratorStudio.Setting
             if(property=="Input")return step.Input?.Clone()??DefaultInput(step);
             if(property=="ReplacementValue")return new ColumnValueOperand{Literal=step.Replacement.Clone()};
             object value=property=="StartValue"?step.Start:property=="LengthValue"?step.Length:property=="DigitsValue"?step.Digits:property=="SearchValue"?step.Search:property=="ReplaceWithValue"?step.ReplaceWith:"";
-            return new ColumnValueOperand{Literal=new ColumnTypedValue{Type=value is int?ColumnValueType.Int:ColumnValueType.String,Text=Convert.ToString(value,CultureInfo.InvariantCulture)}};
+            return new ColumnValueOperand{Literal=new ColumnTypedValue{Type=value is int?ColumnValueType.Number:ColumnValueType.String,Text=Convert.ToString(value,CultureInfo.InvariantCulture)}};
         }
         /// <summary>
         /// This is a structural comparison used to skip edits that change nothing. Step operands
@@ -828,7 +828,7 @@ namespace DataIntegratorStudio.Setting
             var operand=left as ColumnValueOperand;
             if(operand!=null&&right is ColumnValueOperand){
                 var other=(ColumnValueOperand)right;
-                return operand.Mode==other.Mode&&(operand.Mode==ColumnOperandMode.Constant?SameEditorValue(operand.Literal,other.Literal):operand.Mode==ColumnOperandMode.Step?operand.StepId==other.StepId:(operand.Mode!=ColumnOperandMode.Column&&operand.Mode!=ColumnOperandMode.Parameter)||operand.Name==other.Name);
+                return operand.Mode==other.Mode&&(operand.Mode==ColumnOperandMode.Literal?SameEditorValue(operand.Literal,other.Literal):operand.Mode==ColumnOperandMode.StepResult?operand.StepId==other.StepId:(operand.Mode!=ColumnOperandMode.Column&&operand.Mode!=ColumnOperandMode.Bind)||operand.Name==other.Name);
             }
             var supportedOperands = left as List<ColumnValueOperand>;
             if(supportedOperands!=null && right is List<ColumnValueOperand>)
@@ -862,7 +862,7 @@ namespace DataIntegratorStudio.Setting
         private static bool NewOperandFeatures(object value)
         {
             var operand=value as ColumnValueOperand;
-            if(operand!=null)return operand.Mode==ColumnOperandMode.Step || operand.Mode==ColumnOperandMode.Original;
+            if(operand!=null)return operand.Mode==ColumnOperandMode.StepResult || operand.Mode==ColumnOperandMode.Origin;
             var operands=value as List<ColumnValueOperand>;
             return operands!=null && operands.Any(o => NewOperandFeatures(o));
         }
@@ -900,7 +900,7 @@ namespace DataIntegratorStudio.Setting
             }
             // The selected source counts only in Column mode. A source change under another mode
             // does not mark the dialog as edited.
-            var selected = working.Mode == ColumnValueMode.Column ? (source.SelectedItem as TableColumnInfo)?.SourceSelectionKey : null;
+            var selected = working.Mode == ColumnValueMode.Source ? (source.SelectedItem as TableColumnInfo)?.SourceSelectionKey : null;
             using (var writer = new StringWriter())
             {
                 new XmlSerializer(typeof(ColumnValueSettings)).Serialize(writer, snapshot);
@@ -1251,7 +1251,7 @@ namespace DataIntegratorStudio.Setting
                 if (literal != null)
                     return literal.Type == ColumnValueType.Null ? "NULL" : ColumnValueText.EnumLabel(literal.Type) + ": " + literal.Text;
                 var operand = value as ColumnValueOperand;
-                if(operand!=null)return owner==null ? (operand.Mode==ColumnOperandMode.Constant?ConvertTo(c,culture,operand.Literal,type):ColumnValueText.EnumLabel(operand.Mode)+(operand.Mode==ColumnOperandMode.Expression?"":": "+operand.Name)) : owner.DescribeOperand(operand,step);
+                if(operand!=null)return owner==null ? (operand.Mode==ColumnOperandMode.Literal?ConvertTo(c,culture,operand.Literal,type):ColumnValueText.EnumLabel(operand.Mode)+(operand.Mode==ColumnOperandMode.Current?"":": "+operand.Name)) : owner.DescribeOperand(operand,step);
                 var condition = value as ColumnCondition;
                 if(condition!=null)return ColumnValueText.EnumLabel(condition.Mode)+(condition.Negate?" (NOT)":"");
                 var values = value as System.Collections.ICollection;
@@ -1302,18 +1302,18 @@ namespace DataIntegratorStudio.Setting
                     // Step mode exists only when the dialog has a graph owner. Expression stays
                     // only if the current value already uses it. Step is dropped when there is no
                     // earlier enabled step and the value does not already use one.
-                    var choices=ColumnEnumChoice.For(typeof(ColumnOperandMode)).Where(c=>graphOwner!=null||(ColumnOperandMode)c.Value!=ColumnOperandMode.Step).ToList();
+                    var choices=ColumnEnumChoice.For(typeof(ColumnOperandMode)).Where(c=>graphOwner!=null||(ColumnOperandMode)c.Value!=ColumnOperandMode.StepResult).ToList();
                     if(graphOwner!=null){
                         var currentOperand=original as ColumnValueOperand;
                         var currentOperands=original as List<ColumnValueOperand>;
-                        var legacyCurrent=(currentOperand?.Mode==ColumnOperandMode.Expression)||(currentOperands!=null && currentOperands.Any(p=>p.Mode==ColumnOperandMode.Expression));
-                        choices.RemoveAll(c=>(ColumnOperandMode)c.Value==ColumnOperandMode.Expression&&!legacyCurrent);
+                        var legacyCurrent=(currentOperand?.Mode==ColumnOperandMode.Current)||(currentOperands!=null && currentOperands.Any(p=>p.Mode==ColumnOperandMode.Current));
+                        choices.RemoveAll(c=>(ColumnOperandMode)c.Value==ColumnOperandMode.Current&&!legacyCurrent);
                         var currentStep=original as ColumnValueOperand;
-                        var currentStepUsed=(currentStep!=null && currentStep.Mode==ColumnOperandMode.Step) || (currentOperands!=null && currentOperands.Any(p=>p.Mode==ColumnOperandMode.Step));
-                        if(!currentStepUsed&&graphOwner.OperandChoices(ColumnOperandMode.Step,graphStep).Count==0)
-                            choices.RemoveAll(c=>(ColumnOperandMode)c.Value==ColumnOperandMode.Step);
-                        foreach(var choice in choices.Where(c=>(ColumnOperandMode)c.Value==ColumnOperandMode.Expression))
-                            choice.Text=graphOwner.DescribeOperand(new ColumnValueOperand{Mode=ColumnOperandMode.Expression},graphStep);
+                        var currentStepUsed=(currentStep!=null && currentStep.Mode==ColumnOperandMode.StepResult) || (currentOperands!=null && currentOperands.Any(p=>p.Mode==ColumnOperandMode.StepResult));
+                        if(!currentStepUsed&&graphOwner.OperandChoices(ColumnOperandMode.StepResult,graphStep).Count==0)
+                            choices.RemoveAll(c=>(ColumnOperandMode)c.Value==ColumnOperandMode.StepResult);
+                        foreach(var choice in choices.Where(c=>(ColumnOperandMode)c.Value==ColumnOperandMode.Current))
+                            choice.Text=graphOwner.DescribeOperand(new ColumnValueOperand{Mode=ColumnOperandMode.Current},graphStep);
                     }
                     mode.DataSource = choices;
                     grid.Columns.Add(mode);
@@ -1349,7 +1349,7 @@ namespace DataIntegratorStudio.Setting
                     // A single operand is wrapped in a list so that the same loop can fill the
                     // grid. On OK it is unwrapped again with Single.
                     var values = original is ColumnValueOperand ? new List<ColumnValueOperand> { (ColumnValueOperand)original } : (List<ColumnValueOperand>)original;
-                    foreach (var item in values) grid.Rows.Add(item.Mode, item.Mode==ColumnOperandMode.Step ? item.StepId : item.Name, item.Literal.Type, item.Literal.Text);
+                    foreach (var item in values) grid.Rows.Add(item.Mode, item.Mode==ColumnOperandMode.StepResult ? item.StepId : item.Name, item.Literal.Type, item.Literal.Text);
                 }
                 if(!typed&&!codes){
                     foreach(DataGridViewRow row in grid.Rows)UpdateOperandRow(row);
@@ -1361,7 +1361,7 @@ namespace DataIntegratorStudio.Setting
                     grid.RowsAdded+=(s,e)=>{for(var i=e.RowIndex;i<e.RowIndex+e.RowCount;i++)UpdateOperandRow(grid.Rows[i]);};
                 }
                 // New rows start as String. Operand rows also start as Constant.
-                grid.DefaultValuesNeeded += (s, e) => { if(!codes && !typed)e.Row.Cells["mode"].Value = ColumnOperandMode.Constant; e.Row.Cells["type"].Value = ColumnValueType.String; };
+                grid.DefaultValuesNeeded += (s, e) => { if(!codes && !typed)e.Row.Cells["mode"].Value = ColumnOperandMode.Literal; e.Row.Cells["type"].Value = ColumnValueType.String; };
                 var buttons = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 3, RowCount = 1 };
                 buttons.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100)); buttons.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 180)); buttons.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 180));
                 message.ForeColor = Color.Firebrick; message.Dock = DockStyle.Fill; message.AutoEllipsis = true; buttons.Controls.Add(message, 0, 0);
@@ -1388,11 +1388,11 @@ namespace DataIntegratorStudio.Setting
                             if (codes) { ColumnValueEngine.Typed(value); pairs.Add(new ColumnCodePair { From = Convert.ToString(row.Cells["from"].Value), To = value }); }
                             else if (typed) { ColumnValueEngine.Typed(value); Value = value; }
                             else {
-                                var operand=row.Cells["mode"].Value is ColumnOperandMode?(ColumnOperandMode)row.Cells["mode"].Value:ColumnOperandMode.Constant;
-                                if(operand==ColumnOperandMode.Constant)ColumnValueEngine.Typed(value);
+                                var operand=row.Cells["mode"].Value is ColumnOperandMode?(ColumnOperandMode)row.Cells["mode"].Value:ColumnOperandMode.Literal;
+                                if(operand==ColumnOperandMode.Literal)ColumnValueEngine.Typed(value);
                                 // For Step rows the reference is stored in StepId. For all other
                                 // rows it is stored in Name.
-                                operands.Add(new ColumnValueOperand { Mode = operand, Name = operand==ColumnOperandMode.Step?null:ReferenceName(row), StepId = operand==ColumnOperandMode.Step?ReferenceName(row):null, Literal = value });
+                                operands.Add(new ColumnValueOperand { Mode = operand, Name = operand==ColumnOperandMode.StepResult?null:ReferenceName(row), StepId = operand==ColumnOperandMode.StepResult?ReferenceName(row):null, Literal = value });
                             }
                         }
                         if (codes) Value = pairs;
@@ -1412,7 +1412,7 @@ namespace DataIntegratorStudio.Setting
             }
             private static bool UsesReference(ColumnOperandMode mode)
             {
-                return mode==ColumnOperandMode.Column||mode==ColumnOperandMode.Parameter||mode==ColumnOperandMode.Step;
+                return mode==ColumnOperandMode.Column||mode==ColumnOperandMode.Bind||mode==ColumnOperandMode.StepResult;
             }
             private void CommitOperandSelection(object sender,EventArgs e)
             {
@@ -1444,7 +1444,7 @@ namespace DataIntegratorStudio.Setting
                 // the flag blocks re-entry.
                 if(updatingOperand)return;updatingOperand=true;
                 try{
-                var mode=row.Cells["mode"].Value is ColumnOperandMode?(ColumnOperandMode)row.Cells["mode"].Value:ColumnOperandMode.Constant;
+                var mode=row.Cells["mode"].Value is ColumnOperandMode?(ColumnOperandMode)row.Cells["mode"].Value:ColumnOperandMode.Literal;
                 var state=row.Tag as OperandEditState;
                 var rebuild=state==null || state.Mode!=mode || UsesReference(mode)!=row.Cells["name"] is DataGridViewComboBoxCell;
                 if(state==null){state=new OperandEditState{Mode=mode};state.References[mode]=Convert.ToString(row.Cells["name"].Value);row.Tag=state;}
@@ -1453,15 +1453,15 @@ namespace DataIntegratorStudio.Setting
                 string reference;state.References.TryGetValue(mode,out reference);
                 DataGridViewCell referenceCell=row.Cells["name"];
                 if(rebuild && UsesReference(mode)){
-                    var choices=graphOwner!=null?graphOwner.OperandChoices(mode,graphStep):columns.Where(c=>!c.SourceUnavailable&&(mode==ColumnOperandMode.Parameter?c.SourceKind==SourceColumnKind.Parameter:c.SourceKind==SourceColumnKind.Column)).Select(c=>new ColumnEnumChoice{Value=mode==ColumnOperandMode.Parameter?c.BindParameterName:c.ColumnName,Text=mode==ColumnOperandMode.Parameter?c.BindParameterName:c.SourceDisplayName}).GroupBy(c=>(string)c.Value,StringComparer.Ordinal).Select(g=>g.First()).ToList();
+                    var choices=graphOwner!=null?graphOwner.OperandChoices(mode,graphStep):columns.Where(c=>!c.SourceUnavailable&&(mode==ColumnOperandMode.Bind?c.SourceKind==SourceColumnKind.ApiBind:c.SourceKind==SourceColumnKind.Column)).Select(c=>new ColumnEnumChoice{Value=mode==ColumnOperandMode.Bind?c.BindParameterName:c.ColumnName,Text=mode==ColumnOperandMode.Bind?c.BindParameterName:c.SourceDisplayName}).GroupBy(c=>(string)c.Value,StringComparer.Ordinal).Select(g=>g.First()).ToList();
                     // A stored reference missing from the choices is added as an unavailable
                     // entry, so the combo cell can still hold and show it.
                     if(!string.IsNullOrEmpty(reference)&&!choices.Any(c=>(string)c.Value==reference))choices.Add(new ColumnEnumChoice{Value=reference,Text=new TableColumnInfo{ColumnName=reference,SourceUnavailable=true}.SourceDisplayName});
                     referenceCell=new DataGridViewComboBoxCell{DataSource=choices,DisplayMember="Text",ValueMember="Value",FlatStyle=FlatStyle.Flat,Value=string.IsNullOrEmpty(reference)?null:reference};
-                } else if(rebuild)referenceCell=new DataGridViewTextBoxCell{Value=graphOwner!=null&&(mode==ColumnOperandMode.Original||mode==ColumnOperandMode.Expression)?graphOwner.DescribeOperand(new ColumnValueOperand{Mode=mode},graphStep):null};
+                } else if(rebuild)referenceCell=new DataGridViewTextBoxCell{Value=graphOwner!=null&&(mode==ColumnOperandMode.Origin||mode==ColumnOperandMode.Current)?graphOwner.DescribeOperand(new ColumnValueOperand{Mode=mode},graphStep):null};
                 if(rebuild)row.Cells["name"]=referenceCell;
                 SetOperandCellEnabled(referenceCell,UsesReference(mode));
-                var literal=mode==ColumnOperandMode.Constant;
+                var literal=mode==ColumnOperandMode.Literal;
                 SetOperandCellEnabled(row.Cells["type"],literal);
                 // Text cannot be edited for Null constants or for non-constant modes.
                 SetOperandCellEnabled(row.Cells["text"],literal&&!(row.Cells["type"].Value is ColumnValueType && (ColumnValueType)row.Cells["type"].Value==ColumnValueType.Null));

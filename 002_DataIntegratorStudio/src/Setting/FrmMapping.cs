@@ -271,7 +271,7 @@ namespace DataIntegratorStudio.Setting
             // Bind entries are always rebuilt from the URL, so earlier ones are dropped first and
             // the list never collects duplicates. A new list object is built, not the old one
             // altered.
-            lstColumnFrom = lstColumnFrom.Where(c => c.SourceKind == SourceColumnKind.Source).ToList();
+            lstColumnFrom = lstColumnFrom.Where(c => c.SourceKind == SourceColumnKind.Column).ToList();
             List<string> names = new List<string>();
             // Bind variables are offered only for WebApi and WebApiCustom sources on a web service
             // connection.
@@ -288,17 +288,17 @@ namespace DataIntegratorStudio.Setting
                 {
                     ColumnName = "BIND:" + name,
                     ColumnType = "String",
-                    SourceKind = SourceColumnKind.BindVariable,
+                    SourceKind = SourceColumnKind.ApiBind,
                     BindParameterName = name
                 });
             // 一覧に無い差込値変数への参照は未解決として残す
             foreach (ColumnMapping mapping in lstColumnMappings.Where(m => m.TableColumnFrom != null &&
-                m.TableColumnFrom.SourceKind == SourceColumnKind.BindVariable))
+                m.TableColumnFrom.SourceKind == SourceColumnKind.ApiBind))
             {
                 // The mapping is pointed at the very list entry, so the combo cell finds its
                 // selection among the data source items.
                 TableColumnInfo existing = lstColumnFrom.FirstOrDefault(c =>
-                    c.SourceKind == SourceColumnKind.BindVariable &&
+                    c.SourceKind == SourceColumnKind.ApiBind &&
                     c.BindParameterName == mapping.TableColumnFrom.BindParameterName);
                 if (existing == null)
                 {
