@@ -21,7 +21,7 @@ namespace DataIntegratorStudio
         /// <summary>
         /// スプラッシュを出して設定を読み込み、メイン画面を作る。管理キー画面で終了を選ぶと null。
         /// </summary>
-        internal static FrmMain Load()
+        internal static FrmMain Create()
         {
             StudioUtils.splashScreen = CreateSplash();
             StudioUtils.splashScreen.Show();

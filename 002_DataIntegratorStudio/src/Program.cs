@@ -17,7 +17,7 @@ namespace DataIntegratorStudio
 
             if (!StudioAuthenticationUi.Bootstrap()) return;
 
-            FrmMain main = FrmMain.Load();
+            FrmMain main = FrmMain.Create();
             if (main == null) return;
             Application.Run(main);
         }
