@@ -642,7 +642,7 @@ namespace DataIntegratorStudio.Setting
                     {
                         if (string.IsNullOrEmpty(columnMapingTest.ColumnNameFrom))
                         {
-                            if (columnMapingTest.ValueSettings == null || columnMapingTest.ValueSettings.Mode == ColumnValueMode.None)
+                            if (columnMapingTest.ValueSettings == null || columnMapingTest.ValueSettings.Mode == ColumnValueMode.Source)
                             {
                                 StudioUtils.ShowWarningMsg(string.Format(Resources.MsgMappingColumnNotSet, columnMapingTest.ColumnNameTo));
 
