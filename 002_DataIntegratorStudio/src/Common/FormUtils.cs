@@ -65,7 +65,7 @@ namespace DataIntegratorStudio.Common
 
             // Exactly one radio button starts checked: customer is the fallback whenever system is
             // not selected or cluster is set.
-            rbSystem.Checked = mode == ManagementKeyMode.SystemKey && !cluster;
+            rbSystem.Checked = mode == ManagementKeyMode.SystemManaged && !cluster;
             rbCustomer.Checked = !rbSystem.Checked;
             rbSystem.Enabled = selectMode && !cluster;
             rbCustomer.Enabled = selectMode;
@@ -171,9 +171,9 @@ namespace DataIntegratorStudio.Common
 
                 using (new FormBusyScope(this))
                 {
-                    // The customer radio maps to CurrentKey, not CustomerKey; the caller receives
+                    // The customer radio maps to CustomerManaged; the caller receives
                     // the old and new text even when their rows are hidden.
-                    Verify?.Invoke(rbCustomer.Checked ? ManagementKeyMode.CurrentKey : ManagementKeyMode.SystemKey, txtOldKey.Text, txtNewKey.Text);
+                    Verify?.Invoke(rbCustomer.Checked ? ManagementKeyMode.CustomerManaged : ManagementKeyMode.SystemManaged, txtOldKey.Text, txtNewKey.Text);
                 }
                 // DialogResult is set only after Verify returns without throwing; any listed
                 // exception keeps the dialog open with its error shown.

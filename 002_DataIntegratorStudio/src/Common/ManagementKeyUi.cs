@@ -177,10 +177,10 @@ namespace DataIntegratorStudio.Common
                             {
                                 GardetraSystemSettings selected = ManagementKeySettings.ReadExisting(basic);
                                 // Register-only applies when the stored client id is protected in
-                                // Register mode.
+                                // customer-managed mode.
                                 bool registerOnly = ClientIdProtection.IsProtected(selected.MappingExecutionSettings.ClientId) &&
-                                    ClientIdProtection.GetMode(selected.MappingExecutionSettings.ClientId) == ManagementKeyMode.Register;
-                                using (ManagementKeyDialog dialog = new ManagementKeyDialog(ManagementKeyMode.Register, false, registerOnly, false, false))
+                                    ClientIdProtection.GetMode(selected.MappingExecutionSettings.ClientId) == ManagementKeyMode.CustomerManaged;
+                                using (ManagementKeyDialog dialog = new ManagementKeyDialog(ManagementKeyMode.CustomerManaged, false, registerOnly, false, false))
                                 {
                                     dialog.Verify = (mode, oldKey, newKey) =>
                                     {

@@ -155,12 +155,12 @@ namespace DataIntegratorStudio.Setting
                 mode.DataSource = ColumnEnumChoice.For(typeof(ColumnValueMode)).Where(c => (ColumnValueMode)c.Value != ColumnValueMode.Expression).ToList();
             source.DropDownStyle = ComboBoxStyle.DropDownList;
             source.DisplayMember = "SourceDisplayName";
-            source.ValueMember = "SourceSelectionKey";
+            source.ValueMember = "ColumnName";
             source.DataSource = columns;
             StudioUtils.SetDefaultBoundComboBox(source);
-            // The columns are clones, so the original source is found by SourceSelectionKey and
-            // not by reference. A source that is not found leaves the selection empty.
-            source.SelectedItem = originalSource == null ? null : columns.FirstOrDefault(c => c.SourceSelectionKey == originalSource.SourceSelectionKey);
+            // The columns are clones, so the original source is found by ColumnName (bind
+            // variables are named "BIND:" plus their name) and not by reference. A source that is not found leaves the selection empty.
+            source.SelectedItem = originalSource == null ? null : columns.FirstOrDefault(c => c.ColumnName == originalSource.ColumnName);
             mode.SelectedValue = working.Mode;
             constantType.SelectedValue = working.Constant == null ? ColumnValueType.String : working.Constant.Type;
             system.SelectedValue = working.SystemValue;
@@ -609,10 +609,10 @@ namespace DataIntegratorStudio.Setting
             step.ResultName = ColumnValueText.EnumLabel(step.Kind);
             var previous = working.Transforms.LastOrDefault(s => s.Enabled);
             step.Input = previous == null ? new ColumnValueOperand { Mode = ColumnOperandMode.Origin } : new ColumnValueOperand { Mode = ColumnOperandMode.StepResult, StepId = StepId(previous) };
-            // If and Choose start with their rule's left side and their false branch set to clones
+            // Condition and ConditionResult start with their rule's left side and their false branch set to clones
             // of the input. The three operands are therefore separate instances that can be edited
             // independently.
-            if(step.Kind==ColumnTransformKind.If||step.Kind==ColumnTransformKind.Choose){step.Rule=new ColumnCondition{Left=step.Input.Clone()};step.WhenFalse=step.Input.Clone();}
+            if(step.Kind==ColumnTransformKind.Condition||step.Kind==ColumnTransformKind.ConditionResult){step.Rule=new ColumnCondition{Left=step.Input.Clone()};step.WhenFalse=step.Input.Clone();}
         }
         private TableLayoutPanel BuildGraphControls(TableLayoutPanel layout)
         {
@@ -696,9 +696,9 @@ namespace DataIntegratorStudio.Setting
                     var step = working.Transforms[i];
                     // Numbers are shown only in graph form. They are 1-based to match StepLabel.
                     steps.Rows[i].Cells[1].Value = (working.IsGraph ? (i + 1) + ". " : "") + ColumnValueText.EnumLabel(step.Kind);
-                    // Split and Join show their parts. Steps that do not use an input show their
+                    // Split and Concat show their parts. Steps that do not use an input show their
                     // rule. All other steps show the operand they read.
-                    steps.Rows[i].Cells[2].Value=step.Kind==ColumnTransformKind.Split||step.Kind==ColumnTransformKind.Join?ColumnValueText.Get("Parts"):!ColumnValueGraph.UsesInput(step)?ColumnValueText.Get("Rule"):DescribeOperand(step.Input ?? DefaultInput(step),step);
+                    steps.Rows[i].Cells[2].Value=step.Kind==ColumnTransformKind.Split||step.Kind==ColumnTransformKind.Concat?ColumnValueText.Get("Parts"):!ColumnValueGraph.UsesInput(step)?ColumnValueText.Get("Rule"):DescribeOperand(step.Input ?? DefaultInput(step),step);
                     steps.Rows[i].Cells[3].Value=StepName(step);
                 }
                 var choices = new List<ColumnEnumChoice>{new ColumnEnumChoice{Value="@origin",Text=DescribeOperand(new ColumnValueOperand{Mode=ColumnOperandMode.Origin})}};
@@ -900,7 +900,7 @@ namespace DataIntegratorStudio.Setting
             }
             // The selected source counts only in Column mode. A source change under another mode
             // does not mark the dialog as edited.
-            var selected = working.Mode == ColumnValueMode.Source ? (source.SelectedItem as TableColumnInfo)?.SourceSelectionKey : null;
+            var selected = working.Mode == ColumnValueMode.Source ? (source.SelectedItem as TableColumnInfo)?.ColumnName : null;
             using (var writer = new StringWriter())
             {
                 new XmlSerializer(typeof(ColumnValueSettings)).Serialize(writer, snapshot);
@@ -1097,14 +1097,14 @@ namespace DataIntegratorStudio.Setting
                         // Replacement is hidden in the same way.
                         if(graph&&((property.Name=="Start"&&step.Kind==ColumnTransformKind.Substring)||
                             (property.Name=="Length"&&step.Kind==ColumnTransformKind.Substring)||
-                            (property.Name=="Digits"&&step.Kind==ColumnTransformKind.Pad)||
+                            (property.Name=="Digits"&&step.Kind==ColumnTransformKind.Round)||
                             (property.Name=="Search"&&step.Kind==ColumnTransformKind.Replace)||
                             (property.Name=="ReplaceWith"&&step.Kind==ColumnTransformKind.Replace)||(property.Name=="Replacement"&&step.ShouldSerializeReplacement())))
                             continue;
-                        var valueEditor=step.IsValueDefault||(step.Kind==ColumnTransformKind.Case&&step.Unmatched==ColumnUnmatchedAction.Value);
+                        var valueEditor=step.IsValueDefault||(step.Kind==ColumnTransformKind.CodeMap&&step.Unmatched==ColumnUnmatchedAction.Default);
                         var dynamicOperand=(property.Name=="StartValue"&&step.Kind==ColumnTransformKind.Substring)
                             ||(property.Name=="LengthValue"&&step.Kind==ColumnTransformKind.Substring)
-                            ||(property.Name=="DigitsValue"&&step.Kind==ColumnTransformKind.Pad)
+                            ||(property.Name=="DigitsValue"&&step.Kind==ColumnTransformKind.Round)
                             ||(property.Name=="SearchValue"&&step.Kind==ColumnTransformKind.Replace)
                             ||(property.Name=="ReplaceWithValue"&&step.Kind==ColumnTransformKind.Replace)
                             ||(property.Name=="ReplacementValue"&&valueEditor);
@@ -1113,7 +1113,7 @@ namespace DataIntegratorStudio.Setting
                         // no such method is hidden unless it is always listed.
                         var method = typeof(ColumnTransformStep).GetMethod("ShouldSerialize" + property.Name);
                         var hasOperandValue=method!=null&&(bool)method.Invoke(step,null);
-                        if(!(property.Name=="Enabled"||property.Name=="ResultName"||property.Name=="Input"||(property.Name=="Rule"&&(step.Kind==ColumnTransformKind.If||step.Kind==ColumnTransformKind.Choose)))&&!dynamicOperand&&!hasOperandValue) continue;
+                        if(!(property.Name=="Enabled"||property.Name=="ResultName"||property.Name=="Input"||(property.Name=="Rule"&&(step.Kind==ColumnTransformKind.Condition||step.Kind==ColumnTransformKind.ConditionResult)))&&!dynamicOperand&&!hasOperandValue) continue;
                         result.Add(new StepProperty(property, step, columns,owner));
                     }
                 return new PropertyDescriptorCollection(result.ToArray());
@@ -1156,9 +1156,9 @@ namespace DataIntegratorStudio.Setting
             public override bool IsReadOnly { get {
                 if(Name=="HashKeySource"||Name=="Condition")
                     return true;
-                if(Name=="OutputFormat" && step.OutputMode!=ColumnDateOutput.Format)
+                if(Name=="OutputFormat" && step.OutputMode!=ColumnDateOutput.String)
                     return true;
-                if(Name=="InputFormat" && step.InputMode==ColumnDateInput.Auto)
+                if(Name=="InputFormat" && step.InputMode==ColumnDateInput.Iso8601)
                     return true;
                 if(Name=="InputTimeZone" && step.DateOnly)
                     return true;

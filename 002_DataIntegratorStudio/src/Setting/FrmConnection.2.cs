@@ -98,7 +98,7 @@ namespace DataIntegratorStudio.setting
             string dbType = cbDatabase.Text;
 
             pnlOracleLocal.Visible = rbLocal.Checked && DatabaseType.Oracle.ToString() == dbType;
-            pnlODBCLocal.Visible = rbLocal.Checked && DatabaseType.OleDBAccess.ToString() == dbType;
+            pnlODBCLocal.Visible = rbLocal.Checked && DatabaseType.ODBC.ToString() == dbType;
             pnlDB2Local.Visible = rbLocal.Checked && DatabaseType.DB2.ToString() == dbType;
             pnlSqlServerLocal.Visible = rbLocal.Checked && DatabaseType.SQLServer.ToString() == dbType;
             pnlMySqlLocal.Visible = rbLocal.Checked && DatabaseType.MySQL.ToString() == dbType;
@@ -110,17 +110,12 @@ namespace DataIntegratorStudio.setting
             // The file panel serves both the file and the web-service modes; JsonFiles is listed
             // here although SetDatabaseTypeList offers it only for web services.
             pnlFile.Visible = (rbFile.Checked || rbWebServiceApi.Checked)
-                              && (DatabaseType.TsvFiles.ToString() == dbType
-                                  || DatabaseType.CSV.ToString() == dbType
-                                  || DatabaseType.FixedLengthRawDataFiles.ToString() == dbType
-                                  || DatabaseType.ParquetFiles.ToString() == dbType
+                              && (DatabaseType.CSV.ToString() == dbType
                                   || DatabaseType.JSON.ToString() == dbType);
 
             // The caption is updated only for file types, so with any other type it keeps the last
             // file type shown.
-            if (DatabaseType.TsvFiles.ToString() == dbType || DatabaseType.CSV.ToString() == dbType
-                                                           || DatabaseType.FixedLengthRawDataFiles.ToString() == dbType
-                                                           || DatabaseType.ParquetFiles.ToString() == dbType
+            if (DatabaseType.CSV.ToString() == dbType
                                                            || DatabaseType.JSON.ToString() == dbType)
             {
                 lblFile.Text = dbType;
@@ -139,10 +134,8 @@ namespace DataIntegratorStudio.setting
 
             pnlRemote.Visible = rbRemote.Checked;
 
-            // In local mode the connection label is hidden only for a CdbcDriver type.
-            lblConnection.Visible = rbRemote.Checked ||
-                                    (rbLocal.Checked && StudioUtils.GetDatabaseTypeFromString(dbType) !=
-                                     DatabaseType.CdbcDriver);
+            // The connection label shows in remote and local mode (Common has no CdbcDriver type).
+            lblConnection.Visible = rbRemote.Checked || rbLocal.Checked;
 
             lblUserPasswordCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.Basic.ToString();
             lblUserPskCdbc.Visible = cbUserAuthMethod.Text == CdbcUserAuthMethod.UserPsk.ToString();
@@ -204,7 +197,7 @@ namespace DataIntegratorStudio.setting
             string dbType = cbDatabase.Text;
             cbDatabase.Items.Clear();
 
-            // The four common database types come first; local mode adds DB2 and OleDBAccess after
+            // The four common database types come first; local mode adds DB2 and ODBC after
             // them.
             if (rbRemote.Checked || rbLocal.Checked)
             {
@@ -223,31 +216,19 @@ namespace DataIntegratorStudio.setting
                 cbDatabase.Items.Add(new Component.ComboItem(
                     DatabaseType.DB2.ToString(), DatabaseType.DB2.ToString()));
                 cbDatabase.Items.Add(new Component.ComboItem(
-                    DatabaseType.OleDBAccess.ToString(), DatabaseType.OleDBAccess.ToString()));
+                    DatabaseType.ODBC.ToString(), DatabaseType.ODBC.ToString()));
             }
 
             if (rbFile.Checked)
             {
                 cbDatabase.Items.Add(new Component.ComboItem(
-                    DatabaseType.TsvFiles.ToString(), DatabaseType.TsvFiles.ToString()));
-                cbDatabase.Items.Add(new Component.ComboItem(
                     DatabaseType.CSV.ToString(), DatabaseType.CSV.ToString()));
-                cbDatabase.Items.Add(new Component.ComboItem(
-                    DatabaseType.FixedLengthRawDataFiles.ToString(), DatabaseType.FixedLengthRawDataFiles.ToString()));
-                cbDatabase.Items.Add(new Component.ComboItem(
-                    DatabaseType.ParquetFiles.ToString(), DatabaseType.ParquetFiles.ToString()));
             }
 
             if (rbWebServiceApi.Checked)
             {
                 cbDatabase.Items.Add(new Component.ComboItem(
-                    DatabaseType.TsvFiles.ToString(), DatabaseType.TsvFiles.ToString()));
-                cbDatabase.Items.Add(new Component.ComboItem(
                     DatabaseType.CSV.ToString(), DatabaseType.CSV.ToString()));
-                cbDatabase.Items.Add(new Component.ComboItem(
-                    DatabaseType.FixedLengthRawDataFiles.ToString(), DatabaseType.FixedLengthRawDataFiles.ToString()));
-                cbDatabase.Items.Add(new Component.ComboItem(
-                    DatabaseType.ParquetFiles.ToString(), DatabaseType.ParquetFiles.ToString()));
                 cbDatabase.Items.Add(new Component.ComboItem(
                     DatabaseType.JSON.ToString(), DatabaseType.JSON.ToString()));
             }

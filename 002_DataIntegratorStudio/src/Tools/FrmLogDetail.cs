@@ -199,10 +199,9 @@ namespace DataIntegratorStudio.Tools
 
                 //エラーの場合は
                 string message = log.OperationList[i].Message;
-                // Message is compared with the enum names as text, so only an exact "Error" or
-                // "Canceled" is shown in red.
-                if (message == OperationStatus.Failed.ToString() ||
-                    message == OperationStatus.Canceled.ToString())
+                // Message is compared with the enum name as text, so only an exact "Failed" is
+                // shown in red (the worker writes no cancelled status).
+                if (message == OperationStatus.Failed.ToString())
                 {
                     message = "<span class=\"error\" >" + HttpUtility.HtmlEncode(message) + "</span><br />";
                 }
