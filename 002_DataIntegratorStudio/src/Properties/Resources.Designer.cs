@@ -495,6 +495,96 @@ namespace DataIntegratorStudio.Properties {
             }
         }
 
+        internal static string CaptionMailTemplate {
+            get {
+                return ResourceManager.GetString("CaptionMailTemplate", resourceCulture);
+            }
+        }
+
+        internal static string CaptionTestMail {
+            get {
+                return ResourceManager.GetString("CaptionTestMail", resourceCulture);
+            }
+        }
+
+        internal static string LabelMailTemplateName {
+            get {
+                return ResourceManager.GetString("LabelMailTemplateName", resourceCulture);
+            }
+        }
+
+        internal static string LabelMailTarget {
+            get {
+                return ResourceManager.GetString("LabelMailTarget", resourceCulture);
+            }
+        }
+
+        internal static string CheckInfoTarget {
+            get {
+                return ResourceManager.GetString("CheckInfoTarget", resourceCulture);
+            }
+        }
+
+        internal static string CheckWarningTarget {
+            get {
+                return ResourceManager.GetString("CheckWarningTarget", resourceCulture);
+            }
+        }
+
+        internal static string CheckErrorTarget {
+            get {
+                return ResourceManager.GetString("CheckErrorTarget", resourceCulture);
+            }
+        }
+
+        internal static string LabelMailTo {
+            get {
+                return ResourceManager.GetString("LabelMailTo", resourceCulture);
+            }
+        }
+
+        internal static string LabelMailCC {
+            get {
+                return ResourceManager.GetString("LabelMailCC", resourceCulture);
+            }
+        }
+
+        internal static string LabelMailSubject {
+            get {
+                return ResourceManager.GetString("LabelMailSubject", resourceCulture);
+            }
+        }
+
+        internal static string LabelMailBody {
+            get {
+                return ResourceManager.GetString("LabelMailBody", resourceCulture);
+            }
+        }
+
+        internal static string ButtonSave {
+            get {
+                return ResourceManager.GetString("ButtonSave", resourceCulture);
+            }
+        }
+
+        internal static string ButtonSendTestMail {
+            get {
+                return ResourceManager.GetString("ButtonSendTestMail", resourceCulture);
+            }
+        }
+
+        internal static string MsgTestMailSent {
+            get {
+                return ResourceManager.GetString("MsgTestMailSent", resourceCulture);
+            }
+        }
+
+        internal static string MsgTestMailFailed {
+            get {
+                return ResourceManager.GetString("MsgTestMailFailed", resourceCulture);
+            }
+        }
+
         internal static Bitmap blank {
             get {
                 return GetImage("blank");
