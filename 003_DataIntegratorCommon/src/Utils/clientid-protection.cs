@@ -152,12 +152,22 @@ namespace DataIntegratorCommon.Utils
             try
             {
                 var key = ProtectedData.Unprotect(blob, null, DataProtectionScope.LocalMachine);
-                // Any stored key that is not 32 bytes counts as unreadable, as does a failed
-                // unprotect.
-                if (key.Length == 32)
-                    return key;
-
-                Array.Clear(key, 0, key.Length);
+                // The system key may sit inside Studio's authentication envelope, which
+                // ExtractKey opens. Any stored key that is not 32 bytes counts as unreadable,
+                // as does a failed unprotect.
+                try
+                {
+                    var extracted = StudioAuthentication.ExtractKey(key);
+                    if (extracted.Length == 32)
+                        return extracted;
+                }
+                finally
+                {
+                    Array.Clear(key, 0, key.Length);
+                }
+            }
+            catch (StudioAuthenticationException)
+            {
             }
             catch (CryptographicException)
             {
@@ -307,7 +317,10 @@ namespace DataIntegratorCommon.Utils
 
                 // Encrypts before the key is stored, so a failure leaves the settings unchanged.
                 var envelope = Encrypt(clientId, mode, key, salt);
-                var protectedKey = ProtectLocal(key);
+                // A system key keeps Studio's authentication envelope around it when there is one.
+                var protectedKey = mode == ManagementKeyMode.SystemManaged
+                    ? StudioAuthentication.ProtectSystemKey(key, local.ProtectedSystemManagementKey)
+                    : ProtectLocal(key);
                 if (mode == ManagementKeyMode.SystemManaged)
                 {
                     local.ProtectedSystemManagementKey = protectedKey;
