@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DataIntegratorCommon.Common;
+using DataIntegratorCommon.Database;
+using DataIntegratorCommon.Setting;
+using DataIntegratorStudio.Common;
+using DataIntegratorStudio.Setting;
+using Xunit;
+
+namespace DataIntegrator.Tests {
+    /// <summary>
+    /// WinForms under Mono needs a display: without DISPLAY the test is skipped (run it under xvfb-run).
+    /// The screen is built from its layout resources, so it is skipped while FrmMapping.resources is not in Studio.
+    /// </summary>
+    public sealed class MappingScreenFactAttribute : FactAttribute {
+        public MappingScreenFactAttribute() {
+            if (Type.GetType("Mono.Runtime") != null && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+                Skip = "WinForms under Mono needs a display (run under xvfb-run)";
+            else if (!typeof(FrmMapping).Assembly.GetManifestResourceNames().Contains("DataIntegratorStudio.Setting.FrmMapping.resources"))
+                Skip = "Studio has no layout resources for FrmMapping yet";
+        }
+    }
+
+    public class MappingScreenTests {
+        [MappingScreenFact]
+        public void MappingScreenGivesBackTheSettingItShows() {
+            using (var config = new TestConfig()) {
+                config.Save(config.Postgres("C1"), CommonEnums.SettingFileType.Connection, "C1");
+                config.Save(config.Postgres("C2"), CommonEnums.SettingFileType.Connection, "C2");
+                // The table lists come from the screen's cache, so no server is needed.
+                foreach (var id in new[] { "C1", "C2" })
+                    config.Save(new ConnectionTableList { ConnectionID = id, TableList = new List<TableInfo> { new TableInfo("public", "src"), new TableInfo("public", "dst") } },
+                        CommonEnums.SettingFileType.ConnectionTableList, id);
+                // StudioUtils is Studio's own internal state, filled by the main window at start.
+                var utils = typeof(FrmMapping).Assembly.GetType("DataIntegratorStudio.Common.StudioUtils");
+                config.System.WorkerBasicSetting = config.Basic;
+                utils.GetField("SystemSettings").SetValue(null, config.System);
+
+                var columns = new List<TableColumnInfo> {
+                    new TableColumnInfo { ColumnName = "id", ColumnType = "integer", Pk = true },
+                    new TableColumnInfo { ColumnName = "name", ColumnType = "text" } };
+                var mapping = new TableMappingSetting {
+                    MappingID = "M1", MappingName = "copy", ConnectionIDFrom = "C1", ConnectionIDTo = "C2",
+                    SelectMode = CommonEnums.SelectTableMode.Table, SchemaNameFrom = "public", TableNameFrom = "src",
+                    TableRetrievalModeFrom = CommonEnums.TableRetrievalMode.Filter, TableFilterFrom = "id > 1",
+                    SchemaNameTo = "public", TableNameTo = "dst", UpdateMode = CommonEnums.DataUpdateMode.Append,
+                    ColumnsListFrom = columns, ColumnsListTo = columns.Select(c => c.Clone()).ToList(),
+                    ColumnMappings = columns.Select(c => new ColumnMappingSetting { ColumnNameFrom = c.ColumnName, ColumnNameTo = c.ColumnName, ColumnPKTo = c.Pk ? 1 : 0 }).ToList(),
+                    ProcessorOnSuccess = new TableMappingCustomProcessor { HaveSqlExecutionProcessor = true, ConnectionID = "C2", ProcessorSqlDetail = "select 1" }
+                };
+
+                using (var form = new FrmMapping()) {
+                    form.TableMapping = mapping;
+                    TableMappingSetting back = form.GetTableMappingSetting(true, false);
+
+                    Assert.Equal(("copy", "C1", "C2"), (back.MappingName, back.ConnectionIDFrom, back.ConnectionIDTo));
+                    Assert.Equal(("public", "src", "id > 1"), (back.SchemaNameFrom, back.TableNameFrom, back.TableFilterFrom));
+                    Assert.Equal(("public", "dst", CommonEnums.DataUpdateMode.Append), (back.SchemaNameTo, back.TableNameTo, back.UpdateMode));
+                    Assert.Equal(new[] { "id>id:1", "name>name:1" },
+                        back.ColumnMappings.Select(c => c.ColumnNameFrom + ">" + c.ColumnNameTo + ":" + c.MappingTarget));
+                    Assert.Equal("select 1", back.ProcessorOnSuccess.ProcessorSqlDetail);
+                    Assert.Null(back.CsvSettingFrom);
+                }
+            }
+        }
+    }
+}
