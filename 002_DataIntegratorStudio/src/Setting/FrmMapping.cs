@@ -314,7 +314,7 @@ namespace DataIntegratorStudio.Setting
             // The display and value members are set before the data source, so the combo binds
             // with the intended keys.
             colColumnNameFrom.DisplayMember = "SourceDisplayName";
-            colColumnNameFrom.ValueMember = "SourceSelectionKey";
+            colColumnNameFrom.ValueMember = "ColumnName";
             colColumnNameFrom.DataSource = lstColumnFrom;
         }
 
