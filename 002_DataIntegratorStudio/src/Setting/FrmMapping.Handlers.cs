@@ -338,14 +338,18 @@ namespace DataIntegratorStudio.Setting
             }
             else if (dbTypeFrom == CommonEnums.DatabaseType.JSON || dbTypeFrom == CommonEnums.DatabaseType.XML)
             {
-                TreeNode node = GetXMLFileSelectedNode();
+                // レコード要素は構造（TreeNodeData）の名前・深さと、ルートからの相対パスで保存する
+                TreeNodeData selected = GetXMLFileSelectedNode()?.Tag as TreeNodeData;
+                TreeNodeData rootData = tvXMLJsonFileFrom.Nodes.Count > 0 ? tvXMLJsonFileFrom.Nodes[0].Tag as TreeNodeData : null;
+                string selectedPath = selected == null || rootData == null ? null
+                    : selected == rootData ? "." : selected.GetRelativePath(rootData);
                 ret.TableNameFrom = isWeb ? txtFromXMLUrl.Text.Trim() : txtCsvExcelJsonXmlFileFrom.Text.Trim();
                 if (dbTypeFrom == CommonEnums.DatabaseType.JSON)
                 {
                     ret.SelectMode = CommonEnums.SelectTableMode.JSON;
-                    jsonFrom.SelectedXmlElementName = node?.Text;
-                    jsonFrom.SelectedXmlElementDepth = node?.Level ?? 0;
-                    jsonFrom.SelectedXmlElementPath = node?.FullPath;
+                    jsonFrom.SelectedXmlElementName = selected?.Name;
+                    jsonFrom.SelectedXmlElementDepth = selected?.Depth ?? 0;
+                    jsonFrom.SelectedXmlElementPath = selectedPath;
                     jsonFrom.ShowAttributes = chkXmlJsonlUseAttributes.Checked;
                     jsonFrom.ShowParentNode = chkXmlJsonShowParentNode.Checked;
                     ret.JsonSettingFrom = jsonFrom;
@@ -353,9 +357,9 @@ namespace DataIntegratorStudio.Setting
                 else
                 {
                     ret.SelectMode = CommonEnums.SelectTableMode.XML;
-                    xmlFrom.SelectedXmlElementName = node?.Text;
-                    xmlFrom.SelectedXmlElementDepth = node?.Level ?? 0;
-                    xmlFrom.SelectedXmlElementPath = node?.FullPath;
+                    xmlFrom.SelectedXmlElementName = selected?.Name;
+                    xmlFrom.SelectedXmlElementDepth = selected?.Depth ?? 0;
+                    xmlFrom.SelectedXmlElementPath = selectedPath;
                     xmlFrom.ShowAttributes = chkXmlJsonlUseAttributes.Checked;
                     xmlFrom.ShowParentNode = chkXmlJsonShowParentNode.Checked;
                     ret.XmlSettingFrom = xmlFrom;
@@ -869,6 +873,7 @@ namespace DataIntegratorStudio.Setting
         /// </summary>
         private void ShowXmlJsonTree(TreeNodeData root, string selectedName, int selectedDepth)
         {
+            root = FromDocumentElement(root);
             tvXMLJsonFileFrom.BeginUpdate();
             try
             {
@@ -885,6 +890,27 @@ namespace DataIntegratorStudio.Setting
             {
                 tvXMLJsonFileFrom.EndUpdate();
             }
+        }
+
+        /// <summary>
+        /// 実行時（コピー処理）はドキュメント要素を深さ 0 として読むので、構造ツリーも "#document" を外してそこから始める
+        /// </summary>
+        private static TreeNodeData FromDocumentElement(TreeNodeData root)
+        {
+            if (root == null || root.Name != "#document" || root.Children == null || root.Children.Count != 1)
+            {
+                return root;
+            }
+            TreeNodeData element = root.Children[0];
+            element.Parent = null;
+            var stack = new Stack<TreeNodeData>(new[] { element });
+            while (stack.Count > 0)
+            {
+                TreeNodeData node = stack.Pop();
+                node.Depth -= 1;
+                foreach (TreeNodeData child in node.Children ?? new List<TreeNodeData>()) stack.Push(child);
+            }
+            return element;
         }
 
         private void SetTreeImages(TreeNodeCollection nodes, TreeNode selected)
