@@ -1395,11 +1395,7 @@ namespace DataIntegratorStudio.Setting
             }
             var dbType = GetCurrentDatabaseTypeTo();
             SetToTableCustomSqlVisible();
-            if (dbType != CurrentDbTypeTo && (IsDatabaseTypeRDB(dbType) || IsDatabaseTypeSaaS(dbType)))
-            {
-                GetTableList(GetConnectionTo(), cbTableTo, false, btnRefrshTableTo, false);
-            }
-            else if (IsDatabaseTypeRDB(dbType) || IsDatabaseTypeSaaS(dbType))
+            if (IsDatabaseTypeRDB(dbType) || IsDatabaseTypeSaaS(dbType))
             {
                 GetTableList(GetConnectionTo(), cbTableTo, false, btnRefrshTableTo, false);
             }
