@@ -108,10 +108,8 @@ namespace DataIntegratorStudio.Setting
             btnBindValueSource.Visible = isDb && HaveInputMapping();
             btnViewDataFrom.Visible = isDb;
 
-            // SaaS・OData はテーブルの呼び名が異なる（Tag に保持した見出しを使う）
-            lblTableFrom.Text = DataIntegratorUtils.NvlStr(IsDatabaseTypeSaaS(dbType) ? lblTableSalesforce.Tag
-                : isOdata ? lblTableOdata.Tag : lblTableRDB.Tag);
-            if (lblTableFrom.Text.Length == 0) lblTableFrom.Text = DataIntegratorUtils.NvlStr(lblTableRDB.Text);
+            // SaaS・OData はテーブルの呼び名が異なる（隠しタブの見出しを使う）
+            SetCaption(lblTableFrom, IsDatabaseTypeSaaS(dbType) ? lblTableSalesforce : isOdata ? lblTableOdata : lblTableRDB);
 
             pnXmlFromWebInfo.Visible = !isDb && isWeb;
             pnlCSVFrom.Visible = !isWeb && dbType == CommonEnums.DatabaseType.CSV;
@@ -122,6 +120,11 @@ namespace DataIntegratorStudio.Setting
 
             SetTableFromModeVisible(rbTableFromIncremental.Checked ? TableFromVisibleMode.Incremental : TableFromVisibleMode.Filter);
             UpdateWebApiWatermarkButton();
+        }
+
+        private static void SetCaption(Control control, Label caption)
+        {
+            if (!string.IsNullOrEmpty(caption.Text)) control.Text = caption.Text;
         }
 
         /// <summary>
@@ -143,8 +146,7 @@ namespace DataIntegratorStudio.Setting
                 gbDataUpdateSalesforce.Location = gbDataUpdate.Location;
             }
             gbDataUpdateSalesforce.Visible = isSaaS;
-            lblTableTo.Text = DataIntegratorUtils.NvlStr(isSaaS ? lblTableSalesforce.Tag : lblTableRDB.Tag);
-            if (lblTableTo.Text.Length == 0) lblTableTo.Text = DataIntegratorUtils.NvlStr(lblTableRDB.Text);
+            SetCaption(lblTableTo, isSaaS ? lblTableSalesforce : lblTableRDB);
 
             pnlCSVTo.Visible = dbType == CommonEnums.DatabaseType.CSV;
             pnlExcelTo.Visible = dbType == CommonEnums.DatabaseType.Excel;
