@@ -112,7 +112,7 @@ namespace DataIntegratorStudio
             tools.DropDownItems.Add(Item("menuViewSchedule", Resources.MenuViewSchedule, () => new FrmViewSchedule()));
             tools.DropDownItems.Add(Item("menuLogViewer", Resources.MenuLogViewer, () => new FrmLogViewer()));
             tools.DropDownItems.Add(Item("menuMappingDetailView", Resources.MenuMappingDetailView, () => new FrmMappingDetailView()));
-            tools.DropDownItems.Add(Item("menuImportConfigs", Resources.MenuImportConfigs, () => new FrmImportConfigs()));
+            tools.DropDownItems.Add(Item("menuImportConfigs", Resources.MenuImportConfigs, CreateImportConfigs));
             tools.DropDownItems.Add(Item("menuLicense", Resources.MenuLicense, () => new FrmLicense()));
 
             menu.Items.AddRange(new ToolStripItem[] { file, settings, tools });
@@ -120,6 +120,18 @@ namespace DataIntegratorStudio
             StudioUtils.SetDefaultForm(this);
 
             Shown += (sender, e) => CloseSplash();
+        }
+
+        /// <summary>
+        /// 取り込み画面は開く前に読み込むバックアップ（zip）を選ばせる。選ばなければ開かない。
+        /// </summary>
+        private Form CreateImportConfigs()
+        {
+            using (var dialog = new OpenFileDialog { Filter = "zip|*.zip" })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK) return null;
+                return new FrmImportConfigs { BackupFileName = dialog.FileName };
+            }
         }
 
         /// <summary>
@@ -134,7 +146,7 @@ namespace DataIntegratorStudio
                 {
                     using (Form form = create())
                     {
-                        form.ShowDialog(this);
+                        form?.ShowDialog(this);
                     }
                 }
                 catch (Exception ex)
