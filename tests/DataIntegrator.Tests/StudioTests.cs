@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using DataIntegratorCommon.Setting;
+using DataIntegratorStudio.Common;
+using Xunit;
+
+namespace DataIntegrator.Tests {
+    public class StudioTests {
+
+        // The mail settings screen refuses to delete a template that a mapping's processor sends,
+        // and names the mappings in its warning.
+        [Fact]
+        public void MailTemplateSentByAMappingIsInUse() {
+            List<TableMappingSetting> saved = StudioUtils.TableMappingSettingList;
+            try {
+                var mapping = new TableMappingSetting { MappingName = "Copy orders" };
+                mapping.ProcessorOnFailure = new TableMappingCustomProcessor { ProcessorMailTemplateID = "T1" };
+                StudioUtils.TableMappingSettingList = new List<TableMappingSetting> { mapping };
+
+                string message = null;
+                Assert.True(StudioUtils.IsMailTempleteBeenUsing("T1", ref message));
+                Assert.Equal("Copy orders", message);
+                Assert.False(StudioUtils.IsMailTempleteBeenUsing("T2", ref message));
+            } finally {
+                StudioUtils.TableMappingSettingList = saved;
+            }
+        }
+    }
+}
