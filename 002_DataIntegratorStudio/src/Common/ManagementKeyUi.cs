@@ -177,10 +177,10 @@ namespace DataIntegratorStudio.Common
                             {
                                 GardetraSystemSettings selected = ManagementKeySettings.ReadExisting(basic);
                                 // Register-only applies when the stored client id is protected in
-                                // Register mode.
+                                // customer-managed mode.
                                 bool registerOnly = ClientIdProtection.IsProtected(selected.MappingExecutionSettings.ClientId) &&
-                                    ClientIdProtection.GetMode(selected.MappingExecutionSettings.ClientId) == ManagementKeyMode.Register;
-                                using (ManagementKeyDialog dialog = new ManagementKeyDialog(ManagementKeyMode.Register, false, registerOnly, false, false))
+                                    ClientIdProtection.GetMode(selected.MappingExecutionSettings.ClientId) == ManagementKeyMode.CustomerManaged;
+                                using (ManagementKeyDialog dialog = new ManagementKeyDialog(ManagementKeyMode.CustomerManaged, false, registerOnly, false, false))
                                 {
                                     dialog.Verify = (mode, oldKey, newKey) =>
                                     {
@@ -210,7 +210,7 @@ namespace DataIntegratorStudio.Common
                                 GardetraWorkerBasicSetting selected = (basic ?? new GardetraWorkerBasicSetting()).Clone();
                                 selected.ConfigFilePath = dialog.SelectedPath;
                                 if (string.IsNullOrEmpty(selected.WorkerAgentID))
-                                    selected.WorkerAgentID = DataIntegratorUtils.GetNewID(DataIntegratorCommon.Common.CommonEnums.SettingFileType.WAID);
+                                    selected.WorkerAgentID = DataIntegratorUtils.GetNewID(DataIntegratorCommon.Common.CommonEnums.SettingFileType.WorkerAgent);
                                 try
                                 {
                                     // With no GardetraSystem.config present, the folder is treated as
