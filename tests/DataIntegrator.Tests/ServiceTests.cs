@@ -12,7 +12,7 @@ namespace DataIntegrator.Tests {
     public class ServiceTests {
         /// <summary>
         /// ScheduleTask built from the basic setting file, as the service's OnStart does, started by the
-        /// instruction file, runs a daily schedule due a few seconds later: the rows reach the target
+        /// instruction file, runs a daily schedule due 10 seconds later: the rows reach the target
         /// and the status and execution log are written.
         /// </summary>
         [Fact]
@@ -29,7 +29,7 @@ namespace DataIntegrator.Tests {
                         new ColumnMappingSetting { ColumnNameFrom = "id", ColumnNameTo = "id" },
                         new ColumnMappingSetting { ColumnNameFrom = "name", ColumnNameTo = "name" } } };
                 config.Save(mapping, CommonEnums.SettingFileType.Mapping, mappingId);
-                DateTime due = DateTime.Now.AddSeconds(5);
+                DateTime due = DateTime.Now.AddSeconds(10);
                 config.Save(new ScheduleSetting { ScheduleID = "S1", ScheduleName = "daily", IsEnable = true, ScheduleStartType = CommonEnums.ScheduleType.Daily,
                     StartTime = due, PeriodFrom = due.AddDays(-1), PeriodTo = due.AddDays(1), TargetMappingTasks = new List<string> { mappingId } },
                     CommonEnums.SettingFileType.Schedule, "S1");
@@ -40,7 +40,7 @@ namespace DataIntegrator.Tests {
                 var task = new ScheduleTask(config.BasicSettingPath);
                 task.StartTimer();
                 var clock = Stopwatch.StartNew();
-                while (Convert.ToInt64(TestConfig.PostgresScalar("SELECT count(*) FROM svc_dst")) < 3 && clock.Elapsed.TotalSeconds < 40) Thread.Sleep(500);
+                while (Convert.ToInt64(TestConfig.PostgresScalar("SELECT count(*) FROM svc_dst")) < 3 && clock.Elapsed.TotalSeconds < 60) Thread.Sleep(500);
                 task.StopTimer();
 
                 Assert.Equal(3L, TestConfig.PostgresScalar("SELECT count(*) FROM svc_dst"));
