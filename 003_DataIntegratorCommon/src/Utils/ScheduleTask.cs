@@ -750,6 +750,8 @@ namespace DataIntegratorCommon.Utils
                     CurrentWorkerAgentSetting = AgentSetting.Clone()
                 }; ;
                 Thread t = new Thread(new ThreadStart(sc.ExeRetry));
+                // 停止後も再試行待ちのスレッドがプロセスを残さないよう、バックグラウンドで実行する
+                t.IsBackground = true;
                 t.Start();
                 // Retries for this second are cleared once they are handed off. A later catch-up
                 // of the same second cannot repeat them, because the second is already marked as
@@ -855,6 +857,8 @@ namespace DataIntegratorCommon.Utils
                 GardetraMemoryCaches.SetScheduleLastExeTime(schedule.ScheduleID, DateTime.Now);//実行タイミング設定
             }
             Thread t = new Thread(new ThreadStart(se.ExeSchedule));
+            // 停止後も実行中・再試行待ちのスケジュールがプロセスを残さないよう、バックグラウンドで実行する
+            t.IsBackground = true;
             t.Start();
             if (schedule.ScheduleStartType == CommonEnums.ScheduleType.FileTrigger)//File Trigger
             {
