@@ -1,17 +1,18 @@
 // Stand-in for Oracle.ManagedDataAccess.Client.OracleCommandBuilder (ODP.NET): builds the INSERT,
-// UPDATE and DELETE commands of an OracleDataAdapter from its SELECT through DbCommandBuilder,
-// with ":name" placeholders.
+// UPDATE and DELETE commands of an OracleDataAdapter from its SELECT (StandInCommandBuilder), with
+// ":name" placeholders, and gives each parameter its column's OracleDbType.
 using System;
 using System.Data;
 using System.Data.Common;
+using StandIn;
 
 namespace Oracle.ManagedDataAccess.Client
 {
-    public sealed class OracleCommandBuilder : DbCommandBuilder
+    public sealed class OracleCommandBuilder : StandInCommandBuilder<OracleCommand>
     {
         public OracleCommandBuilder(OracleDataAdapter adapter)
+            : base(adapter, "", ":")
         {
-            DataAdapter = adapter;
         }
 
         public new OracleCommand GetInsertCommand()
@@ -23,41 +24,6 @@ namespace Oracle.ManagedDataAccess.Client
         {
             // The schema's provider type is the column's OracleDbType.
             ((OracleParameter)parameter).OracleDbType = (OracleDbType)Convert.ToInt32(row[SchemaTableColumn.ProviderType]);
-        }
-
-        protected override string GetParameterName(int parameterOrdinal)
-        {
-            return "p" + parameterOrdinal;
-        }
-
-        protected override string GetParameterName(string parameterName)
-        {
-            return parameterName;
-        }
-
-        protected override string GetParameterPlaceholder(int parameterOrdinal)
-        {
-            return ":p" + parameterOrdinal;
-        }
-
-        protected override void SetRowUpdatingHandler(DbDataAdapter adapter)
-        {
-            // DbCommandBuilder calls this once to attach to a new adapter and once to detach from
-            // the current one.
-            var oracleAdapter = (OracleDataAdapter)adapter;
-            if (adapter == DataAdapter)
-            {
-                oracleAdapter.RowUpdating -= OnRowUpdating;
-            }
-            else
-            {
-                oracleAdapter.RowUpdating += OnRowUpdating;
-            }
-        }
-
-        private void OnRowUpdating(object sender, RowUpdatingEventArgs e)
-        {
-            RowUpdatingHandler(e);
         }
     }
 }

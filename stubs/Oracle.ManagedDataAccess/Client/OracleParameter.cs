@@ -1,11 +1,10 @@
 // Stand-in for Oracle.ManagedDataAccess.Client.OracleParameter (ODP.NET): a parameter with its
 // OracleDbType.
-using System.Data;
-using System.Data.Common;
+using StandIn;
 
 namespace Oracle.ManagedDataAccess.Client
 {
-    public sealed class OracleParameter : DbParameter
+    public sealed class OracleParameter : StandInParameter
     {
         public OracleParameter()
         {
@@ -19,27 +18,9 @@ namespace Oracle.ManagedDataAccess.Client
 
         public OracleDbType OracleDbType { get; set; } = OracleDbType.Varchar2;
 
-        public override DbType DbType { get; set; } = DbType.String;
-
-        public override ParameterDirection Direction { get; set; } = ParameterDirection.Input;
-
-        public override bool IsNullable { get; set; }
-
-        public override string ParameterName { get; set; }
-
-        public override int Size { get; set; }
-
-        public override string SourceColumn { get; set; }
-
-        public override bool SourceColumnNullMapping { get; set; }
-
-        public override DataRowVersion SourceVersion { get; set; } = DataRowVersion.Current;
-
-        public override object Value { get; set; }
-
         public override void ResetDbType()
         {
-            DbType = DbType.String;
+            base.ResetDbType();
             OracleDbType = OracleDbType.Varchar2;
         }
     }

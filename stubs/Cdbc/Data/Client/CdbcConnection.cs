@@ -2,17 +2,15 @@
 // the relay's credentials and options. It has no service behind it: Open always fails with
 // CdbcException, so the callers' connection-error paths run.
 using System;
-using System.Data;
 using System.Data.Common;
 using Cdbc.CdbcService;
 using Cdbc.Common;
+using StandIn;
 
 namespace Cdbc.Data.Client
 {
-    public sealed class CdbcConnection : DbConnection
+    public sealed class CdbcConnection : StandInConnection
     {
-        private string connectionString = string.Empty;
-
         /// <summary>The relay service client that carries the connection's calls.</summary>
         public CdbcServiceClient ServiceClient { get; set; }
 
@@ -35,51 +33,18 @@ namespace Cdbc.Data.Client
         /// <summary>Compresses the relayed data.</summary>
         public bool Compress { get; set; }
 
-        public override string ConnectionString
-        {
-            get { return connectionString; }
-            set { connectionString = value ?? string.Empty; }
-        }
-
-        public override string Database => string.Empty;
-
         public override string DataSource => ServiceClient?.Endpoint.Address.Uri.AbsoluteUri ?? string.Empty;
 
-        // The connection never opens, so there is never a server to report a version.
-        public override string ServerVersion => throw NotOpen();
-
-        public override ConnectionState State => ConnectionState.Closed;
-
-        public override void Open()
+        internal override DbException OpenFailure()
         {
             string endpoint = ServiceClient == null ? "(no service client set)" : ServiceClient.Endpoint.Address.Uri.AbsoluteUri;
-            throw new CdbcException("The CDBC service " + endpoint
+            return new CdbcException("The CDBC service " + endpoint
                 + " cannot be reached. No CDBC server is reachable: this Cdbc is a stand-in without a service client.");
-        }
-
-        public override void Close()
-        {
-            // Nothing is ever open.
-        }
-
-        public override void ChangeDatabase(string databaseName)
-        {
-            throw NotOpen();
-        }
-
-        protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
-        {
-            throw NotOpen();
         }
 
         protected override DbCommand CreateDbCommand()
         {
             return new CdbcCommand(null, this);
-        }
-
-        internal static InvalidOperationException NotOpen()
-        {
-            return new InvalidOperationException("Connection must be open for this operation");
         }
     }
 }

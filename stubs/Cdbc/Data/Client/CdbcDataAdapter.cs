@@ -1,14 +1,14 @@
 // Stand-in for Cdbc.Data.Client.CdbcDataAdapter. Fill, FillSchema and Update come from
-// DbDataAdapter; the multi-command queue runs selects and updates in one go. Every path opens the
-// command's connection, which fails with CdbcException.
-using System;
+// DbDataAdapter (StandInDataAdapter); the multi-command queue runs selects and updates in one go.
+// Every path opens the command's connection, which fails with CdbcException.
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using StandIn;
 
 namespace Cdbc.Data.Client
 {
-    public sealed class CdbcDataAdapter : DbDataAdapter
+    public sealed class CdbcDataAdapter : StandInDataAdapter<CdbcCommand>
     {
         // Queued commands in order; true marks an update (non-query), false a select.
         private readonly List<KeyValuePair<CdbcCommand, bool>> multiCommands = new List<KeyValuePair<CdbcCommand, bool>>();
@@ -21,21 +21,6 @@ namespace Cdbc.Data.Client
         {
             SelectCommand = selectCommand;
         }
-
-        public new CdbcCommand SelectCommand
-        {
-            get { return (CdbcCommand)base.SelectCommand; }
-            set { base.SelectCommand = value; }
-        }
-
-        /// <summary>
-        /// Kept as set by the caller. The stand-in sends rows one at a time, so DbDataAdapter's own
-        /// batch size (1) stays in force.
-        /// </summary>
-        public new int UpdateBatchSize { get; set; } = 1;
-
-        /// <summary>Raised before each row is sent; CdbcCommandBuilder listens here.</summary>
-        internal event EventHandler<RowUpdatingEventArgs> RowUpdating;
 
         public void AddMultiSelectCommand(CdbcCommand command)
         {
@@ -85,11 +70,6 @@ namespace Cdbc.Data.Client
                 }
             }
             return results;
-        }
-
-        protected override void OnRowUpdating(RowUpdatingEventArgs value)
-        {
-            RowUpdating?.Invoke(this, value);
         }
     }
 }

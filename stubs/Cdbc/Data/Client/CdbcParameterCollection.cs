@@ -1,74 +1,10 @@
-// Stand-in for Cdbc.Data.Client.CdbcParameterCollection: the parameters of a CdbcCommand. Names match
-// case-insensitively.
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Data.Common;
+// Stand-in for Cdbc.Data.Client.CdbcParameterCollection: the parameters of a CdbcCommand
+// (StandInParameterCollection).
+using StandIn;
 
 namespace Cdbc.Data.Client
 {
-    public sealed class CdbcParameterCollection : DbParameterCollection
+    public sealed class CdbcParameterCollection : StandInParameterCollection<CdbcParameter>
     {
-        private readonly List<CdbcParameter> items = new List<CdbcParameter>();
-
-        public override int Count => items.Count;
-
-        public override object SyncRoot => ((ICollection)items).SyncRoot;
-
-        public override int Add(object value)
-        {
-            items.Add((CdbcParameter)value);
-            return items.Count - 1;
-        }
-
-        public override void AddRange(Array values)
-        {
-            foreach (object value in values)
-            {
-                Add(value);
-            }
-        }
-
-        public override void Clear() => items.Clear();
-
-        public override bool Contains(object value) => value is CdbcParameter p && items.Contains(p);
-
-        public override bool Contains(string value) => IndexOf(value) >= 0;
-
-        public override void CopyTo(Array array, int index) => ((ICollection)items).CopyTo(array, index);
-
-        public override IEnumerator GetEnumerator() => items.GetEnumerator();
-
-        public override int IndexOf(object value) => value is CdbcParameter p ? items.IndexOf(p) : -1;
-
-        public override int IndexOf(string parameterName) =>
-            items.FindIndex(p => string.Equals(p.ParameterName, parameterName, StringComparison.OrdinalIgnoreCase));
-
-        public override void Insert(int index, object value) => items.Insert(index, (CdbcParameter)value);
-
-        public override void Remove(object value) => items.Remove((CdbcParameter)value);
-
-        public override void RemoveAt(int index) => items.RemoveAt(index);
-
-        public override void RemoveAt(string parameterName) => items.RemoveAt(IndexOfExisting(parameterName));
-
-        protected override DbParameter GetParameter(int index) => items[index];
-
-        protected override DbParameter GetParameter(string parameterName) => items[IndexOfExisting(parameterName)];
-
-        protected override void SetParameter(int index, DbParameter value) => items[index] = (CdbcParameter)value;
-
-        protected override void SetParameter(string parameterName, DbParameter value) =>
-            items[IndexOfExisting(parameterName)] = (CdbcParameter)value;
-
-        private int IndexOfExisting(string parameterName)
-        {
-            int index = IndexOf(parameterName);
-            if (index < 0)
-            {
-                throw new IndexOutOfRangeException("Parameter '" + parameterName + "' not found");
-            }
-            return index;
-        }
     }
 }
