@@ -40,8 +40,7 @@ namespace DataIntegrator.Tests {
         /// <summary>The rows of a query (by default t_dst), each row's values run together, rows joined by commas.</summary>
         static string Dump(string kind, string sql = "SELECT id, name, qty FROM t_dst ORDER BY id") {
             var rows = new List<string>();
-            using (var cn = kind == "my" ? (System.Data.Common.DbConnection)new MySqlConnection(MyCs)
-                : new Npgsql.NpgsqlConnection($"Host=127.0.0.1;Username=postgres;Password={TestConfig.PostgresPassword};Database={TestConfig.Database}")) {
+            using (var cn = kind == "my" ? (System.Data.Common.DbConnection)new MySqlConnection(MyCs) : new Npgsql.NpgsqlConnection(TestConfig.PostgresConnectionString)) {
                 cn.Open();
                 var cmd = cn.CreateCommand(); cmd.CommandText = sql;
                 using (var r = cmd.ExecuteReader()) while (r.Read()) rows.Add(string.Concat(Enumerable.Range(0, r.FieldCount).Select(r.GetValue)));
@@ -73,21 +72,17 @@ namespace DataIntegrator.Tests {
         static string Schema(string kind) => kind == "my" ? TestConfig.Database : "public";
 
         /// <summary>Saves the settings to the config folder, reads them back as the service does and runs the mapping.</summary>
-        static MappingWorkResult Run(TestConfig c, TableMappingSetting m, TableMappingSetting input = null, string runId = "") {
+        static MappingWorkResult Run(TestConfig c, TableMappingSetting m, TableMappingSetting input = null) {
             foreach (var k in new[] { "pg", "my", "odbc" }) c.Save(Conn(c, k), SettingFileType.Connection, k);
             foreach (var x in new[] { m, input }.Where(x => x != null)) c.Save(x, SettingFileType.Mapping, x.MappingID);
             var maps = DataIntegratorUtils.LoadMappingSettingList(c.ConfigFolder);
-            using (var worker = new DataIntegratorWorker(c.System, maps.Single(x => x.MappingID == m.MappingID), DataIntegratorUtils.LoadConnectionSettingList(c.ConfigFolder),
-                new List<MailTemplateSetting>(), new WorkerAgentSetting { WorkerAgentID = "localhost" }, new ScheduleSetting { ScheduleName = "" },
-                maps.SingleOrDefault(x => x.MappingID == m.InputMappingID) ?? new TableMappingSetting(), runId))
-                return worker.CopyData();
+            return c.Run(maps.Single(x => x.MappingID == m.MappingID), DataIntegratorUtils.LoadConnectionSettingList(c.ConfigFolder),
+                input: maps.SingleOrDefault(x => x.MappingID == m.InputMappingID));
         }
 
         /// <summary>The operation logs written under the log root for a mapping, newest last.</summary>
         static List<OperationLogs> Logs(TestConfig c, TableMappingSetting m) =>
-            Directory.GetFiles(Path.Combine(c.Basic.LogFileRootPath, GardetraLogType.ExecutionLog.ToString()), "*.xml", SearchOption.AllDirectories)
-                .Where(f => Path.GetFileName(f).Contains(m.MappingID)).OrderBy(f => f)
-                .Select(f => OperationLogs.LoadXml(f)).ToList();
+            c.ExecutionLogFiles().Where(f => Path.GetFileName(f).Contains(m.MappingID)).OrderBy(f => f).Select(f => OperationLogs.LoadXml(f)).ToList();
 
         [Theory]
         [InlineData("pg", "pg")]

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Setting;
-using DataIntegratorCommon.Utils;
 using Xunit;
 using static DataIntegratorCommon.Common.CommonEnums;
 
@@ -14,11 +12,8 @@ namespace DataIntegrator.Tests {
     public class CopyEngineFileTests {
         private const string Table = "file_copy";
 
-        /// <summary>Builds the worker the way ScheduleExecuter does for a file connection F and the PostgreSQL connection P, and runs CopyData.</summary>
+        /// <summary>Runs a mapping between the file connection F on the folder files and the PostgreSQL connection P (or other).</summary>
         private static MappingWorkResult Run(TestConfig config, DatabaseType kind, bool fileIsSource, string fileName, Action<TableMappingSetting> setup = null, ConnectionTaskSetting other = null) {
-            Directory.CreateDirectory(Path.Combine(config.Root, "files"));
-            var file = new ConnectionTaskSetting { ConnectionID = "F", ConnectionName = "F", DbType = kind, DbAccessWay = AccessWay.File,
-                FileStorageConfig = new FileStorageSetting { FileStorageType = GardetraFileStorageType.FileSystem, File_FilePath = Path.Combine(config.Root, "files") } };
             var mapping = new TableMappingSetting { MappingID = "M1", MappingName = "m1", SelectMode = SelectTableMode.Table, UpdateMode = DataUpdateMode.Append,
                 ConnectionIDFrom = fileIsSource ? "F" : "P", ConnectionIDTo = fileIsSource ? "P" : "F",
                 SchemaNameFrom = "public", TableNameFrom = fileIsSource ? fileName : Table, SchemaNameTo = "public", TableNameTo = fileIsSource ? Table : fileName };
@@ -26,9 +21,7 @@ namespace DataIntegrator.Tests {
                 new ColumnMappingSetting { ColumnNameFrom = "id", ColumnNameTo = "id", XmlElementNameFrom = "id", XmlElementDepthFrom = 2 },
                 new ColumnMappingSetting { ColumnNameFrom = "name", ColumnNameTo = "name", XmlElementNameFrom = "name", XmlElementDepthFrom = 2 } };
             setup?.Invoke(mapping);
-            using (var worker = new DataIntegratorWorker(config.System, mapping, new List<ConnectionTaskSetting> { file, other ?? config.Postgres("P") }, new List<MailTemplateSetting>(),
-                new WorkerAgentSetting { WorkerAgentID = "localhost" }, new ScheduleSetting { ScheduleName = "" }, null, ""))
-                return worker.CopyData();
+            return config.Run(mapping, new List<ConnectionTaskSetting> { config.LocalFolder("F", kind), other ?? config.Postgres("P") });
         }
 
         private static string FilePath(TestConfig config, string name) => Path.Combine(config.Root, "files", name);
@@ -38,13 +31,11 @@ namespace DataIntegrator.Tests {
             File.WriteAllText(FilePath(config, name), text, encoding ?? new UTF8Encoding(false));
         }
 
-        private static void NewTable(bool withRows) =>
-            TestConfig.PostgresSql($"DROP TABLE IF EXISTS {Table}; CREATE TABLE {Table}(id int primary key, name varchar(20));"
-                + (withRows ? $" INSERT INTO {Table} VALUES (1,'アイ'),(2,'b,c');" : ""));
+        private static void NewTable(bool withRows) => TestConfig.PostgresTable(Table, withRows ? "(1,'アイ'),(2,'b,c')" : null);
 
-        private static string TableRows() => (string)TestConfig.PostgresScalar($"SELECT string_agg(id || ':' || name, '|' ORDER BY id) FROM {Table}");
+        private static string TableRows() => TestConfig.PostgresRows(Table);
 
-        private static string LogText(TestConfig config) => string.Concat(Directory.GetFiles(Path.Combine(config.Root, "log", "ExecutionLog"), "*.xml", SearchOption.AllDirectories).Select(File.ReadAllText));
+        private static string LogText(TestConfig config) => string.Concat(config.ExecutionLogFiles().Select(File.ReadAllText));
 
         [Fact]
         public void CsvSourceIntoPostgres() {
@@ -154,9 +145,7 @@ namespace DataIntegrator.Tests {
             using (var config = new TestConfig()) {
                 const string json = "{\"row\":[{\"id\":1}]}";
                 Write(config, "in.json", json);
-                var target = new ConnectionTaskSetting { ConnectionID = "P", ConnectionName = "P", DbType = DatabaseType.JSON, DbAccessWay = AccessWay.File,
-                    FileStorageConfig = new FileStorageSetting { FileStorageType = GardetraFileStorageType.FileSystem, File_FilePath = Directory.CreateDirectory(Path.Combine(config.Root, "out")).FullName } };
-                var result = Run(config, DatabaseType.JSON, true, "in.json", m => { m.TableNameTo = "copy.json"; m.JsonSettingTo.SaveAsRawFile = true; }, target);
+                var result = Run(config, DatabaseType.JSON, true, "in.json", m => { m.TableNameTo = "copy.json"; m.JsonSettingTo.SaveAsRawFile = true; }, config.LocalFolder("P", DatabaseType.JSON, "out"));
                 Assert.Equal(MappingWorkResult.HaveData, result);
                 Assert.Equal(json, File.ReadAllText(Path.Combine(config.Root, "out", "copy.json")));
             }

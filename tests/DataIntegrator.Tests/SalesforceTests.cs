@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using DataIntegratorCommon.Setting;
-using DataIntegratorCommon.Utils;
 using Xunit;
 using static DataIntegratorCommon.Common.CommonEnums;
 
@@ -21,13 +20,11 @@ namespace DataIntegrator.Tests {
             var m = new TableMappingSetting { MappingID = "M1", MappingName = "m1", ConnectionIDFrom = toSalesforce ? "PG" : "SF", ConnectionIDTo = toSalesforce ? "SF" : "PG",
                 SchemaNameFrom = toSalesforce ? "public" : null, TableNameFrom = toSalesforce ? table : "Item__c", SchemaNameTo = toSalesforce ? null : "public", TableNameTo = toSalesforce ? "Item__c" : table,
                 SelectMode = SelectTableMode.Table, UpdateMode = DataUpdateMode.Append };
+            string Field(string column) => column == "name" ? "Name" : char.ToUpper(column[0]) + column.Substring(1) + "__c";
             m.ColumnMappings = new[] { "code", "name", "amount" }.Select(c => new ColumnMappingSetting {
-                ColumnNameFrom = toSalesforce ? c : (c == "name" ? "Name" : char.ToUpper(c[0]) + c.Substring(1) + "__c"),
-                ColumnNameTo = toSalesforce ? (c == "name" ? "Name" : char.ToUpper(c[0]) + c.Substring(1) + "__c") : c }).ToList();
+                ColumnNameFrom = toSalesforce ? c : Field(c), ColumnNameTo = toSalesforce ? Field(c) : c }).ToList();
             set(m);
-            using (var worker = new DataIntegratorWorker(config.System, m, new List<ConnectionTaskSetting> { config.Postgres("PG"), Salesforce(config) }, new List<MailTemplateSetting>(),
-                new WorkerAgentSetting { WorkerAgentID = "localhost" }, new ScheduleSetting { ScheduleName = "" }, null, ""))
-                return worker.CopyData();
+            return config.Run(m, new List<ConnectionTaskSetting> { config.Postgres("PG"), Salesforce(config) });
         }
 
         [Fact]

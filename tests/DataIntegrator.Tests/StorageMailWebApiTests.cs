@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DataIntegratorCommon.Setting;
-using DataIntegratorCommon.Utils;
 using Xunit;
 using static DataIntegratorCommon.Common.CommonEnums;
 
@@ -16,13 +15,7 @@ namespace DataIntegrator.Tests {
         private const string Srv = "/var/lib/gardetra-test";
         private const string Csv = "id,name\r\n1,a\r\n2,b\r\n";
 
-        private static ConnectionTaskSetting Connection(string id, DatabaseType kind, FileStorageSetting storage) =>
-            new ConnectionTaskSetting { ConnectionID = id, ConnectionName = id, DbType = kind, DbAccessWay = AccessWay.File, FileStorageConfig = storage };
-
-        private static ConnectionTaskSetting Local(TestConfig c) {
-            Directory.CreateDirectory(Path.Combine(c.Root, "files"));
-            return Connection("L", DatabaseType.CSV, new FileStorageSetting { FileStorageType = GardetraFileStorageType.FileSystem, File_FilePath = Path.Combine(c.Root, "files") });
-        }
+        private static ConnectionTaskSetting Local(TestConfig c) => c.LocalFolder("L", DatabaseType.CSV);
 
         private static MappingWorkResult Run(TestConfig c, ConnectionTaskSetting from, ConnectionTaskSetting to, string fromName, string toName,
             Action<TableMappingSetting> setup = null, List<MailTemplateSetting> templates = null) {
@@ -32,9 +25,7 @@ namespace DataIntegrator.Tests {
             mapping.ColumnMappings = new[] { "id", "name" }.Select(n => new ColumnMappingSetting { ColumnNameFrom = n, ColumnNameTo = n }).ToList();
             foreach (var csv in new[] { mapping.CsvSettingFrom, mapping.CsvSettingTo }) { csv.CsvDelimiter = ","; csv.CsvQuote = "\""; }
             setup?.Invoke(mapping);
-            using (var worker = new DataIntegratorWorker(c.System, mapping, new List<ConnectionTaskSetting> { from, to }, templates ?? new List<MailTemplateSetting>(),
-                new WorkerAgentSetting { WorkerAgentID = "localhost", WorkerAgentName = "localhost" }, new ScheduleSetting { ScheduleName = "" }, null, ""))
-                return worker.CopyData();
+            return c.Run(mapping, new List<ConnectionTaskSetting> { from, to }, templates);
         }
 
         /// <summary>System mails and mail processors go to the SMTP server that keeps them in a maildir; the template is sent on errors.</summary>
@@ -53,8 +44,8 @@ namespace DataIntegrator.Tests {
         private static void RoundTrip(TestConfig c, FileStorageSetting storage) {
             string name = Guid.NewGuid().ToString("N") + ".csv";
             File.WriteAllText(Path.Combine(Local(c).FileStorageConfig.File_FilePath, "in.csv"), Csv);
-            Assert.Equal(MappingWorkResult.HaveData, Run(c, Local(c), Connection("S", DatabaseType.CSV, storage), "in.csv", name));
-            Assert.Equal(MappingWorkResult.HaveData, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), name, "out.csv"));
+            Assert.Equal(MappingWorkResult.HaveData, Run(c, Local(c), TestConfig.FileConnection("S", DatabaseType.CSV, storage), "in.csv", name));
+            Assert.Equal(MappingWorkResult.HaveData, Run(c, TestConfig.FileConnection("S", DatabaseType.CSV, storage), Local(c), name, "out.csv"));
             Assert.Equal(Csv, File.ReadAllText(Path.Combine(c.Root, "files", "out.csv")).Replace("\"", ""));
         }
 
@@ -67,7 +58,7 @@ namespace DataIntegrator.Tests {
                 RoundTrip(c, storage);
                 ftp.SetFTPUserPassword("wrong", c.SystemId);
                 string name = "ftp-" + Guid.NewGuid().ToString("N");
-                Assert.Equal(MappingWorkResult.Error, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), "in.csv", "out.csv", m => m.MappingName = name, UseSmtp(c)));
+                Assert.Equal(MappingWorkResult.Error, Run(c, TestConfig.FileConnection("S", DatabaseType.CSV, storage), Local(c), "in.csv", "out.csv", m => m.MappingName = name, UseSmtp(c)));
                 Assert.Contains("Error:Code: 530 Message: Login incorrect.", Received(name).TextBody);
             }
         }
@@ -79,7 +70,7 @@ namespace DataIntegrator.Tests {
                 ssh.SetSSHKeyPassPhrase("", c.SystemId);
                 var storage = new FileStorageSetting { FileStorageType = GardetraFileStorageType.SFTP, File_SshSetting = ssh };
                 RoundTrip(c, storage);
-                Assert.Equal(MappingWorkResult.NoData, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), "missing.csv", "out.csv"));
+                Assert.Equal(MappingWorkResult.NoData, Run(c, TestConfig.FileConnection("S", DatabaseType.CSV, storage), Local(c), "missing.csv", "out.csv"));
             }
         }
 
@@ -145,13 +136,13 @@ namespace DataIntegrator.Tests {
             var api = new WebServiceApiSetting { BaseUrl = baseUrl, AuthenticationWay = auth, Username = "u", ApiKeyHeaderName = "X-Api-Key" };
             api.SetPassword(secret, c.SystemId);
             api.SetApiKey(secret, c.SystemId);
-            return Connection("W", kind, new FileStorageSetting { FileStorageType = GardetraFileStorageType.WEBSERVICEAPI, File_WebServiceApiSetting = api });
+            return TestConfig.FileConnection("W", kind, new FileStorageSetting { FileStorageType = GardetraFileStorageType.WEBSERVICEAPI, File_WebServiceApiSetting = api });
         }
 
         private static string CopiedRows(TestConfig c, ConnectionTaskSetting source, string from, Action<TableMappingSetting> setup = null) {
-            TestConfig.PostgresSql("DROP TABLE IF EXISTS api_items; CREATE TABLE api_items(id int primary key, name varchar(20));");
+            TestConfig.PostgresTable("api_items");
             Assert.Equal(MappingWorkResult.HaveData, Run(c, source, c.Postgres("P"), from, "api_items", setup));
-            return (string)TestConfig.PostgresScalar("SELECT string_agg(id || ':' || name, '|' ORDER BY id) FROM api_items");
+            return TestConfig.PostgresRows("api_items");
         }
 
         [Theory]
@@ -206,7 +197,7 @@ namespace DataIntegrator.Tests {
                 var storage = new FileStorageSetting { FileStorageType = kind,
                     File_GcpCloudStorageSetting = new GcpCloudStorageSetting { ConfigFileFullPath = config, BucketName = "gardetra", FolderName = "in" },
                     File_OciOsSetting = new OciOsSetting { ConfigFileFullPath = config, Profile = "DEFAULT", BucketName = "gardetra", NamespaceName = "n", FolderName = "in" } };
-                Assert.Equal(MappingWorkResult.Error, Run(c, Connection("S", DatabaseType.CSV, storage), Local(c), "in.csv", "out.csv"));
+                Assert.Equal(MappingWorkResult.Error, Run(c, TestConfig.FileConnection("S", DatabaseType.CSV, storage), Local(c), "in.csv", "out.csv"));
             }
         }
     }

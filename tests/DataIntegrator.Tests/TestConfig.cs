@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Setting;
@@ -13,6 +14,7 @@ namespace DataIntegrator.Tests {
         public const string PostgresPassword = "postgres";
         public const string MariaDbPassword = "mariadb";
         public const string Database = "gardetra_test";
+        public const string PostgresConnectionString = "Host=127.0.0.1;Port=5432;Username=postgres;Password=" + PostgresPassword + ";Database=" + Database;
 
         public string Root { get; }
         public string BasicSettingPath { get; }
@@ -53,20 +55,45 @@ namespace DataIntegrator.Tests {
             return path;
         }
 
+        /// <summary>A file connection on the given storage.</summary>
+        public static ConnectionTaskSetting FileConnection(string id, CommonEnums.DatabaseType kind, FileStorageSetting storage) =>
+            new ConnectionTaskSetting { ConnectionID = id, ConnectionName = id, DbType = kind, DbAccessWay = CommonEnums.AccessWay.File, FileStorageConfig = storage };
+
+        /// <summary>A file connection on the local folder `folder` under Root, which it creates.</summary>
+        public ConnectionTaskSetting LocalFolder(string id, CommonEnums.DatabaseType kind, string folder = "files") =>
+            FileConnection(id, kind, new FileStorageSetting { FileStorageType = CommonEnums.GardetraFileStorageType.FileSystem,
+                File_FilePath = Directory.CreateDirectory(Path.Combine(Root, folder)).FullName });
+
+        /// <summary>Runs a mapping through DataIntegratorWorker.CopyData, with the worker built the way ScheduleExecuter builds it.</summary>
+        public CommonEnums.MappingWorkResult Run(TableMappingSetting mapping, List<ConnectionTaskSetting> connections, List<MailTemplateSetting> templates = null,
+            TableMappingSetting input = null) {
+            using (var worker = new DataIntegratorWorker(System, mapping, connections, templates ?? new List<MailTemplateSetting>(),
+                new WorkerAgentSetting { WorkerAgentID = "localhost", WorkerAgentName = "localhost" }, new ScheduleSetting { ScheduleName = "" }, input ?? new TableMappingSetting(), ""))
+                return worker.CopyData();
+        }
+
+        /// <summary>The execution log files written under the log root.</summary>
+        public string[] ExecutionLogFiles() =>
+            Directory.GetFiles(Path.Combine(Basic.LogFileRootPath, CommonEnums.GardetraLogType.ExecutionLog.ToString()), "*.xml", SearchOption.AllDirectories);
+
         /// <summary>Runs SQL on the test PostgreSQL database.</summary>
-        public static void PostgresSql(string sql) {
-            using (var connection = new Npgsql.NpgsqlConnection($"Host=127.0.0.1;Port=5432;Username=postgres;Password={PostgresPassword};Database={Database}")) {
+        public static void PostgresSql(string sql) => PostgresCommand(sql, command => command.ExecuteNonQuery());
+
+        public static object PostgresScalar(string sql) => PostgresCommand(sql, command => command.ExecuteScalar());
+
+        private static T PostgresCommand<T>(string sql, Func<Npgsql.NpgsqlCommand, T> run) {
+            using (var connection = new Npgsql.NpgsqlConnection(PostgresConnectionString)) {
                 connection.Open();
-                using (var command = new Npgsql.NpgsqlCommand(sql, connection)) command.ExecuteNonQuery();
+                using (var command = new Npgsql.NpgsqlCommand(sql, connection)) return run(command);
             }
         }
 
-        public static object PostgresScalar(string sql) {
-            using (var connection = new Npgsql.NpgsqlConnection($"Host=127.0.0.1;Port=5432;Username=postgres;Password={PostgresPassword};Database={Database}")) {
-                connection.Open();
-                using (var command = new Npgsql.NpgsqlCommand(sql, connection)) return command.ExecuteScalar();
-            }
-        }
+        /// <summary>Creates the PostgreSQL table `table`(id, name) anew, with the given rows if any.</summary>
+        public static void PostgresTable(string table, string rows = null) =>
+            PostgresSql($"DROP TABLE IF EXISTS {table}; CREATE TABLE {table}(id int primary key, name varchar(20));" + (rows == null ? "" : $" INSERT INTO {table} VALUES {rows};"));
+
+        /// <summary>The rows of a PostgreSQL table (id, name) as id:name, by id, joined by '|'.</summary>
+        public static string PostgresRows(string table) => (string)PostgresScalar($"SELECT string_agg(id || ':' || name, '|' ORDER BY id) FROM {table}");
 
         public void Dispose() {
             try { Directory.Delete(Root, true); } catch (IOException) { }
