@@ -43,6 +43,13 @@ namespace DataIntegratorStudio.Common
         public ManagementKeyDialog()
         {
             InitializeComponent();
+            // Mono leaves a docked panel out of an AutoSize form's size and shrinks the form to its
+            // borders: there the form keeps the size its resources give.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                AutoSize = false;
+                new ComponentResourceManager(typeof(ManagementKeyDialog)).ApplyResources(this, "$this");
+            }
             CopyKeyToClipboard = value => Clipboard.SetText(value, TextDataFormat.UnicodeText);
             NotifyKeyGenerated = message => MessageBox.Show(this, message, Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
