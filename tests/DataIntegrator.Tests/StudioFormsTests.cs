@@ -42,11 +42,11 @@ namespace DataIntegrator.Tests {
         [Theory]
         [MemberData(nameof(Forms))]
         public void ScreenOpensFromItsResources(string name) {
-            if (Type.GetType("Mono.Runtime") != null && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-                return; // WinForms under Mono needs a display: .ci/test runs the tests under xvfb-run
             Assembly studio = typeof(StudioUtils).Assembly;
             Type type = studio.GetType("DataIntegratorStudio." + name, true);
             Assert.Contains(type.FullName + ".resources", studio.GetManifestResourceNames());
+            if (Type.GetType("Mono.Runtime") != null && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+                return; // WinForms under Mono needs a display: .ci/test runs the tests under xvfb-run
 
             using (var config = new TestConfig()) {
                 config.System.WorkerBasicSetting = config.Basic;
