@@ -111,12 +111,14 @@ namespace DataIntegratorStudio.setting
             // here although SetDatabaseTypeList offers it only for web services.
             pnlFile.Visible = (rbFile.Checked || rbWebServiceApi.Checked)
                               && (DatabaseType.CSV.ToString() == dbType
-                                  || DatabaseType.JSON.ToString() == dbType);
+                                  || DatabaseType.Excel.ToString() == dbType
+                                  || DatabaseType.JSON.ToString() == dbType
+                                  || DatabaseType.XML.ToString() == dbType);
 
             // The caption is updated only for file types, so with any other type it keeps the last
             // file type shown.
-            if (DatabaseType.CSV.ToString() == dbType
-                                                           || DatabaseType.JSON.ToString() == dbType)
+            if (DatabaseType.CSV.ToString() == dbType || DatabaseType.Excel.ToString() == dbType
+                                                           || DatabaseType.JSON.ToString() == dbType || DatabaseType.XML.ToString() == dbType)
             {
                 lblFile.Text = dbType;
             }
@@ -223,6 +225,12 @@ namespace DataIntegratorStudio.setting
             {
                 cbDatabase.Items.Add(new Component.ComboItem(
                     DatabaseType.CSV.ToString(), DatabaseType.CSV.ToString()));
+                cbDatabase.Items.Add(new Component.ComboItem(
+                    DatabaseType.Excel.ToString(), DatabaseType.Excel.ToString()));
+                cbDatabase.Items.Add(new Component.ComboItem(
+                    DatabaseType.JSON.ToString(), DatabaseType.JSON.ToString()));
+                cbDatabase.Items.Add(new Component.ComboItem(
+                    DatabaseType.XML.ToString(), DatabaseType.XML.ToString()));
             }
 
             if (rbWebServiceApi.Checked)
