@@ -82,6 +82,8 @@ namespace DataIntegratorStudio.Setting
             cbSecureSocket.Items.Add(GetGardetraSecureSocketOptions(MailKit.Security.SecureSocketOptions.StartTlsWhenAvailable));
 
             StudioUtils.SetDefaultCmboBox(cbSecureSocket);
+            // 項目は DataSource でなく Items に入れるので、表示名は DisplayMember で指定する
+            cbSecureSocket.DisplayMember = nameof(GardetraSettings.DisplayText);
             StudioUtils.SetDefaultDataGridView(dgvMailTemplate, StudioConsts.ColorList, false, false, true);
             BindMailTemplateGrid();
             StudioUtils.SetDefaultForm(this, true);
