@@ -206,6 +206,8 @@ namespace DataIntegratorStudio.Setting
         private void IniComponentsValue()
         {
             StudioUtils.SetDefaultDataGridView(dgvGroupList, StudioConsts.ColorGroup, false);
+            // The columns come from the designer; the setting's other properties get no column.
+            dgvGroupList.AutoGenerateColumns = false;
             BindGroupGrid();
 
             StudioUtils.SetDefaultForm(this);

@@ -85,6 +85,8 @@ namespace DataIntegratorStudio.Setting
             // 項目は DataSource でなく Items に入れるので、表示名は DisplayMember で指定する
             cbSecureSocket.DisplayMember = nameof(GardetraSettings.DisplayText);
             StudioUtils.SetDefaultDataGridView(dgvMailTemplate, StudioConsts.ColorList, false, false, true);
+            // 列はデザイナーで定義済み。設定クラスの他のプロパティを列にしない
+            dgvMailTemplate.AutoGenerateColumns = false;
             BindMailTemplateGrid();
             StudioUtils.SetDefaultForm(this, true);
         }
