@@ -104,7 +104,8 @@ namespace DataIntegratorStudio.Setting
 
             gbFromTypeSelect.Visible = isDb && !isOdata;
             pnlFromTable.Visible = isDb && (rbTable.Checked || isOdata);
-            txtCustomSqlFrom.Visible = isDb && !isOdata && rbCustomSql.Checked;
+            // Mono は rbCustomSql を立てる前に rbTable を外す（外れたときの呼び出しでは rbCustomSql がまだ立っていない）
+            txtCustomSqlFrom.Visible = isDb && !isOdata && !rbTable.Checked;
             btnBindValueSource.Visible = isDb && HaveInputMapping();
             btnViewDataFrom.Visible = isDb;
 
@@ -1203,7 +1204,7 @@ namespace DataIntegratorStudio.Setting
             }
             using (var frm = new FrmMappingDetail())
             {
-                frm.TableMapping = GetTableMappingSetting(false, false);
+                frm.TableMapping = GetTableMappingSetting(false, true);
                 if (frm.ShowDialog(this) != DialogResult.OK)
                 {
                     return;
@@ -1440,11 +1441,7 @@ namespace DataIntegratorStudio.Setting
 
         private void rbTable_CheckedChanged(object sender, EventArgs e)
         {
-            // 選択を外された側のイベントは無視する
-            if (sender is RadioButton rb && !rb.Checked)
-            {
-                return;
-            }
+            // rbTable だけに結ばれているので、外れたとき（カスタムSQLの選択）も表示を切り替える
             SetFromTableCustomSqlVisible();
         }
 
