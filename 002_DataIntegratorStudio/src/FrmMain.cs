@@ -102,7 +102,7 @@ namespace DataIntegratorStudio
             var settings = new ToolStripMenuItem(Resources.MenuSettings) { Name = "menuSettings" };
             settings.DropDownItems.Add(Item("menuConnection", Resources.MenuConnection, () => new DataIntegratorStudio.setting.FrmConnection()));
             settings.DropDownItems.Add(Item("menuMapping", Resources.MenuMapping, () => new FrmMapping()));
-            settings.DropDownItems.Add(Item("menuMappingSelect", Resources.MenuMappingSelect, () => new FrmMappingSelect()));
+            settings.DropDownItems.Add(Item("menuMappingSelect", Resources.MenuMappingSelect, OpenSelectedMappings));
             settings.DropDownItems.Add(Item("menuMailSetting", Resources.MenuMailSetting, () => new FrmMailSetting()));
             settings.DropDownItems.Add(Item("menuWorkerAgentSetting", Resources.MenuWorkerAgentSetting, () => new FrmWorkerAgentSetting()));
             settings.DropDownItems.Add(Item("menuScheduleIncrementalSettings", Resources.MenuScheduleIncrementalSettings, () => new FrmScheduleIncrementalSettings()));
@@ -120,6 +120,25 @@ namespace DataIntegratorStudio
             StudioUtils.SetDefaultForm(this);
 
             Shown += (sender, e) => CloseSplash();
+        }
+
+        /// <summary>
+        /// マッピング一覧で選んだ（チェックした）マッピングを、一つずつマッピング画面で開く。
+        /// </summary>
+        private Form OpenSelectedMappings()
+        {
+            using (var select = new FrmMappingSelect())
+            {
+                if (select.ShowDialog(this) != DialogResult.OK) return null;
+                foreach (var mapping in select.GetSelectedMapping())
+                {
+                    using (var frm = new FrmMapping { TableMapping = mapping })
+                    {
+                        frm.ShowDialog(this);
+                    }
+                }
+            }
+            return null;
         }
 
         /// <summary>
