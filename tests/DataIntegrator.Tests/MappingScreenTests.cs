@@ -61,6 +61,15 @@ namespace DataIntegrator.Tests {
                         back.ColumnMappings.Select(c => c.ColumnNameFrom + ">" + c.ColumnNameTo + ":" + c.MappingTarget));
                     Assert.Equal("select 1", back.ProcessorOnSuccess.ProcessorSqlDetail);
                     Assert.Null(back.CsvSettingFrom);
+
+                    // Choosing Custom SQL shows the SQL box, and the SQL typed there is what the screen gives back.
+                    form.Show();
+                    var sqlBox = (System.Windows.Forms.Control)form.Controls.Find("txtCustomSqlFrom", true).Single();
+                    ((System.Windows.Forms.RadioButton)form.Controls.Find("rbCustomSql", true).Single()).Checked = true;
+                    Assert.True(sqlBox.Visible);
+                    sqlBox.Text = "select id from src";
+                    back = form.GetTableMappingSetting(true, false);
+                    Assert.Equal((CommonEnums.SelectTableMode.CustomeSql, "select id from src"), (back.SelectMode, back.CustomSqlFrom));
                 }
             }
         }

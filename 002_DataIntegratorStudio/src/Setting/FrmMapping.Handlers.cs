@@ -104,8 +104,7 @@ namespace DataIntegratorStudio.Setting
 
             gbFromTypeSelect.Visible = isDb && !isOdata;
             pnlFromTable.Visible = isDb && (rbTable.Checked || isOdata);
-            // Mono は rbCustomSql を立てる前に rbTable を外す（外れたときの呼び出しでは rbCustomSql がまだ立っていない）
-            txtCustomSqlFrom.Visible = isDb && !isOdata && !rbTable.Checked;
+            txtCustomSqlFrom.Visible = isDb && !isOdata && rbCustomSql.Checked;
             btnBindValueSource.Visible = isDb && HaveInputMapping();
             btnViewDataFrom.Visible = isDb;
 
