@@ -323,6 +323,8 @@ namespace DataIntegratorStudio.Setting
             CancelButton = cancel;
             cancel.DialogResult = DialogResult.None;
             cancel.Click += (s, e) => Close();
+            // The layout is built for a 1220-wide work area; without a size the form opens at 300 x 300.
+            ClientSize = new Size(1252, 760);
             StudioUtils.SetDefaultForm(this);
             mode.SelectedValueChanged += (s, e) => ChangeValueMode();
             source.SelectedValueChanged += (s, e) => { if (!loading) { RefreshGraphLabels(); RefreshSamples(); } };
