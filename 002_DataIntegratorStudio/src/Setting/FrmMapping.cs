@@ -776,8 +776,8 @@ namespace DataIntegratorStudio.Setting
             SetFromTableCustomSqlVisible();
             SetToTableCustomSqlVisible();
 
-            // Initial Copy
-            SavedTableMappingSetting = GetTableMappingSetting(false, false);
+            // Initial Copy（新規でも ID を振っておく：ID が無いと設定を文字列にできず、変更が検出されない）
+            SavedTableMappingSetting = GetTableMappingSetting(false, true);
         }
 
         /// <summary>
