@@ -61,7 +61,9 @@ namespace DataIntegratorStudio.Setting
         /// <summary>
         /// Any failure to resolve leaves the preview showing the raw template instead of an error.
         /// </summary>
-        private void UpdatePreview() { try { preview.Text = WebApiEndpointTemplate.Resolve(template, ReadValues(), watermark); } catch { preview.Text = template; } }
+        /// <remarks>Under Mono, EndEdit in ReadValues raises CellValueChanged again while the edit commits, so a nested call returns at once.</remarks>
+        private void UpdatePreview() { if (previewing) return; previewing = true; try { preview.Text = WebApiEndpointTemplate.Resolve(template, ReadValues(), watermark); } catch { preview.Text = template; } finally { previewing = false; } }
+        private bool previewing;
         private void Retrieve()
         {
             // The button is disabled while fetch runs to block a second click; finally re-enables
