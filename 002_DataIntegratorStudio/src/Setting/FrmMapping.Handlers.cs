@@ -1203,7 +1203,7 @@ namespace DataIntegratorStudio.Setting
             }
             using (var frm = new FrmMappingDetail())
             {
-                frm.TableMapping = GetTableMappingSetting(false, false);
+                frm.TableMapping = GetTableMappingSetting(false, true);
                 if (frm.ShowDialog(this) != DialogResult.OK)
                 {
                     return;
@@ -1440,11 +1440,7 @@ namespace DataIntegratorStudio.Setting
 
         private void rbTable_CheckedChanged(object sender, EventArgs e)
         {
-            // 選択を外された側のイベントは無視する
-            if (sender is RadioButton rb && !rb.Checked)
-            {
-                return;
-            }
+            // rbTable だけに結ばれているので、外れたとき（カスタムSQLの選択）も表示を切り替える
             SetFromTableCustomSqlVisible();
         }
 
