@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using DataIntegratorCommon.Common.TreeNode;
 using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
 using Xunit;
@@ -45,6 +46,17 @@ namespace DataIntegrator.Tests {
             } finally {
                 if (Directory.Exists(root)) Directory.Delete(root, true);
             }
+        }
+
+        [Fact]
+        public void StructureTreesStartAtTheDocumentElementAsTheCopyReadsThem() {
+            var xml = DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString("<?xml version=\"1.0\"?><rows><row id=\"1\"><a/></row></rows>");
+            var json = DataIntegratorUtils.GetJsonTreeNodeDataStructureFromString("{\"row\":[{\"a\":1}]}");
+            Assert.Equal(new[] { "rows", "Root" }, new[] { xml.Name, json.Name });
+            Assert.NotNull(xml.FindSingleTreeNodeDataByName(xml, "row", 1));
+            // Studio keeps the tree written back as XML as the saved structure, and reads it again.
+            var saved = DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(new XmlToTreeNodeConverter().CreateXmlStringFromTreeNodeData(json));
+            Assert.NotNull(saved.FindSingleTreeNodeDataByName(saved, "a", 2));
         }
 
         [Fact]

@@ -875,7 +875,6 @@ namespace DataIntegratorStudio.Setting
         /// </summary>
         private void ShowXmlJsonTree(TreeNodeData root, string selectedName, int selectedDepth)
         {
-            root = FromDocumentElement(root);
             tvXMLJsonFileFrom.BeginUpdate();
             try
             {
@@ -892,27 +891,6 @@ namespace DataIntegratorStudio.Setting
             {
                 tvXMLJsonFileFrom.EndUpdate();
             }
-        }
-
-        /// <summary>
-        /// 実行時（コピー処理）はドキュメント要素を深さ 0 として読むので、構造ツリーも "#document" を外してそこから始める
-        /// </summary>
-        private static TreeNodeData FromDocumentElement(TreeNodeData root)
-        {
-            if (root == null || root.Name != "#document" || root.Children == null || root.Children.Count != 1)
-            {
-                return root;
-            }
-            TreeNodeData element = root.Children[0];
-            element.Parent = null;
-            var stack = new Stack<TreeNodeData>(new[] { element });
-            while (stack.Count > 0)
-            {
-                TreeNodeData node = stack.Pop();
-                node.Depth -= 1;
-                foreach (TreeNodeData child in node.Children ?? new List<TreeNodeData>()) stack.Push(child);
-            }
-            return element;
         }
 
         private void SetTreeImages(TreeNodeCollection nodes, TreeNode selected)

@@ -1211,11 +1211,11 @@ namespace DataIntegratorCommon.Utils
         }
 
         /// <summary>
-        /// XML 文字列の構造ツリー
+        /// XML 文字列の構造ツリー (コピー処理と同じく、ドキュメント要素を深さ 0 の根とする)
         /// </summary>
         public static TreeNodeData GetXmlTreeNodeDataStructureFromString(string xml)
         {
-            return new XmlToTreeNodeConverter().ConvertXmlNodeToTreeNodeStructure(LoadXmlDocument(xml));
+            return new XmlToTreeNodeConverter().ConvertXmlNodeToTreeNodeStructure(LoadXmlDocument(xml).DocumentElement);
         }
 
         /// <summary>
@@ -1228,15 +1228,15 @@ namespace DataIntegratorCommon.Utils
             {
                 doc.Load(reader);
             }
-            return new XmlToTreeNodeConverter().ConvertXmlNodeToTreeNodeStructure(doc);
+            return new XmlToTreeNodeConverter().ConvertXmlNodeToTreeNodeStructure(doc.DocumentElement);
         }
 
         /// <summary>
-        /// JSON 文字列の構造ツリー
+        /// JSON 文字列の構造ツリー (ルート要素 "Root" を深さ 0 の根とする)
         /// </summary>
         public static TreeNodeData GetJsonTreeNodeDataStructureFromString(string json)
         {
-            return new XmlToTreeNodeConverter().ConvertJsonNodeToTreeNodeStructure(json);
+            return new XmlToTreeNodeConverter().ConvertXmlNodeToTreeNodeStructure(GetXmlFromJsonString(json).DocumentElement);
         }
 
         /// <summary>
