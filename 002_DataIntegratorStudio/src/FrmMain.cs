@@ -100,7 +100,18 @@ namespace DataIntegratorStudio
             file.DropDownItems.Add(exit);
 
             var settings = new ToolStripMenuItem(Resources.MenuSettings) { Name = "menuSettings" };
-            settings.DropDownItems.Add(Item("menuConnection", Resources.MenuConnection, () => new DataIntegratorStudio.setting.FrmConnection()));
+            // 接続設定は新規作成と、保存済みの接続ごとの編集（開くたびに一覧から作り直す）
+            var connection = new ToolStripMenuItem(Resources.MenuConnection) { Name = "menuConnection" };
+            connection.DropDownItems.Add(new ToolStripMenuItem());
+            connection.DropDownOpening += (sender, e) =>
+            {
+                connection.DropDownItems.Clear();
+                connection.DropDownItems.Add(Item("menuConnectionNew", Resources.MenuNewConnection, () => new DataIntegratorStudio.setting.FrmConnection()));
+                foreach (var setting in StudioUtils.ConnectionSettingList)
+                    connection.DropDownItems.Add(Item("menuConnection_" + setting.ConnectionID, setting.ConnectionName,
+                        () => new DataIntegratorStudio.setting.FrmConnection { ConnTaskSetting = setting }));
+            };
+            settings.DropDownItems.Add(connection);
             settings.DropDownItems.Add(Item("menuMapping", Resources.MenuMapping, () => new FrmMapping()));
             settings.DropDownItems.Add(Item("menuMappingSelect", Resources.MenuMappingSelect, OpenSelectedMappings));
             settings.DropDownItems.Add(Item("menuMailSetting", Resources.MenuMailSetting, () => new FrmMailSetting()));

@@ -399,6 +399,12 @@ namespace DataIntegratorStudio.Properties {
             }
         }
 
+        internal static string MenuNewConnection {
+            get {
+                return ResourceManager.GetString("MenuNewConnection", resourceCulture);
+            }
+        }
+
         internal static string MenuMapping {
             get {
                 return ResourceManager.GetString("MenuMapping", resourceCulture);
