@@ -721,6 +721,24 @@ namespace DataIntegratorStudio.Common
         public static void navigeteHtml(WebBrowser webBrowser, string html)
         {
             webBrowser.DocumentText = html ?? string.Empty;
+            // Mono の WebBrowser は描画エンジンが無く何も表示しないので、同じ位置の読み取り専用テキストにページの文字を出す
+            if (Type.GetType("Mono.Runtime") == null || webBrowser.Parent == null) return;
+            var text = webBrowser.Parent.Controls[webBrowser.Name + "Text"] as TextBox;
+            if (text == null)
+            {
+                text = new TextBox { Name = webBrowser.Name + "Text", Multiline = true, ReadOnly = true, WordWrap = false, ScrollBars = ScrollBars.Both,
+                    BackColor = SystemColors.Window, Bounds = webBrowser.Bounds, Dock = webBrowser.Dock, Anchor = webBrowser.Anchor };
+                webBrowser.Parent.Controls.Add(text);
+                text.BringToFront();
+                webBrowser.Visible = false;
+            }
+            string page = Regex.Replace(html ?? string.Empty, @"<(style|script|head)[^>]*>.*?</\1>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            page = Regex.Replace(page, @"\s*\r?\n\s*", " ");
+            page = Regex.Replace(page, @"</t[hd]>", "\t", RegexOptions.IgnoreCase);
+            page = Regex.Replace(page, @"<br\s*/?>|</(tr|p|div|h\d|table)>", "\r\n", RegexOptions.IgnoreCase);
+            page = System.Net.WebUtility.HtmlDecode(Regex.Replace(page, @"<[^>]*>", ""));
+            text.Text = string.Join("\r\n", page.Split(new[] { "\r\n" }, StringSplitOptions.None).Select(l => l.Trim()).Where(l => l.Length > 0));
+            text.Select(0, 0);
         }
 
         #endregion
