@@ -24,6 +24,11 @@ namespace DataIntegratorStudio.Tools
         /// </summary>
         public OperationLogs OperationLog { set { SetOperationLog(value); } }
 
+        /// <summary>
+        /// 表示してから一度アクティブになったか
+        /// </summary>
+        private bool wasActive;
+
         #endregion プロパティ
 
         #region コンストラクタ
@@ -56,6 +61,7 @@ namespace DataIntegratorStudio.Tools
         /// <param name="log"></param>
         private void SetOperationLog(OperationLogs log)
         {
+            wasActive = false;
 
             // The text box gets a plain four-line block for each operation. The browser gets the
             // formatted table built by makeHtml.
@@ -256,8 +262,14 @@ namespace DataIntegratorStudio.Tools
         {
             // The window hides once it is no longer the active form. ActiveForm is also null when
             // the application itself loses focus.
-            if (ActiveForm != this)
+            // ウィンドウマネージャの無い X (xvfb-run) では Show だけではアクティブにならないので、一度アクティブになってから隠す
+            if (ActiveForm == this)
             {
+                wasActive = true;
+            }
+            else if (wasActive)
+            {
+                wasActive = false;
                 base.Hide();
             }
         }
