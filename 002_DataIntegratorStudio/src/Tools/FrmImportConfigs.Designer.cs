@@ -407,6 +407,7 @@ namespace DataIntegratorStudio.Tools
             this.btnImport.Location = new System.Drawing.Point(325, 23);
             this.btnImport.Margin = new System.Windows.Forms.Padding(4);
             this.btnImport.Name = "btnImport";
+            this.btnImport.Click += new System.EventHandler(this.btnImport_Click);
             this.btnImport.Padding = new System.Windows.Forms.Padding(11, 0, 11, 0);
             this.btnImport.Size = new System.Drawing.Size(213, 53);
             this.btnImport.TabIndex = 37;

@@ -158,6 +158,30 @@ namespace DataIntegratorStudio.Tools
             SetPositionAfterResize();
         }
 
+        /// <summary>
+        /// 選択された接続設定を現在の設定フォルダに書き込み、一覧の「現在」の列を読み直す。
+        /// </summary>
+        private void btnImport_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                string configFolder = StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath;
+                foreach (var target in LstConnnectionImport.Where(x => x.IsImportTarget))
+                {
+                    var connection = ConnectionSettingListImport.First(x => x.ConnectionID == target.ImportID);
+                    string fileName = GetSettingFileName(configFolder, DataIntegratorCommon.Common.CommonEnums.SettingFileType.Connection, connection.ConnectionID);
+                    CreateDirectoryOfFile(fileName);
+                    connection.WriteToXml(fileName, typeof(ConnectionTaskSetting), StudioUtils.CurrentWorkerAgentSetting.WorkerAgentID);
+                }
+                StudioUtils.ConnectionSettingList = DataIntegratorUtils.LoadConnectionSettingList(configFolder);
+                LoadConfigList();
+            }
+            catch (Exception ex)
+            {
+                StudioUtils.ShowErrorMsg(ex.Message);
+            }
+        }
+
         private void btnExit_Click(object sender, EventArgs e)
         {
             this.Close();
