@@ -105,7 +105,7 @@ namespace DataIntegratorStudio
             settings.DropDownItems.Add(Item("menuMappingSelect", Resources.MenuMappingSelect, () => new FrmMappingSelect()));
             settings.DropDownItems.Add(Item("menuMailSetting", Resources.MenuMailSetting, () => new FrmMailSetting()));
             settings.DropDownItems.Add(Item("menuWorkerAgentSetting", Resources.MenuWorkerAgentSetting, () => new FrmWorkerAgentSetting()));
-            settings.DropDownItems.Add(Item("menuScheduleIncrementalSettings", Resources.MenuScheduleIncrementalSettings, () => new FrmScheduleIncrementalSettings()));
+            settings.DropDownItems.Add(Item("menuScheduleIncrementalSettings", Resources.MenuScheduleIncrementalSettings, CreateScheduleIncrementalSettings));
             StudioAuthenticationUi.AddMenu(settings);
 
             var tools = new ToolStripMenuItem(Resources.MenuTools) { Name = "menuTools" };
@@ -131,6 +131,24 @@ namespace DataIntegratorStudio
             {
                 if (dialog.ShowDialog(this) != DialogResult.OK) return null;
                 return new FrmImportConfigs { BackupFileName = dialog.FileName };
+            }
+        }
+
+        /// <summary>
+        /// 差分実行の設定はスケジュールごと。開く前に対象のスケジュールを選ばせる。選ばなければ開かない。
+        /// </summary>
+        private Form CreateScheduleIncrementalSettings()
+        {
+            using (var dialog = new Form { Name = "frmSelectSchedule", Text = Resources.MenuScheduleIncrementalSettings, ClientSize = new System.Drawing.Size(320, 80),
+                FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false })
+            {
+                var schedules = new ComboBox { Name = "cbSchedule", DropDownStyle = ComboBoxStyle.DropDownList, DisplayMember = nameof(ScheduleSetting.ScheduleName),
+                    DataSource = StudioUtils.ScheduleSettingList.ToList(), Bounds = new System.Drawing.Rectangle(10, 10, 300, 24) };
+                var ok = new Button { Name = "btnOK", Text = "OK", DialogResult = DialogResult.OK, Bounds = new System.Drawing.Rectangle(220, 44, 90, 28) };
+                dialog.Controls.AddRange(new Control[] { schedules, ok });
+                dialog.AcceptButton = ok;
+                if (dialog.ShowDialog(this) != DialogResult.OK || schedules.SelectedItem == null) return null;
+                return new FrmScheduleIncrementalSettings { Schedule = (ScheduleSetting)schedules.SelectedItem };
             }
         }
 

@@ -1,4 +1,6 @@
 using DataIntegratorCommon.Common;
+using DataIntegratorCommon.Setting;
+using DataIntegratorCommon.Utils;
 using System;
 using System.Windows.Forms;
 using DataIntegratorStudio.Common;
@@ -36,8 +38,38 @@ namespace DataIntegratorStudio.Setting
             }
         }
 
+        /// <summary>
+        /// 設定するスケジュール。設定されていれば、適用で差分実行モードをそのスケジュールの設定ファイルに保存する。
+        /// </summary>
+        public ScheduleSetting Schedule
+        {
+            get => schedule;
+            set
+            {
+                schedule = value;
+                if (value != null) IncrementalExeMode = value.IncrementalExeMode;
+            }
+        }
+
+        private ScheduleSetting schedule;
+
         private void btnApply_Click(object sender, EventArgs e)
         {
+            if (schedule != null)
+            {
+                try
+                {
+                    schedule.IncrementalExeMode = IncrementalExeMode;
+                    string fileName = DataIntegratorUtils.GetSettingFileName(StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath,
+                        CommonEnums.SettingFileType.Schedule, schedule.ScheduleID);
+                    schedule.WriteToXml(fileName, typeof(ScheduleSetting), StudioUtils.CurrentWorkerAgentSetting.WorkerAgentID);
+                }
+                catch (Exception ex)
+                {
+                    StudioUtils.ShowErrorMsg(ex.Message);
+                    return;
+                }
+            }
             DialogResult = DialogResult.OK;
             Close();
         }
