@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Setting;
 using DataIntegratorCommon.Utils;
 using DataIntegratorStudio.Common;
@@ -108,8 +109,13 @@ namespace DataIntegratorStudio
                 connection.DropDownItems.Clear();
                 connection.DropDownItems.Add(Item("menuConnectionNew", Resources.MenuNewConnection, () => new DataIntegratorStudio.setting.FrmConnection()));
                 foreach (var setting in StudioUtils.ConnectionSettingList)
-                    connection.DropDownItems.Add(Item("menuConnection_" + setting.ConnectionID, setting.ConnectionName,
+                {
+                    var saved = new ToolStripMenuItem(setting.ConnectionName) { Name = "menuConnection_" + setting.ConnectionID };
+                    saved.DropDownItems.Add(Item("menuConnectionEdit_" + setting.ConnectionID, Resources.MenuEdit,
                         () => new DataIntegratorStudio.setting.FrmConnection { ConnTaskSetting = setting }));
+                    saved.DropDownItems.Add(Item("menuConnectionDelete_" + setting.ConnectionID, Resources.MenuDelete, () => DeleteConnection(setting)));
+                    connection.DropDownItems.Add(saved);
+                }
             };
             settings.DropDownItems.Add(connection);
             settings.DropDownItems.Add(Item("menuMapping", Resources.MenuMapping, () => new FrmMapping()));
@@ -148,6 +154,27 @@ namespace DataIntegratorStudio
                         frm.ShowDialog(this);
                     }
                 }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 接続を削除する。マッピングが使っている接続は削除しない（グループ・メールテンプレートと同じ扱い）。開く画面はない。
+        /// </summary>
+        private Form DeleteConnection(ConnectionTaskSetting setting)
+        {
+            string users = string.Join(Environment.NewLine, StudioUtils.TableMappingSettingList
+                .Where(x => x.ConnectionIDFrom == setting.ConnectionID || x.ConnectionIDTo == setting.ConnectionID)
+                .Select(x => x.MappingName));
+            if (users.Length > 0)
+            {
+                StudioUtils.ShowWarningMsg(string.Format(Resources.MsgConnectionInUse, users));
+            }
+            else if (StudioUtils.ShowConfirmMsg(Resources.MsgConfirmDelete))
+            {
+                string folder = StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath;
+                StudioUtils.DeleteSettingFile(folder, CommonEnums.SettingFileType.Connection, setting.ConnectionID);
+                StudioUtils.DeleteSettingFile(folder, CommonEnums.SettingFileType.ConnectionTableList, setting.ConnectionID);
             }
             return null;
         }

@@ -393,6 +393,24 @@ namespace DataIntegratorStudio.Properties {
             }
         }
 
+        internal static string MenuEdit {
+            get {
+                return ResourceManager.GetString("MenuEdit", resourceCulture);
+            }
+        }
+
+        internal static string MenuDelete {
+            get {
+                return ResourceManager.GetString("MenuDelete", resourceCulture);
+            }
+        }
+
+        internal static string MsgConnectionInUse {
+            get {
+                return ResourceManager.GetString("MsgConnectionInUse", resourceCulture);
+            }
+        }
+
         internal static string MenuConnection {
             get {
                 return ResourceManager.GetString("MenuConnection", resourceCulture);
