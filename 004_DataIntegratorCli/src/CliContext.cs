@@ -78,6 +78,11 @@ namespace DataIntegratorCli
                         // Mono reads the name only when asked, so a process that exited after
                         // the list was taken throws here; it is skipped like a finished process.
                         try { name = process.ProcessName; } catch (InvalidOperationException) when (process.HasExited) { continue; } catch { if (includeAiRestrictions) throw new CliException("PROCESS_STATE_UNKNOWN", "プロセス状態を確認できません。", 4); continue; }
+                        // Under Mono every managed program runs as mono: its name is the last .exe of its
+                        // command line (under mono-service the service's comes after mono-service.exe).
+                        if (Type.GetType("Mono.Runtime") != null)
+                            try { var exe = File.ReadAllText("/proc/" + process.Id + "/cmdline").Split('\0').LastOrDefault(x => x.EndsWith(".exe", StringComparison.OrdinalIgnoreCase)); if (exe != null) name = Path.GetFileNameWithoutExtension(exe); }
+                            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException) { continue; }
                         if (includeAiRestrictions && (name.Equals("SimpleDataIntegratorStudio", StringComparison.OrdinalIgnoreCase) || name.Equals("DataIntegratorStudio", StringComparison.OrdinalIgnoreCase))) found.Add("studio");
                         if (includeAiRestrictions && name.Equals("DataIntegratorService", StringComparison.OrdinalIgnoreCase)) found.Add("worker");
                         if (name.Equals("GardetraCli", StringComparison.OrdinalIgnoreCase)) found.Add("cli");
@@ -103,10 +108,11 @@ namespace DataIntegratorCli
                 throw new CliException("UNSUPPORTED_FEATURE", "AIモードの変更・実行は単一Worker構成のみ対応します。", 9);
             var directory = Path.Combine(Root, "Runtime", "ai-control");
             Directory.CreateDirectory(directory);
-            // The open stream is the work lock: FileShare.None makes a second CLI's open fail with
-            // IOException until this stream is disposed, so callers must keep the returned
-            // IDisposable alive for the whole operation.
-            FileStream work; try { work = new FileStream(Path.Combine(directory, "cli-work.lck"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None); } catch (IOException) { throw new CliException("CLI_BUSY", "別のCLI作業が実行中です。", 5); }
+            // The open stream is the work lock: FileShare.None, and the lock on its first byte where share
+            // modes are not enforced between processes (Mono), make a second CLI fail with IOException
+            // until this stream is disposed, so callers must keep the returned IDisposable alive for the
+            // whole operation.
+            FileStream work = null; try { work = new FileStream(Path.Combine(directory, "cli-work.lck"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None); work.Lock(0, 1); } catch (IOException) { work?.Dispose(); throw new CliException("CLI_BUSY", "別のCLI作業が実行中です。", 5); }
             // If the pending-apply check throws, the lock stream is disposed before rethrowing so
             // the lock file is not left held.
             try { if (!allowRecovery && CliStore.HasPending(this)) throw new CliException("RECOVERY_REQUIRED", "未完了の設定適用があります。plan recoverで確認してください。", 6); return work; }

@@ -158,6 +158,19 @@ namespace DataIntegrator.Tests {
             Assert.Equal("CONFIG_CONFLICT", (string)WithSettings("schedule", "set-enabled", "--id", (string)listed["id"], "--enabled", "false", "--expected-hash", (string)listed["configHash"]).result["issues"][0]["code"]);
         }
 
+        /// <summary>While another CLI holds the work lock, a write answers CLI_BUSY (5) and changes nothing.</summary>
+        [Fact]
+        public void WriteWhileAnotherCliWorksIsBusy() {
+            string lockFile = Path.Combine(folder, "config", "Runtime", "ai-control", "cli-work.lck");
+            Directory.CreateDirectory(Path.GetDirectoryName(lockFile));
+            using (var held = new FileStream(lockFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None)) {
+                held.Lock(0, 1);
+                var (exitCode, result) = WithSettings("schedule", "set-enabled", "--id", "S1", "--enabled", "true", "--expected-hash", "x");
+                Assert.Equal(5, exitCode);
+                Assert.Equal("CLI_BUSY", (string)result["issues"][0]["code"]);
+            }
+        }
+
         // Jobs on the real settings and database: a config folder made by TestConfig (management key through
         // ManagementKeySettings) with a PostgreSQL connection and a mapping saved by the settings classes.
         private TestConfig config;
