@@ -49,5 +49,51 @@ namespace DataIntegrator.Tests {
                 Assert.NotEmpty(Directory.GetFiles(Path.Combine(config.Basic.LogFileRootPath, "ExecutionLog"), "*.xml", SearchOption.AllDirectories));
             }
         }
+
+        /// <summary>
+        /// The service under mono-service, stopped while its schedule copies into the staging table (Parallel.For): the
+        /// process ends within seconds and the target holds no rows. mono-service reads the basic setting
+        /// file from /usr/share/IxreRen/Gardetra, which a private mount namespace points at the test's own.
+        /// </summary>
+        [Fact]
+        public void StopDuringACopyEndsTheProcess() {
+            using (var config = new TestConfig()) {
+                TestConfig.PostgresSql("DROP TABLE IF EXISTS stop_src; DROP TABLE IF EXISTS stop_dst; CREATE TABLE stop_src(id int primary key, name varchar(20)); CREATE TABLE stop_dst(id int primary key, name varchar(20)); INSERT INTO stop_src SELECT g, 'name' || g FROM generate_series(1, 300000) g;");
+                config.Save(config.Postgres("SRC"), CommonEnums.SettingFileType.Connection, "SRC");
+                config.Save(config.Postgres("DST"), CommonEnums.SettingFileType.Connection, "DST");
+                config.Save(new TableMappingSetting { MappingID = "STOP", MappingName = "stop", ConnectionIDFrom = "SRC", ConnectionIDTo = "DST",
+                    SchemaNameFrom = "public", TableNameFrom = "stop_src", SchemaNameTo = "public", TableNameTo = "stop_dst",
+                    SelectMode = CommonEnums.SelectTableMode.Table, UpdateMode = CommonEnums.DataUpdateMode.Append,
+                    ColumnMappings = new List<ColumnMappingSetting> {
+                        new ColumnMappingSetting { ColumnNameFrom = "id", ColumnNameTo = "id" },
+                        new ColumnMappingSetting { ColumnNameFrom = "name", ColumnNameTo = "name" } } }, CommonEnums.SettingFileType.Mapping, "STOP");
+                DateTime due = DateTime.Now.AddSeconds(8);
+                config.Save(new ScheduleSetting { ScheduleID = "S1", ScheduleName = "daily", IsEnable = true, ScheduleStartType = CommonEnums.ScheduleType.Daily,
+                    StartTime = due, PeriodFrom = due.AddDays(-1), PeriodTo = due.AddDays(1), TargetMappingTasks = new List<string> { "STOP" } },
+                    CommonEnums.SettingFileType.Schedule, "S1");
+                config.Save(new WorkerAgentSetting { WorkerAgentID = "localhost", WorkerAgentName = "localhost" }, CommonEnums.SettingFileType.WorkerAgent, "localhost");
+                config.Save(new WorkerAgentInstruction { WorkerAgentID = "localhost", InstructionType = CommonEnums.WorkerAgentInstructionType.RunTaskScheduleInstruction,
+                    RunTaskScheduleInstruction = true, LastUpdateTime = DateTime.Now }, CommonEnums.SettingFileType.WorkerAgentInstruction, "localhost");
+                string shared = Directory.CreateDirectory(Path.Combine(config.Root, "share", "Gardetra")).Parent.FullName;
+                File.Copy(config.BasicSettingPath, Path.Combine(shared, "Gardetra", "GardetraWorkerBasic.config"));
+                string exe = typeof(DataIntegratorService.GardetraService).Assembly.Location;
+                Directory.CreateDirectory("/usr/share/IxreRen");
+                using (var service = Process.Start(new ProcessStartInfo("unshare", $"-m bash -c \"mount --bind '{shared}' /usr/share/IxreRen && exec mono-service --no-daemon -l:'{config.Root}/service.lock' -d:'{Path.GetDirectoryName(exe)}' DataIntegratorService.exe\"") { UseShellExecute = false })) {
+                    try {
+                        var clock = Stopwatch.StartNew();
+                        while (Convert.ToInt64(TestConfig.PostgresScalar("SELECT count(*) FROM pg_stat_activity WHERE state = 'active' AND query LIKE 'INSERT INTO %W_stop_dst%'")) == 0 && clock.Elapsed.TotalSeconds < 60) Thread.Sleep(200);
+                        Thread.Sleep(5000);
+                        Assert.False(service.HasExited);
+                        Process.Start("kill", service.Id.ToString()).WaitForExit();
+                        Assert.True(service.WaitForExit(15000), "the service process still runs after its stop");
+                        Assert.Equal(0L, TestConfig.PostgresScalar("SELECT count(*) FROM stop_dst"));
+                    }
+                    finally {
+                        if (!service.HasExited) service.Kill();
+                        TestConfig.PostgresSql("DROP TABLE stop_src; DROP TABLE stop_dst");
+                    }
+                }
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using DataIntegratorCommon.Utils;
 using System;
+using System.Runtime.InteropServices;
 using System.ServiceProcess;
 using System.Threading.Tasks;
 using System.Timers;
@@ -52,6 +53,14 @@ namespace DataIntegratorService
         protected override void OnStop()
         {
             scheduleTask.StopTimer();
+            // Under Mono the runtime aborts the background threads at exit and waits for their handlers,
+            // which hang on what the shutdown has already stopped (Parallel.For's tasks, the failure mail).
+            // The process ends there as it does on Windows: its connections close and the server rolls
+            // back a copy's open transaction.
+            if (Type.GetType("Mono.Runtime") != null) AppDomain.CurrentDomain.ProcessExit += (s, e) => _exit(Environment.ExitCode);
         }
+
+        [DllImport("libc")]
+        private static extern void _exit(int status);
     }
 }
