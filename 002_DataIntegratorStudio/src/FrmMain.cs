@@ -128,7 +128,7 @@ namespace DataIntegratorStudio
             var tools = new ToolStripMenuItem(Resources.MenuTools) { Name = "menuTools" };
             tools.DropDownItems.Add(Item("menuViewSchedule", Resources.MenuViewSchedule, () => new FrmViewSchedule()));
             tools.DropDownItems.Add(Item("menuLogViewer", Resources.MenuLogViewer, () => new FrmLogViewer()));
-            tools.DropDownItems.Add(Item("menuMappingDetailView", Resources.MenuMappingDetailView, () => new FrmMappingDetailView()));
+            tools.DropDownItems.Add(Item("menuMappingDetailView", Resources.MenuMappingDetailView, OpenSelectedMappingDetailViews));
             tools.DropDownItems.Add(Item("menuImportConfigs", Resources.MenuImportConfigs, CreateImportConfigs));
             tools.DropDownItems.Add(Item("menuLicense", Resources.MenuLicense, () => new FrmLicense()));
 
@@ -152,6 +152,25 @@ namespace DataIntegratorStudio
                     using (var frm = new FrmMapping { TableMapping = mapping })
                     {
                         frm.ShowDialog(this);
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// マッピング一覧で選んだ（チェックした）マッピングの概要を、一つずつ表示する。選ばなければ開かない。
+        /// </summary>
+        private Form OpenSelectedMappingDetailViews()
+        {
+            using (var select = new FrmMappingSelect())
+            {
+                if (select.ShowDialog(this) != DialogResult.OK) return null;
+                foreach (var mapping in select.GetSelectedMapping())
+                {
+                    using (var view = new FrmMappingDetailView { TableMappingSettingView = mapping })
+                    {
+                        view.ShowDialog(this);
                     }
                 }
             }

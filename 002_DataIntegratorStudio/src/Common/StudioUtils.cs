@@ -847,7 +847,7 @@ namespace DataIntegratorStudio.Common
         public static bool IsGroupBeenUsing(string groupId, ref string message)
         {
             var users = new List<string>();
-            users.AddRange(ConnectionSettingList.Where(x => x.GroupID == groupId).Select(x => x.ConnectionName));
+            users.AddRange(DataIntegratorUtils.LoadConnectionSettingList(SystemSettings.WorkerBasicSetting.ConfigFilePath).Where(x => x.GroupID == groupId).Select(x => x.ConnectionName));
             users.AddRange(TableMappingSettingList.Where(x => x.GroupID == groupId).Select(x => x.MappingName));
             users.AddRange(ScheduleSettingList.Where(x => x.GroupID == groupId).Select(x => x.ScheduleName));
             message = string.Join(Environment.NewLine, users);
