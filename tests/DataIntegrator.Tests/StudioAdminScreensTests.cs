@@ -27,7 +27,7 @@ namespace DataIntegrator.Tests {
         }
 
         /// <summary>Runs action; the text of every message box it shows is collected and the box closed.</summary>
-        static List<string> Messages(Action action) {
+        internal static List<string> Messages(Action action) {
             var texts = new List<string>();
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) => {
@@ -146,6 +146,60 @@ namespace DataIntegrator.Tests {
                     var grid = list.Controls.Find("dgvWorkerAgent", true).OfType<DataGridView>().Single();
                     Assert.Equal("agent one", ((WorkerAgentSetting)grid.Rows.Cast<DataGridViewRow>().Single().DataBoundItem).WorkerAgentName);
                 }
+            }
+        }
+
+        [Fact]
+        public void AgentIdShowsWholeAndHighAvailabilityAsksForTheCustomerKey() {
+            if (NoDisplay) return;
+            using (var config = Open()) {
+                config.Basic.WorkerAgentID = DataIntegratorUtils.GetNewID(CommonEnums.SettingFileType.WorkerAgent);
+                using (var form = new FrmWorkerAgentSetting(config.BasicSettingPath)) {
+                    form.Show();
+                    var id = Field<Label>(form, "lblAgentID");
+                    Assert.True(id.PreferredWidth <= id.Width, id.Text);
+                    // HA on with the system-managed key: the save is refused with the message of its own
+                    Field<DataIntegratorStudio.Components.PictureCheckBox>(form, "pchkHaOn").Checked = true;
+                    Field<TextBox>(form, "txtFailoverThreshold").Text = "3";
+                    Assert.Equal(new[] { DataIntegratorStudio.Properties.Resources.ResourceManager.GetString("ManagementKeyCluster") },
+                        Messages(() => Field<Button>(form, "btnSave").PerformClick()));
+                }
+            }
+        }
+
+        [Fact]
+        public void MappingOverviewShowsTheMappingChosenInTheList() {
+            if (NoDisplay) return;
+            using (var config = Open()) {
+                foreach (string name in new[] { "first", "second" })
+                    config.Save(new TableMappingSetting { MappingID = name, MappingName = name, ConnectionIDFrom = "SRC", ConnectionIDTo = "SRC", SchemaNameFrom = "public",
+                        TableNameFrom = name + "_src", SchemaNameTo = "public", TableNameTo = name + "_dst", SelectMode = CommonEnums.SelectTableMode.Table,
+                        ColumnMappings = new List<ColumnMappingSetting> { new ColumnMappingSetting { ColumnNameFrom = "id", ColumnNameTo = "id" } } }, CommonEnums.SettingFileType.Mapping, name);
+                FrmMain.LoadSettingLists();
+                var pages = new List<string>();
+                using (var main = (FrmMain)Activator.CreateInstance(typeof(FrmMain), true))
+                using (var timer = new Timer { Interval = 200 }) {
+                    // the user ticks "second" in the selection screen and adds it; the overview it opens is read and closed
+                    timer.Tick += (s, e) => {
+                        foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) {
+                            if (f is FrmMappingSelect select && select.Visible) {
+                                foreach (DataGridViewRow row in Field<DataGridView>(select, "dgvMapping").Rows)
+                                    row.Cells[0].Value = ((TableMappingSetting)row.DataBoundItem).MappingName == "second" ? "1" : "0";
+                                Field<Button>(select, "btnAdd").PerformClick();
+                            }
+                            if (f is FrmMappingDetailView view && view.Visible) {
+                                pages.Add(view.Controls.Find("webBrowser1Text", true).Single().Text);
+                                view.Close();
+                            }
+                        }
+                    };
+                    main.Show();
+                    timer.Start();
+                    Assert.Empty(Messages(() => ((ToolStripMenuItem)main.MainMenuStrip.Items["menuTools"]).DropDownItems["menuMappingDetailView"].PerformClick()));
+                }
+                string page = Assert.Single(pages);
+                Assert.Contains("second_dst", page);
+                Assert.DoesNotContain("first", page);
             }
         }
 

@@ -68,6 +68,25 @@ namespace DataIntegrator.Tests {
             }
         }
 
+        // A connection saved in a group while the lists Studio loaded at its start stay as they were: the group screen refuses to delete that group.
+        [StudioScreenFact]
+        public void GroupScreenRefusesToDeleteTheGroupOfAJustSavedConnection() {
+            using (var config = Config()) {
+                config.Save(new GroupSetting { GroupID = "G1", GroupName = "Files", IsConnectionTarget = true }, CommonEnums.SettingFileType.Group, "G1");
+                DataIntegratorStudio.FrmMain.LoadSettingLists();
+                using (var form = new FrmConnection { ConnTaskSetting = config.LocalFolder("C1", CommonEnums.DatabaseType.CSV) }) {
+                    Set(form, "cbGroup", "Files");
+                    Assert.True((bool)Call(form, "SaveData"));
+                }
+                using (var form = new FrmGroup()) {
+                    form.Show();
+                    var delete = (System.Windows.Forms.DataGridViewColumn)form.GetType().GetField("colGroupDelete", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                    var messages = StudioAdminScreensTests.Messages(() => Call(form, "dgvGroupList_CellClick", null, new System.Windows.Forms.DataGridViewCellEventArgs(delete.Index, 0)));
+                    Assert.Equal(new[] { string.Format(DataIntegratorStudio.Properties.Resources.MsgGroupInUse, "C1") }, messages);
+                }
+            }
+        }
+
         [StudioScreenFact]
         public void MailScreenSavesTheSmtpServerWithItsPasswordEncrypted() {
             using (var config = Config()) {
