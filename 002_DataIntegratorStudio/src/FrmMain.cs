@@ -119,7 +119,7 @@ namespace DataIntegratorStudio
             };
             settings.DropDownItems.Add(connection);
             settings.DropDownItems.Add(Item("menuMapping", Resources.MenuMapping, () => new FrmMapping()));
-            settings.DropDownItems.Add(Item("menuMappingSelect", Resources.MenuMappingSelect, OpenSelectedMappings));
+            settings.DropDownItems.Add(Item("menuMappingSelect", Resources.MenuMappingSelect, () => OpenSelectedMappings(mapping => new FrmMapping { TableMapping = mapping })));
             settings.DropDownItems.Add(Item("menuMailSetting", Resources.MenuMailSetting, () => new FrmMailSetting()));
             settings.DropDownItems.Add(Item("menuWorkerAgentSetting", Resources.MenuWorkerAgentSetting, () => new FrmWorkerAgentSetting()));
             settings.DropDownItems.Add(Item("menuScheduleIncrementalSettings", Resources.MenuScheduleIncrementalSettings, CreateScheduleIncrementalSettings));
@@ -128,7 +128,7 @@ namespace DataIntegratorStudio
             var tools = new ToolStripMenuItem(Resources.MenuTools) { Name = "menuTools" };
             tools.DropDownItems.Add(Item("menuViewSchedule", Resources.MenuViewSchedule, () => new FrmViewSchedule()));
             tools.DropDownItems.Add(Item("menuLogViewer", Resources.MenuLogViewer, () => new FrmLogViewer()));
-            tools.DropDownItems.Add(Item("menuMappingDetailView", Resources.MenuMappingDetailView, OpenSelectedMappingDetailViews));
+            tools.DropDownItems.Add(Item("menuMappingDetailView", Resources.MenuMappingDetailView, () => OpenSelectedMappings(mapping => new FrmMappingDetailView { TableMappingSettingView = mapping })));
             tools.DropDownItems.Add(Item("menuImportConfigs", Resources.MenuImportConfigs, CreateImportConfigs));
             tools.DropDownItems.Add(Item("menuLicense", Resources.MenuLicense, () => new FrmLicense()));
 
@@ -140,37 +140,18 @@ namespace DataIntegratorStudio
         }
 
         /// <summary>
-        /// マッピング一覧で選んだ（チェックした）マッピングを、一つずつマッピング画面で開く。
+        /// マッピング一覧で選んだ（チェックした）マッピングを、一つずつ open が作る画面（マッピング画面・概要）で開く。選ばなければ開かない。
         /// </summary>
-        private Form OpenSelectedMappings()
+        private Form OpenSelectedMappings(Func<TableMappingSetting, Form> open)
         {
             using (var select = new FrmMappingSelect())
             {
                 if (select.ShowDialog(this) != DialogResult.OK) return null;
                 foreach (var mapping in select.GetSelectedMapping())
                 {
-                    using (var frm = new FrmMapping { TableMapping = mapping })
+                    using (var frm = open(mapping))
                     {
                         frm.ShowDialog(this);
-                    }
-                }
-            }
-            return null;
-        }
-
-        /// <summary>
-        /// マッピング一覧で選んだ（チェックした）マッピングの概要を、一つずつ表示する。選ばなければ開かない。
-        /// </summary>
-        private Form OpenSelectedMappingDetailViews()
-        {
-            using (var select = new FrmMappingSelect())
-            {
-                if (select.ShowDialog(this) != DialogResult.OK) return null;
-                foreach (var mapping in select.GetSelectedMapping())
-                {
-                    using (var view = new FrmMappingDetailView { TableMappingSettingView = mapping })
-                    {
-                        view.ShowDialog(this);
                     }
                 }
             }
