@@ -11,6 +11,30 @@ using Xunit;
 namespace DataIntegrator.Tests {
     public class ServiceTests {
         /// <summary>
+        /// The PostgreSQL tables `table`_src and `table`_dst copied by a mapping that a daily schedule runs `seconds` from now,
+        /// on agent localhost, which a start instruction starts.
+        /// </summary>
+        private static void ScheduleCopy(TestConfig config, string table, int seconds) {
+            config.Save(config.Postgres("SRC"), CommonEnums.SettingFileType.Connection, "SRC");
+            config.Save(config.Postgres("DST"), CommonEnums.SettingFileType.Connection, "DST");
+            string mappingId = DataIntegratorUtils.GetNewID(CommonEnums.SettingFileType.Mapping);
+            var mapping = new TableMappingSetting { MappingID = mappingId, MappingName = table, ConnectionIDFrom = "SRC", ConnectionIDTo = "DST",
+                SchemaNameFrom = "public", TableNameFrom = table + "_src", SchemaNameTo = "public", TableNameTo = table + "_dst",
+                SelectMode = CommonEnums.SelectTableMode.Table, UpdateMode = CommonEnums.DataUpdateMode.Append,
+                ColumnMappings = new List<ColumnMappingSetting> {
+                    new ColumnMappingSetting { ColumnNameFrom = "id", ColumnNameTo = "id" },
+                    new ColumnMappingSetting { ColumnNameFrom = "name", ColumnNameTo = "name" } } };
+            config.Save(mapping, CommonEnums.SettingFileType.Mapping, mappingId);
+            DateTime due = DateTime.Now.AddSeconds(seconds);
+            config.Save(new ScheduleSetting { ScheduleID = "S1", ScheduleName = "daily", IsEnable = true, ScheduleStartType = CommonEnums.ScheduleType.Daily,
+                StartTime = due, PeriodFrom = due.AddDays(-1), PeriodTo = due.AddDays(1), TargetMappingTasks = new List<string> { mappingId } },
+                CommonEnums.SettingFileType.Schedule, "S1");
+            config.Save(new WorkerAgentSetting { WorkerAgentID = "localhost", WorkerAgentName = "localhost" }, CommonEnums.SettingFileType.WorkerAgent, "localhost");
+            config.Save(new WorkerAgentInstruction { WorkerAgentID = "localhost", InstructionType = CommonEnums.WorkerAgentInstructionType.RunTaskScheduleInstruction,
+                RunTaskScheduleInstruction = true, LastUpdateTime = DateTime.Now }, CommonEnums.SettingFileType.WorkerAgentInstruction, "localhost");
+        }
+
+        /// <summary>
         /// ScheduleTask built from the basic setting file, as the service's OnStart does, started by the
         /// instruction file, runs a daily schedule due 10 seconds later: the rows reach the target
         /// and the status and execution log are written.
@@ -19,23 +43,7 @@ namespace DataIntegrator.Tests {
         public void DueScheduleRunsItsMapping() {
             using (var config = new TestConfig()) {
                 TestConfig.PostgresSql("DROP TABLE IF EXISTS svc_src; DROP TABLE IF EXISTS svc_dst; CREATE TABLE svc_src(id int primary key, name varchar(20)); CREATE TABLE svc_dst(id int primary key, name varchar(20)); INSERT INTO svc_src VALUES (1,'a'),(2,'b'),(3,'c');");
-                config.Save(config.Postgres("SRC"), CommonEnums.SettingFileType.Connection, "SRC");
-                config.Save(config.Postgres("DST"), CommonEnums.SettingFileType.Connection, "DST");
-                string mappingId = DataIntegratorUtils.GetNewID(CommonEnums.SettingFileType.Mapping);
-                var mapping = new TableMappingSetting { MappingID = mappingId, MappingName = "svc", ConnectionIDFrom = "SRC", ConnectionIDTo = "DST",
-                    SchemaNameFrom = "public", TableNameFrom = "svc_src", SchemaNameTo = "public", TableNameTo = "svc_dst",
-                    SelectMode = CommonEnums.SelectTableMode.Table, UpdateMode = CommonEnums.DataUpdateMode.Append,
-                    ColumnMappings = new List<ColumnMappingSetting> {
-                        new ColumnMappingSetting { ColumnNameFrom = "id", ColumnNameTo = "id" },
-                        new ColumnMappingSetting { ColumnNameFrom = "name", ColumnNameTo = "name" } } };
-                config.Save(mapping, CommonEnums.SettingFileType.Mapping, mappingId);
-                DateTime due = DateTime.Now.AddSeconds(10);
-                config.Save(new ScheduleSetting { ScheduleID = "S1", ScheduleName = "daily", IsEnable = true, ScheduleStartType = CommonEnums.ScheduleType.Daily,
-                    StartTime = due, PeriodFrom = due.AddDays(-1), PeriodTo = due.AddDays(1), TargetMappingTasks = new List<string> { mappingId } },
-                    CommonEnums.SettingFileType.Schedule, "S1");
-                config.Save(new WorkerAgentSetting { WorkerAgentID = "localhost", WorkerAgentName = "localhost" }, CommonEnums.SettingFileType.WorkerAgent, "localhost");
-                config.Save(new WorkerAgentInstruction { WorkerAgentID = "localhost", InstructionType = CommonEnums.WorkerAgentInstructionType.RunTaskScheduleInstruction,
-                    RunTaskScheduleInstruction = true, LastUpdateTime = DateTime.Now }, CommonEnums.SettingFileType.WorkerAgentInstruction, "localhost");
+                ScheduleCopy(config, "svc", 10);
 
                 var task = new ScheduleTask(config.BasicSettingPath);
                 task.StartTimer();
@@ -59,21 +67,7 @@ namespace DataIntegrator.Tests {
         public void StopDuringACopyEndsTheProcess() {
             using (var config = new TestConfig()) {
                 TestConfig.PostgresSql("DROP TABLE IF EXISTS stop_src; DROP TABLE IF EXISTS stop_dst; CREATE TABLE stop_src(id int primary key, name varchar(20)); CREATE TABLE stop_dst(id int primary key, name varchar(20)); INSERT INTO stop_src SELECT g, 'name' || g FROM generate_series(1, 300000) g;");
-                config.Save(config.Postgres("SRC"), CommonEnums.SettingFileType.Connection, "SRC");
-                config.Save(config.Postgres("DST"), CommonEnums.SettingFileType.Connection, "DST");
-                config.Save(new TableMappingSetting { MappingID = "STOP", MappingName = "stop", ConnectionIDFrom = "SRC", ConnectionIDTo = "DST",
-                    SchemaNameFrom = "public", TableNameFrom = "stop_src", SchemaNameTo = "public", TableNameTo = "stop_dst",
-                    SelectMode = CommonEnums.SelectTableMode.Table, UpdateMode = CommonEnums.DataUpdateMode.Append,
-                    ColumnMappings = new List<ColumnMappingSetting> {
-                        new ColumnMappingSetting { ColumnNameFrom = "id", ColumnNameTo = "id" },
-                        new ColumnMappingSetting { ColumnNameFrom = "name", ColumnNameTo = "name" } } }, CommonEnums.SettingFileType.Mapping, "STOP");
-                DateTime due = DateTime.Now.AddSeconds(8);
-                config.Save(new ScheduleSetting { ScheduleID = "S1", ScheduleName = "daily", IsEnable = true, ScheduleStartType = CommonEnums.ScheduleType.Daily,
-                    StartTime = due, PeriodFrom = due.AddDays(-1), PeriodTo = due.AddDays(1), TargetMappingTasks = new List<string> { "STOP" } },
-                    CommonEnums.SettingFileType.Schedule, "S1");
-                config.Save(new WorkerAgentSetting { WorkerAgentID = "localhost", WorkerAgentName = "localhost" }, CommonEnums.SettingFileType.WorkerAgent, "localhost");
-                config.Save(new WorkerAgentInstruction { WorkerAgentID = "localhost", InstructionType = CommonEnums.WorkerAgentInstructionType.RunTaskScheduleInstruction,
-                    RunTaskScheduleInstruction = true, LastUpdateTime = DateTime.Now }, CommonEnums.SettingFileType.WorkerAgentInstruction, "localhost");
+                ScheduleCopy(config, "stop", 8);
                 string shared = Directory.CreateDirectory(Path.Combine(config.Root, "share", "Gardetra")).Parent.FullName;
                 File.Copy(config.BasicSettingPath, Path.Combine(shared, "Gardetra", "GardetraWorkerBasic.config"));
                 string exe = typeof(DataIntegratorService.GardetraService).Assembly.Location;
@@ -82,6 +76,7 @@ namespace DataIntegrator.Tests {
                     try {
                         var clock = Stopwatch.StartNew();
                         while (Convert.ToInt64(TestConfig.PostgresScalar("SELECT count(*) FROM pg_stat_activity WHERE state = 'active' AND query LIKE 'INSERT INTO %W_stop_dst%'")) == 0 && clock.Elapsed.TotalSeconds < 60) Thread.Sleep(200);
+                        // a few seconds into the staging inserts, while Parallel.For's tasks run
                         Thread.Sleep(5000);
                         Assert.False(service.HasExited);
                         Process.Start("kill", service.Id.ToString()).WaitForExit();
