@@ -73,5 +73,31 @@ namespace DataIntegrator.Tests {
                 }
             }
         }
+
+        /// <summary>Request… on a web API (JSON) source: the dialog's Test fetches the structure, OK hands it back as XML and the source tree shows it.</summary>
+        [MappingScreenFact]
+        public void WebRequestStructureShowsInTheSourceTree() {
+            using (var config = new TestConfig())
+            using (var server = new WebApiServer.WebApiServer(new[] { new Dictionary<string, object> { ["id"] = 1, ["name"] = "a" } }, 2)) {
+                config.Save(TestConfig.FileConnection("W", CommonEnums.DatabaseType.JSON, new FileStorageSetting { FileStorageType = CommonEnums.GardetraFileStorageType.WEBSERVICEAPI,
+                    File_WebServiceApiSetting = new WebServiceApiSetting { BaseUrl = server.BaseUrl + "api" } }), CommonEnums.SettingFileType.Connection, "W");
+                config.System.WorkerBasicSetting = config.Basic;
+                typeof(FrmMapping).Assembly.GetType("DataIntegratorStudio.Common.StudioUtils").GetField("SystemSettings").SetValue(null, config.System);
+                using (var form = new FrmMapping { TableMapping = new TableMappingSetting { MappingID = "M1", ConnectionIDFrom = "W", TableNameFrom = "items" } })
+                using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true }) {
+                    form.Show();
+                    // The dialog is modal: it is driven from the timer once it is open.
+                    timer.Tick += (s, e) => {
+                        var dialog = System.Windows.Forms.Application.OpenForms.OfType<FrmWebRequestDetail>().FirstOrDefault();
+                        if (dialog == null) return;
+                        timer.Stop();
+                        foreach (var button in new[] { "btnTest", "btnOk" }) ((System.Windows.Forms.Button)dialog.Controls.Find(button, true).Single()).PerformClick();
+                    };
+                    ((System.Windows.Forms.Button)form.Controls.Find("btnRequestDetail", true).Single()).PerformClick();
+                    var tree = (System.Windows.Forms.TreeView)form.Controls.Find("tvXMLJsonFileFrom", true).Single();
+                    Assert.Equal("Root/items", tree.Nodes[0].Text + "/" + tree.Nodes[0].Nodes[0].Text);
+                }
+            }
+        }
     }
 }

@@ -1219,19 +1219,10 @@ namespace DataIntegratorStudio.Setting
                 _TableMappingSetting.WebRequestSettingFrom = frm.GetWebRequestSetting();
                 txtFromXMLUrl.Text = frm.EndPoint;
                 webApiSampleValues = new Dictionary<string, string>(frm.BindSampleValues, StringComparer.Ordinal);
-                // 取得した構造（サンプル）があればツリーに表示する
+                // 取得した構造（サンプル、JSON でも XML で渡される）があればツリーに表示する
                 if (!string.IsNullOrEmpty(frm.XmlStructureFileContent))
                 {
-                    string temp = Path.GetTempFileName();
-                    try
-                    {
-                        File.WriteAllText(temp, frm.XmlStructureFileContent);
-                        LoadSourceStructureFromFile(temp);
-                    }
-                    finally
-                    {
-                        File.Delete(temp);
-                    }
+                    ShowXmlJsonTree(DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(frm.XmlStructureFileContent), null, 0);
                 }
                 UpdateWebApiWatermarkButton();
                 UpdateApiBindButton();
