@@ -116,7 +116,7 @@ namespace DataIntegratorStudio.Setting
             pnlExcelFrom.Visible = !isWeb && dbType == CommonEnums.DatabaseType.Excel;
             pnlJsonFrom.Visible = false;
             pnlXmlFrom.Visible = dbType == CommonEnums.DatabaseType.JSON || dbType == CommonEnums.DatabaseType.XML;
-            if (pnXmlFromWebInfo.Visible) pnXmlFromWebInfo.BringToFront();
+            if (!isDb && isWeb) pnXmlFromWebInfo.BringToFront();
 
             SetTableFromModeVisible(rbTableFromIncremental.Checked ? TableFromVisibleMode.Incremental : TableFromVisibleMode.Filter);
             UpdateWebApiWatermarkButton();
@@ -882,10 +882,8 @@ namespace DataIntegratorStudio.Setting
                 StudioUtils.AddNodeToTreeView(root, tvXMLJsonFileFrom.Nodes);
                 SetTreeImages(tvXMLJsonFileFrom.Nodes, null);
                 tvXMLJsonFileFrom.ExpandAll();
-                if (!string.IsNullOrEmpty(selectedName))
-                {
-                    tvXMLJsonFileFrom.SelectedNode = StudioUtils.FindTreeViewNodeByName(tvXMLJsonFileFrom.Nodes, selectedName, selectedDepth);
-                }
+                // 保存された要素が無ければ選択を外す（Mono では Clear 後も消えた子ノードが選択のまま残る）
+                tvXMLJsonFileFrom.SelectedNode = StudioUtils.FindTreeViewNodeByName(tvXMLJsonFileFrom.Nodes, selectedName, selectedDepth);
             }
             finally
             {

@@ -123,7 +123,9 @@ namespace DataIntegratorStudio.Setting
 
             if (DbTypeFrom == CommonEnums.DatabaseType.JSON)
             {
-                XmlStructureFileContent = tableMappingSetting.JsonSettingFrom.JsonStructureFileContent;
+                // The mapping screen keeps a JSON source's structure as JSON; the tree here reads its XML form.
+                string json = tableMappingSetting.JsonSettingFrom.JsonStructureFileContent;
+                XmlStructureFileContent = string.IsNullOrEmpty(json) ? json : DataIntegratorUtils.GetXmlFromJsonString(json).OuterXml;
             }
             else if (DbTypeFrom == CommonEnums.DatabaseType.XML)
             {
