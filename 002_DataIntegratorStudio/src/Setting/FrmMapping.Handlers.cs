@@ -116,7 +116,7 @@ namespace DataIntegratorStudio.Setting
             pnlExcelFrom.Visible = !isWeb && dbType == CommonEnums.DatabaseType.Excel;
             pnlJsonFrom.Visible = false;
             pnlXmlFrom.Visible = dbType == CommonEnums.DatabaseType.JSON || dbType == CommonEnums.DatabaseType.XML;
-            if (pnXmlFromWebInfo.Visible) pnXmlFromWebInfo.BringToFront();
+            if (!isDb && isWeb) pnXmlFromWebInfo.BringToFront();
 
             SetTableFromModeVisible(rbTableFromIncremental.Checked ? TableFromVisibleMode.Incremental : TableFromVisibleMode.Filter);
             UpdateWebApiWatermarkButton();
@@ -882,10 +882,8 @@ namespace DataIntegratorStudio.Setting
                 StudioUtils.AddNodeToTreeView(root, tvXMLJsonFileFrom.Nodes);
                 SetTreeImages(tvXMLJsonFileFrom.Nodes, null);
                 tvXMLJsonFileFrom.ExpandAll();
-                if (!string.IsNullOrEmpty(selectedName))
-                {
-                    tvXMLJsonFileFrom.SelectedNode = StudioUtils.FindTreeViewNodeByName(tvXMLJsonFileFrom.Nodes, selectedName, selectedDepth);
-                }
+                // 保存された要素が無ければ選択を外す（Mono では Clear 後も消えた子ノードが選択のまま残る）
+                tvXMLJsonFileFrom.SelectedNode = StudioUtils.FindTreeViewNodeByName(tvXMLJsonFileFrom.Nodes, selectedName, selectedDepth);
             }
             finally
             {
@@ -1219,19 +1217,10 @@ namespace DataIntegratorStudio.Setting
                 _TableMappingSetting.WebRequestSettingFrom = frm.GetWebRequestSetting();
                 txtFromXMLUrl.Text = frm.EndPoint;
                 webApiSampleValues = new Dictionary<string, string>(frm.BindSampleValues, StringComparer.Ordinal);
-                // 取得した構造（サンプル）があればツリーに表示する
+                // 取得した構造（サンプル、JSON でも XML で渡される）があればツリーに表示する
                 if (!string.IsNullOrEmpty(frm.XmlStructureFileContent))
                 {
-                    string temp = Path.GetTempFileName();
-                    try
-                    {
-                        File.WriteAllText(temp, frm.XmlStructureFileContent);
-                        LoadSourceStructureFromFile(temp);
-                    }
-                    finally
-                    {
-                        File.Delete(temp);
-                    }
+                    ShowXmlJsonTree(DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(frm.XmlStructureFileContent), null, 0);
                 }
                 UpdateWebApiWatermarkButton();
                 UpdateApiBindButton();
