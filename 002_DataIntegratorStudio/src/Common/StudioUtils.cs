@@ -846,10 +846,12 @@ namespace DataIntegratorStudio.Common
         /// </summary>
         public static bool IsGroupBeenUsing(string groupId, ref string message)
         {
+            // 画面で保存したばかりの設定も見るため、一覧は設定フォルダから読み直す
+            string configPath = SystemSettings.WorkerBasicSetting.ConfigFilePath;
             var users = new List<string>();
-            users.AddRange(DataIntegratorUtils.LoadConnectionSettingList(SystemSettings.WorkerBasicSetting.ConfigFilePath).Where(x => x.GroupID == groupId).Select(x => x.ConnectionName));
-            users.AddRange(TableMappingSettingList.Where(x => x.GroupID == groupId).Select(x => x.MappingName));
-            users.AddRange(ScheduleSettingList.Where(x => x.GroupID == groupId).Select(x => x.ScheduleName));
+            users.AddRange(DataIntegratorUtils.LoadConnectionSettingList(configPath).Where(x => x.GroupID == groupId).Select(x => x.ConnectionName));
+            users.AddRange(DataIntegratorUtils.LoadMappingSettingList(configPath).Where(x => x.GroupID == groupId).Select(x => x.MappingName));
+            users.AddRange(DataIntegratorUtils.LoadScheduleSettingList(configPath).Where(x => x.GroupID == groupId).Select(x => x.ScheduleName));
             message = string.Join(Environment.NewLine, users);
             return users.Count > 0;
         }
