@@ -23,6 +23,12 @@ namespace DataIntegrator.Tests {
     }
 
     public class MappingScreenTests {
+        /// <summary>StudioUtils is Studio's own internal state, filled by the main window at start: here with the test's settings.</summary>
+        private static void UseStudioSettings(TestConfig config) {
+            config.System.WorkerBasicSetting = config.Basic;
+            typeof(FrmMapping).Assembly.GetType("DataIntegratorStudio.Common.StudioUtils").GetField("SystemSettings").SetValue(null, config.System);
+        }
+
         [MappingScreenFact]
         public void MappingScreenGivesBackTheSettingItShows() {
             using (var config = new TestConfig()) {
@@ -32,10 +38,7 @@ namespace DataIntegrator.Tests {
                 foreach (var id in new[] { "C1", "C2" })
                     config.Save(new ConnectionTableList { ConnectionID = id, TableList = new List<TableInfo> { new TableInfo("public", "src"), new TableInfo("public", "dst") } },
                         CommonEnums.SettingFileType.ConnectionTableList, id);
-                // StudioUtils is Studio's own internal state, filled by the main window at start.
-                var utils = typeof(FrmMapping).Assembly.GetType("DataIntegratorStudio.Common.StudioUtils");
-                config.System.WorkerBasicSetting = config.Basic;
-                utils.GetField("SystemSettings").SetValue(null, config.System);
+                UseStudioSettings(config);
 
                 var columns = new List<TableColumnInfo> {
                     new TableColumnInfo { ColumnName = "id", ColumnType = "integer", Pk = true },
@@ -81,8 +84,7 @@ namespace DataIntegrator.Tests {
             using (var server = new WebApiServer.WebApiServer(new[] { new Dictionary<string, object> { ["id"] = 1, ["name"] = "a" } }, 2)) {
                 config.Save(TestConfig.FileConnection("W", CommonEnums.DatabaseType.JSON, new FileStorageSetting { FileStorageType = CommonEnums.GardetraFileStorageType.WEBSERVICEAPI,
                     File_WebServiceApiSetting = new WebServiceApiSetting { BaseUrl = server.BaseUrl + "api" } }), CommonEnums.SettingFileType.Connection, "W");
-                config.System.WorkerBasicSetting = config.Basic;
-                typeof(FrmMapping).Assembly.GetType("DataIntegratorStudio.Common.StudioUtils").GetField("SystemSettings").SetValue(null, config.System);
+                UseStudioSettings(config);
                 using (var form = new FrmMapping { TableMapping = new TableMappingSetting { MappingID = "M1", ConnectionIDFrom = "W", TableNameFrom = "items" } })
                 using (var timer = new System.Windows.Forms.Timer { Interval = 100, Enabled = true }) {
                     form.Show();
