@@ -77,9 +77,10 @@ namespace DataIntegrator.Tests {
             }
         }
 
-        /// <summary>Request… on a web API (JSON) source: the dialog's Test fetches the structure, OK hands it back as XML and the source tree shows it.</summary>
+        /// <summary>Request… on a web API (JSON) source: the dialog's Test fetches the structure, OK hands it back as XML and the source tree shows it;
+        /// the saved mapping reopens with that structure and its record element.</summary>
         [MappingScreenFact]
-        public void WebRequestStructureShowsInTheSourceTree() {
+        public void WebRequestStructureShowsInTheSourceTreeAndIsSaved() {
             using (var config = new TestConfig())
             using (var server = new WebApiServer.WebApiServer(new[] { new Dictionary<string, object> { ["id"] = 1, ["name"] = "a" } }, 2)) {
                 config.Save(TestConfig.FileConnection("W", CommonEnums.DatabaseType.JSON, new FileStorageSetting { FileStorageType = CommonEnums.GardetraFileStorageType.WEBSERVICEAPI,
@@ -98,6 +99,14 @@ namespace DataIntegrator.Tests {
                     ((System.Windows.Forms.Button)form.Controls.Find("btnRequestDetail", true).Single()).PerformClick();
                     var tree = (System.Windows.Forms.TreeView)form.Controls.Find("tvXMLJsonFileFrom", true).Single();
                     Assert.Equal("Root/items", tree.Nodes[0].Text + "/" + tree.Nodes[0].Nodes[0].Text);
+
+                    tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                    using (var reopened = new FrmMapping { TableMapping = form.GetTableMappingSetting(true, false) }) {
+                        tree = (System.Windows.Forms.TreeView)reopened.Controls.Find("tvXMLJsonFileFrom", true).Single();
+                        Assert.Equal("items", tree.SelectedNode?.Text);
+                        var back = reopened.GetTableMappingSetting(true, false).JsonSettingFrom;
+                        Assert.Equal(("items", "items"), (back.SelectedXmlElementName, back.SelectedXmlElementPath));
+                    }
                 }
             }
         }

@@ -573,7 +573,7 @@ namespace DataIntegratorStudio.Setting
                     chkXmlJsonShowParentNode.Checked = tm.JsonSettingFrom.ShowParentNode;
                     if (!string.IsNullOrEmpty(tm.JsonSettingFrom.JsonStructureFileContent))
                     {
-                        ShowXmlJsonTree(DataIntegratorUtils.GetJsonTreeNodeDataStructureFromString(tm.JsonSettingFrom.JsonStructureFileContent),
+                        ShowXmlJsonTree(JsonXmlRecordSelection.SavedStructure(tm.JsonSettingFrom.JsonStructureFileContent),
                             tm.JsonSettingFrom.SelectedXmlElementName, tm.JsonSettingFrom.SelectedXmlElementDepth);
                     }
                 }
@@ -910,21 +910,7 @@ namespace DataIntegratorStudio.Setting
             var dbType = GetCurrentDatabaseTypeFrom();
             if (dbType == CommonEnums.DatabaseType.JSON || dbType == CommonEnums.DatabaseType.XML)
             {
-                string content = File.ReadAllText(fileName);
-                TreeNodeData root;
-                if (dbType == CommonEnums.DatabaseType.JSON)
-                {
-                    root = DataIntegratorUtils.GetJsonTreeNodeDataStructureFromString(content);
-                    if (_TableMappingSetting.JsonSettingFrom == null) _TableMappingSetting.JsonSettingFrom = new JsonSetting();
-                    _TableMappingSetting.JsonSettingFrom.JsonStructureFileContent = content;
-                }
-                else
-                {
-                    root = DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(content);
-                    if (_TableMappingSetting.XmlSettingFrom == null) _TableMappingSetting.XmlSettingFrom = new XmlSetting();
-                    _TableMappingSetting.XmlSettingFrom.XmlStructureFileContent = content;
-                }
-                ShowXmlJsonTree(root, null, 0);
+                KeepSourceStructure(File.ReadAllText(fileName));
             }
             else if (dbType == CommonEnums.DatabaseType.CSV || dbType == CommonEnums.DatabaseType.Excel)
             {
@@ -938,6 +924,27 @@ namespace DataIntegratorStudio.Setting
                 lstFileColumnsFrom = list;
                 ShowFileColumns();
             }
+        }
+
+        /// <summary>
+        /// JSON / XML の構造を取り込み元の設定に残し、ツリーに表示する（JSON の設定には XML 形式の構造も残せる）
+        /// </summary>
+        private void KeepSourceStructure(string content)
+        {
+            TreeNodeData root;
+            if (GetCurrentDatabaseTypeFrom() == CommonEnums.DatabaseType.JSON)
+            {
+                root = JsonXmlRecordSelection.SavedStructure(content);
+                if (_TableMappingSetting.JsonSettingFrom == null) _TableMappingSetting.JsonSettingFrom = new JsonSetting();
+                _TableMappingSetting.JsonSettingFrom.JsonStructureFileContent = content;
+            }
+            else
+            {
+                root = DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(content);
+                if (_TableMappingSetting.XmlSettingFrom == null) _TableMappingSetting.XmlSettingFrom = new XmlSetting();
+                _TableMappingSetting.XmlSettingFrom.XmlStructureFileContent = content;
+            }
+            ShowXmlJsonTree(root, null, 0);
         }
 
         #endregion
@@ -1217,10 +1224,10 @@ namespace DataIntegratorStudio.Setting
                 _TableMappingSetting.WebRequestSettingFrom = frm.GetWebRequestSetting();
                 txtFromXMLUrl.Text = frm.EndPoint;
                 webApiSampleValues = new Dictionary<string, string>(frm.BindSampleValues, StringComparer.Ordinal);
-                // 取得した構造（サンプル、JSON でも XML で渡される）があればツリーに表示する
+                // 取得した構造（サンプル、JSON でも XML で渡される）があれば設定に残してツリーに表示する
                 if (!string.IsNullOrEmpty(frm.XmlStructureFileContent))
                 {
-                    ShowXmlJsonTree(DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(frm.XmlStructureFileContent), null, 0);
+                    KeepSourceStructure(frm.XmlStructureFileContent);
                 }
                 UpdateWebApiWatermarkButton();
                 UpdateApiBindButton();

@@ -123,9 +123,9 @@ namespace DataIntegratorStudio.Setting
 
             if (DbTypeFrom == CommonEnums.DatabaseType.JSON)
             {
-                // The mapping screen keeps a JSON source's structure as JSON; the tree here reads its XML form.
+                // A JSON source's structure is kept as JSON (Get data, a file) or in its XML form (this dialog); the tree here reads the XML form.
                 string json = tableMappingSetting.JsonSettingFrom.JsonStructureFileContent;
-                XmlStructureFileContent = string.IsNullOrEmpty(json) ? json : DataIntegratorUtils.GetXmlFromJsonString(json).OuterXml;
+                XmlStructureFileContent = string.IsNullOrEmpty(json) || json.TrimStart().StartsWith("<", StringComparison.Ordinal) ? json : DataIntegratorUtils.GetXmlFromJsonString(json).OuterXml;
             }
             else if (DbTypeFrom == CommonEnums.DatabaseType.XML)
             {

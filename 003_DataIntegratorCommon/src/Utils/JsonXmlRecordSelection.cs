@@ -5,7 +5,7 @@ public static class JsonXmlRecordSelection {
  /// <summary>
  /// Text starting with '&lt;' is read as XML, anything else as JSON.
  /// </summary>
- static TreeNodeData SavedStructure(string text) { if(string.IsNullOrWhiteSpace(text)) return null; return text.TrimStart().StartsWith("<",StringComparison.Ordinal) ? DataIntegratorCommon.Utils.DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(text) : DataIntegratorCommon.Utils.DataIntegratorUtils.GetJsonTreeNodeDataStructureFromString(text); }
+ public static TreeNodeData SavedStructure(string text) { if(string.IsNullOrWhiteSpace(text)) return null; return text.TrimStart().StartsWith("<",StringComparison.Ordinal) ? DataIntegratorCommon.Utils.DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(text) : DataIntegratorCommon.Utils.DataIntegratorUtils.GetJsonTreeNodeDataStructureFromString(text); }
  /// <summary>
  /// Take(2) is enough to tell whether there are no, one or several distinct paths.
  /// </summary>
