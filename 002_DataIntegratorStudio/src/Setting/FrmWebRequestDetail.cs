@@ -125,7 +125,7 @@ namespace DataIntegratorStudio.Setting
             {
                 // A JSON source's structure is kept as JSON (Get data, a file) or in its XML form (this dialog); the tree here reads the XML form.
                 string json = tableMappingSetting.JsonSettingFrom.JsonStructureFileContent;
-                XmlStructureFileContent = string.IsNullOrEmpty(json) || json.TrimStart().StartsWith("<", StringComparison.Ordinal) ? json : DataIntegratorUtils.GetXmlFromJsonString(json).OuterXml;
+                XmlStructureFileContent = string.IsNullOrEmpty(json) || JsonXmlRecordSelection.IsXmlText(json) ? json : DataIntegratorUtils.GetXmlFromJsonString(json).OuterXml;
             }
             else if (DbTypeFrom == CommonEnums.DatabaseType.XML)
             {

@@ -5,7 +5,8 @@ public static class JsonXmlRecordSelection {
  /// <summary>
  /// Text starting with '&lt;' is read as XML, anything else as JSON.
  /// </summary>
- public static TreeNodeData SavedStructure(string text) { if(string.IsNullOrWhiteSpace(text)) return null; return text.TrimStart().StartsWith("<",StringComparison.Ordinal) ? DataIntegratorCommon.Utils.DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(text) : DataIntegratorCommon.Utils.DataIntegratorUtils.GetJsonTreeNodeDataStructureFromString(text); }
+ public static bool IsXmlText(string text) => text.TrimStart().StartsWith("<",StringComparison.Ordinal);
+ public static TreeNodeData SavedStructure(string text) { if(string.IsNullOrWhiteSpace(text)) return null; return IsXmlText(text) ? DataIntegratorCommon.Utils.DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(text) : DataIntegratorCommon.Utils.DataIntegratorUtils.GetJsonTreeNodeDataStructureFromString(text); }
  /// <summary>
  /// Take(2) is enough to tell whether there are no, one or several distinct paths.
  /// </summary>
