@@ -10,14 +10,12 @@ using Xunit;
 
 namespace DataIntegrator.Tests {
     /// <summary>
-    /// WinForms under Mono needs a display: without DISPLAY the test is skipped (run it under xvfb-run).
-    /// The screen is built from its layout resources, so it is skipped while FrmMapping.resources is not in Studio.
+    /// A Studio screen test (skipped without a display under Mono) whose screen is built from its layout resources,
+    /// so it is skipped while FrmMapping.resources is not in Studio.
     /// </summary>
-    public sealed class MappingScreenFactAttribute : FactAttribute {
+    public sealed class MappingScreenFactAttribute : StudioScreenFactAttribute {
         public MappingScreenFactAttribute() {
-            if (Type.GetType("Mono.Runtime") != null && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-                Skip = "WinForms under Mono needs a display (run under xvfb-run)";
-            else if (!typeof(FrmMapping).Assembly.GetManifestResourceNames().Contains("DataIntegratorStudio.Setting.FrmMapping.resources"))
+            if (Skip == null && !typeof(FrmMapping).Assembly.GetManifestResourceNames().Contains("DataIntegratorStudio.Setting.FrmMapping.resources"))
                 Skip = "Studio has no layout resources for FrmMapping yet";
         }
     }

@@ -58,11 +58,8 @@ namespace DataIntegrator.Tests {
             return config;
         }
 
-        static bool NoDisplay => Type.GetType("Mono.Runtime") != null && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY"));
-
-        [Fact]
+        [StudioScreenFact]
         public void ScheduleListShowsTheRunTimesOfTheDay() {
-            if (NoDisplay) return;
             using (var config = Open())
             using (var form = new FrmViewSchedule()) {
                 form.Show();
@@ -73,9 +70,8 @@ namespace DataIntegrator.Tests {
             }
         }
 
-        [Fact]
+        [StudioScreenFact]
         public void IncrementalModeIsSavedToTheSchedule() {
-            if (NoDisplay) return;
             using (var config = Open())
             using (var form = new FrmScheduleIncrementalSettings { Schedule = StudioUtils.ScheduleSettingList.Single() }) {
                 Assert.Equal(CommonEnums.SchedulerIncrementalExeMode.UnifiedWatermark, form.IncrementalExeMode);
@@ -86,9 +82,8 @@ namespace DataIntegrator.Tests {
             }
         }
 
-        [Fact]
+        [StudioScreenFact]
         public void LogViewerListsTheRunsOfTheChosenTimeAndOpensTheDetail() {
-            if (NoDisplay) return;
             using (var config = Open()) {
                 TestConfig.PostgresTable("adm_src", "(1,'a')");
                 TestConfig.PostgresTable("adm_dst");
@@ -119,9 +114,8 @@ namespace DataIntegrator.Tests {
             }
         }
 
-        [Fact]
+        [StudioScreenFact]
         public void AgentSettingsSaveAndTheHighAvailabilityRulesHold() {
-            if (NoDisplay) return;
             using (var config = Open(primaryAgent: true))
             using (var form = new FrmWorkerAgentSetting(config.BasicSettingPath)) {
                 // another agent of the folder is primary: this one may not be primary too, and HA needs the customer-managed key
@@ -149,9 +143,8 @@ namespace DataIntegrator.Tests {
             }
         }
 
-        [Fact]
+        [StudioScreenFact]
         public void AgentIdShowsWholeAndHighAvailabilityAsksForTheCustomerKey() {
-            if (NoDisplay) return;
             using (var config = Open()) {
                 config.Basic.WorkerAgentID = DataIntegratorUtils.GetNewID(CommonEnums.SettingFileType.WorkerAgent);
                 using (var form = new FrmWorkerAgentSetting(config.BasicSettingPath)) {
@@ -167,9 +160,8 @@ namespace DataIntegrator.Tests {
             }
         }
 
-        [Fact]
+        [StudioScreenFact]
         public void MappingOverviewShowsTheMappingChosenInTheList() {
-            if (NoDisplay) return;
             using (var config = Open()) {
                 foreach (string name in new[] { "first", "second" })
                     config.Save(new TableMappingSetting { MappingID = name, MappingName = name, ConnectionIDFrom = "SRC", ConnectionIDTo = "SRC", SchemaNameFrom = "public",
@@ -203,9 +195,8 @@ namespace DataIntegrator.Tests {
             }
         }
 
-        [Fact]
+        [StudioScreenFact]
         public void LicenceShowsTheCountsAndRefusesAnInvalidFile() {
-            if (NoDisplay) return;
             using (var config = Open())
             using (var form = new FrmLicense()) {
                 form.Show();
@@ -223,9 +214,8 @@ namespace DataIntegrator.Tests {
             }
         }
 
-        [Fact]
+        [StudioScreenFact]
         public void ImportWritesTheConnectionsOfABackupIntoThisFolder() {
-            if (NoDisplay) return;
             using (var other = new TestConfig())
             using (var config = Open()) {
                 other.Save(new ConnectionTaskSetting { ConnectionID = "CSV", ConnectionName = "csv", DbType = CommonEnums.DatabaseType.CSV, DbAccessWay = CommonEnums.AccessWay.File },

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace DataIntegrator.Tests {
     /// <summary>WinForms under Mono needs a display: without DISPLAY the test is skipped (.ci/test runs it under xvfb-run).</summary>
-    public sealed class StudioScreenFactAttribute : FactAttribute {
+    public class StudioScreenFactAttribute : FactAttribute {
         public StudioScreenFactAttribute() {
             if (Type.GetType("Mono.Runtime") != null && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
                 Skip = "WinForms under Mono needs a display (run under xvfb-run)";
