@@ -194,7 +194,8 @@ namespace DataIntegratorStudio.Common
                                     dialog.ShowDialog();
                                 }
                             }
-                            catch (Exception assignment) when (assignment is ManagementKeyException || assignment is IOException || assignment is InvalidOperationException)
+                            catch (Exception assignment) when (assignment is ManagementKeyException || assignment is IOException || assignment is InvalidOperationException ||
+                                assignment is UnauthorizedAccessException || assignment is ArgumentException)
                             { Error(assignment); }
                             // Always retries the load, whether registration succeeded, was
                             // cancelled or failed.
@@ -234,7 +235,8 @@ namespace DataIntegratorStudio.Common
                                         persistSelectedFolder = true;
                                     }
                                 }
-                                catch (Exception selection) when (selection is ManagementKeyException || selection is IOException || selection is UnauthorizedAccessException)
+                                catch (Exception selection) when (selection is ManagementKeyException || selection is IOException || selection is UnauthorizedAccessException ||
+                                    selection is InvalidOperationException || selection is XmlException)
                                 { Error(selection); }
                             }
                             continue;
