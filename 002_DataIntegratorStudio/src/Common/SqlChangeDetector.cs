@@ -103,6 +103,9 @@ namespace DataIntegratorStudio.Common
             string oldColumns = oldMatch.Groups[1].Value;
             string newColumns = newMatch.Groups[1].Value;
 
+            if (Regex.IsMatch(oldColumns, @"\bSELECT\b") || Regex.IsMatch(newColumns, @"\bSELECT\b"))
+                return true;
+
             return oldColumns != newColumns;
         }
 
