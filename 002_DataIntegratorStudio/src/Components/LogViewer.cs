@@ -407,11 +407,9 @@ namespace DataIntegratorStudio.Components
                         var searchPattern = GetSearchPattern();
 
                         var files = GetFiles(strLogFolderRoot, dTimeRangeStart, dTimeRangeEnd, searchPattern);
-                        // Files are ordered newest first by time of day only, compared as text.
-                        // For example, 14:05:03.120 becomes "140503.120", and because the fields
-                        // are fixed width, text order matches clock order. The continue and break
-                        // checks below depend on this order.
-                        Array.Sort(files, (x, y) => StringComparer.OrdinalIgnoreCase.Compare(y.CreationTime.ToString("HHmmss.fff"), x.CreationTime.ToString("HHmmss.fff")));
+                        // Files are ordered newest first by their full creation date and time.
+                        // The continue and break checks below depend on this order.
+                        Array.Sort(files, (x, y) => y.CreationTime.CompareTo(x.CreationTime));
                         foreach (FileInfo item in files)
                         {
                             // Because of the descending order, files created after the window come
