@@ -1200,7 +1200,10 @@ namespace DataIntegratorStudio.Setting
                 }
                 // Enabled goes through ChangeStepEnabled, so graph validation and undo apply.
                 if(Name=="Enabled"){
-                    ((FrmColumnValue)owner).ChangeStepEnabled(((FrmColumnValue)owner).working.Transforms.IndexOf(step),(bool)value);
+                    var form=(FrmColumnValue)owner;var index=form.working.Transforms.IndexOf(step);
+                    form.ChangeStepEnabled(index,(bool)value);
+                    var wasLoading=form.loading;form.loading=true;
+                    try{form.steps.Rows[index].Cells[0].Value=step.Enabled;}finally{form.loading=wasLoading;}
                     return;
                 }
                 // These edits can store step ids or Original operands, so the settings become a
