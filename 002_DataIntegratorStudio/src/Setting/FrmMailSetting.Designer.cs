@@ -186,6 +186,7 @@ namespace DataIntegratorStudio.Setting
         {
             FrmMailtemplate dlgEditForm = new FrmMailtemplate();
             GardetraSystemSettings tempSystemSettings = StudioUtils.SystemSettings;
+            GardetraSmtpServer originalSmtpServer = tempSystemSettings.SmtpServer;
             tempSystemSettings.SmtpServer = GetGardetraSmtpServer();
             dlgEditForm.TempSystemSettings = tempSystemSettings;
             dlgEditForm.IsSendMailTest = isSendMailTest;
@@ -195,7 +196,17 @@ namespace DataIntegratorStudio.Setting
                 dlgEditForm.MailTempSetting = SendTestMailTemplateSetting;
             }
 
-            if (dlgEditForm.ShowDialog(this) == DialogResult.OK && !isSendMailTest)
+            DialogResult dlgResult;
+            try
+            {
+                dlgResult = dlgEditForm.ShowDialog(this);
+            }
+            finally
+            {
+                StudioUtils.SystemSettings.SmtpServer = originalSmtpServer;
+            }
+
+            if (dlgResult == DialogResult.OK && !isSendMailTest)
             {
                 StudioUtils.MailTemplateSettingList = DataIntegratorUtils.LoadMailTemplateSettingList(StudioUtils.SystemSettings.WorkerBasicSetting.ConfigFilePath);
                 BindMailTemplateGrid();
@@ -300,6 +311,7 @@ namespace DataIntegratorStudio.Setting
         {
             FrmMailtemplate dlgEditForm = new FrmMailtemplate();
             GardetraSystemSettings tempSystemSettings = StudioUtils.SystemSettings;
+            GardetraSmtpServer originalSmtpServer = tempSystemSettings.SmtpServer;
             tempSystemSettings.SmtpServer = GetGardetraSmtpServer();
             dlgEditForm.TempSystemSettings = tempSystemSettings;
             dlgEditForm.MailTempSetting = MailTemSetting;
@@ -319,6 +331,7 @@ namespace DataIntegratorStudio.Setting
             }
             finally
             {
+                StudioUtils.SystemSettings.SmtpServer = originalSmtpServer;
                 this.Show();
             }
         }
