@@ -58,12 +58,15 @@ namespace DataIntegratorStudio.Setting
                     CurrentDetailTableMappingSetting.CustomSqlFrom,
                     newMappingSetting.CustomSqlFrom))
                 {
-                    // When the SQL text differs, the detector's answer is returned as it is. The
-                    // target connection, file-setting and target table checks below are then not
-                    // reached.
-                    return SqlChangeDetector.ShouldRefreshMetadata(
+                    // When the SQL text differs, the detector decides whether it counts as a
+                    // change. If it does not, the target connection, file-setting and target
+                    // table checks below still run.
+                    if (SqlChangeDetector.ShouldRefreshMetadata(
                         CurrentDetailTableMappingSetting.CustomSqlFrom,
-                        newMappingSetting.CustomSqlFrom);
+                        newMappingSetting.CustomSqlFrom))
+                    {
+                        return true;
+                    }
                 }
             }
 
