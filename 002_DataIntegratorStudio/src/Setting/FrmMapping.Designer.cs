@@ -364,7 +364,6 @@ public partial class FrmMapping : Form
         tabTable.Controls.Add(pnlWatermarkTimestamp);
         tabTable.Controls.Add(pnlWatermarkSCN);
         tabTable.Controls.Add(pnlTableFromIncremental);
-        tabTable.Controls.Add(rbTableFromAllData);
         tabTable.Controls.Add(pnlFromTable);
         resources.ApplyResources(tabTable, "tabTable");
         tabTable.Name = "tabTable";
@@ -506,6 +505,7 @@ public partial class FrmMapping : Form
         // gbRetrievalMode
         // 
         gbRetrievalMode.Controls.Add(pnlTableFilterFrom);
+        gbRetrievalMode.Controls.Add(rbTableFromAllData);
         gbRetrievalMode.Controls.Add(rbTableFromIncremental);
         gbRetrievalMode.Controls.Add(label1);
         gbRetrievalMode.Controls.Add(rbTableFromFilter);
