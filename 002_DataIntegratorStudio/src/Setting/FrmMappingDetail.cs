@@ -365,6 +365,10 @@ namespace DataIntegratorStudio.Setting
 		{
 			// The three update modes are enabled or disabled together, based on the target's type
 			// and product name. A disabled group keeps its current choice.
+			if (this.ConnTo == null)
+			{
+				return;
+			}
 			bool enable = StudioUtils.IsDataBaseAutoMergeAppendEnabled(this.ConnTo.DbType, this.ConnTo.DbProductName);
 			this.rbDataUpdateAppend.Enabled = enable;
 			this.rbDataUpdateMerge.Enabled = enable;
