@@ -70,7 +70,8 @@ namespace DataIntegratorStudio.Setting
             TableMappingSetting setting = CurrentTableMappingSetting.Clone();
 
             // Cleared first so that the PrimaryKeys strategy never carries leftover columns.
-            setting.MergeKeyColumns.Clear();
+            if (setting.MergeKeyColumns != null)
+                setting.MergeKeyColumns.Clear();
 
             if (rbByPrimaryKeys.Checked)
             {
@@ -79,6 +80,8 @@ namespace DataIntegratorStudio.Setting
             }
 
             setting.MergeKeyStrategy = CommonEnums.MergeKeyStrategy.UserColumns;
+            if (setting.MergeKeyColumns == null)
+                setting.MergeKeyColumns = new List<TableColumnInfo>();
             if (clbKeyColumns.CheckedItems != null)
             {
                 foreach (object item in clbKeyColumns.CheckedItems)
@@ -155,6 +158,11 @@ namespace DataIntegratorStudio.Setting
                 }
                 else if (dialogResult == DialogResult.Yes)
                 {
+                    if (!CheckInput())
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
                     this.DialogResult = DialogResult.OK;
                 }
             }
