@@ -87,6 +87,10 @@ namespace DataIntegratorStudio.Setting
             }
 
             // The list is rebuilt from the ticks, so by primary keys it is always left empty.
+            if (tabeMapping.MergeKeyColumns == null)
+            {
+                tabeMapping.MergeKeyColumns = new List<DataIntegratorStudio.Common.TableColumnInfo>();
+            }
             tabeMapping.MergeKeyColumns.Clear();
             if (this.rbByPrimaryKeys.Checked)
             {
@@ -191,6 +195,12 @@ namespace DataIntegratorStudio.Setting
 
                 if (result == DialogResult.Yes)
                 {
+                    if (!CheckInput())
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
+
                     this.DialogResult = DialogResult.OK;
                 }
             }
