@@ -118,7 +118,7 @@ namespace DataIntegratorStudio.Setting
 
             // Only SQL Server connections let the user toggle BindTarget. Others show an arrow
             // image and a blank header.
-            if (Connection.DbType == DatabaseType.SQLServer)
+            if (Connection?.DbType == DatabaseType.SQLServer)
             {
                 isBindtargetEditable = true;
             }
@@ -128,7 +128,9 @@ namespace DataIntegratorStudio.Setting
                 colBindTarget.HeaderText = "";
             }
 
-            LstBindVars = DatabaseParameterUtils.ExtractBindVariables(sql, Connection.DbType);
+            LstBindVars = Connection != null
+                ? DatabaseParameterUtils.ExtractBindVariables(sql, Connection.DbType)
+                : (_TableMappingSetting.ParameterMappings?.Select(para => para.Clone()).ToList() ?? new List<BindParameterSetting>());
 
             // When the query's bind variables no longer match the saved mappings, the rows are
             // rebuilt from the query. Every row becomes Always with an empty column and type, so
