@@ -496,14 +496,11 @@ namespace DataIntegratorStudio.Setting
                     }
                     // リクエスト
                     string downloadTempFile = task.DbAccess.GetDownloadRemoteFile(txtEndpoint.Text);
-                    // A missing file ends the handler here but still falls through to the lines
-                    // after the try block, so the result tab is shown and busy state is cleared.
-                    if (!File.Exists(downloadTempFile))
-                    {
-                        return;
-                    }
+                    // A missing file skips reading the response, and the lines after the try
+                    // block still show the result tab and clear the busy state.
                     // ファイル取得常態チェック
                     System.Text.Encoding encode = System.Text.Encoding.UTF8;
+                    if (File.Exists(downloadTempFile))
                     {   
                         if (task.DbAccess.DbType == CommonEnums.DatabaseType.WEB_REQUEST_EXCEL)
                         {   // 確認なしでファイルを開くのはディスクのアクセスを制御できないので。
