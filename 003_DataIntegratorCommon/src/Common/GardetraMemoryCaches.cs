@@ -35,6 +35,7 @@ namespace DataIntegratorCommon.Common
         internal static MemoryCache cacheFileTriggerQueue = new MemoryCache(CommonConsts.MemoryCacheNameFileTriggerQueue);
         private static MemoryCache cacheFileTriggerLastExecute = new MemoryCache(CommonConsts.MemoryCacheNameFileTriggerLastExecute);
         private static MemoryCache cacheWatermark = new MemoryCache(CommonConsts.MemoryCacheNameWatermark);
+        private static readonly object retryTasksLock = new object();
         /// <summary>
         /// The first watermark stored for a key wins. If one is already cached, the caller's
         /// reference is replaced with the cached instance, so later changes through wm act on the
@@ -252,20 +253,23 @@ namespace DataIntegratorCommon.Common
             string DateTimeKey = exeDateTime.ToString(DateTimeKeyFormat);
 
             List<TaskRetry> listRetryInfo = new List<TaskRetry>();
-            try
+            lock (retryTasksLock)
             {
-                if (cacheRetryTasks.Contains(DateTimeKey))
+                try
                 {
-                    // The cached list is updated in place and then stored again.
-                    listRetryInfo = (List<TaskRetry>)cacheRetryTasks[DateTimeKey];
+                    if (cacheRetryTasks.Contains(DateTimeKey))
+                    {
+                        // A copy of the cached list is updated and then stored again.
+                        listRetryInfo = new List<TaskRetry>((List<TaskRetry>)cacheRetryTasks[DateTimeKey]);
+                    }
                 }
+                catch
+                {
+                    listRetryInfo = new List<TaskRetry>();
+                }
+                listRetryInfo.Add(retryInfo);
+                cacheRetryTasks.Set(DateTimeKey, listRetryInfo, new CacheItemPolicy { AbsoluteExpiration = exeDateTime.AddSeconds(CommonConsts.TimerRecoverySeconds) });
             }
-            catch
-            {
-                listRetryInfo = new List<TaskRetry>();
-            }
-            listRetryInfo.Add(retryInfo);
-            cacheRetryTasks.Set(DateTimeKey, listRetryInfo, new CacheItemPolicy { AbsoluteExpiration = exeDateTime.AddSeconds(CommonConsts.TimerRecoverySeconds) });
         }
         public static List<TaskRetry> GetRetryTaskFromCache(DateTime exeDateTime)
         {
@@ -372,13 +376,14 @@ namespace DataIntegratorCommon.Common
         {
             try
             {
-                if (isExecutingTask(MappingId, ref OperationId))
+                var existing = cacheExcutingTasks.AddOrGetExisting(MappingId, OperationId, new CacheItemPolicy { SlidingExpiration = TimeSpan.FromMinutes(CacheMaxMinutes) });
+                if (existing != null)
                 {
+                    OperationId = existing.ToString();
                     return false;
                 }
                 else
                 {
-                    cacheExcutingTasks.Set(MappingId, OperationId, new CacheItemPolicy { SlidingExpiration = TimeSpan.FromMinutes(CacheMaxMinutes) });
                     OperationId = cacheExcutingTasks[MappingId].ToString();
 
                     return true;
