@@ -67,9 +67,11 @@ namespace DataIntegratorCommon.Common.TreeNode
         /// <param name="parent">The parent node of the current node.</param>
         public void AddChildTreeNodeToNode(ref TreeNodeData rootNodeData, XmlNode xmlNode, int depth = 0, TreeNodeData parent = null)
         {
-            // Text nodes are skipped, so the schema tree holds element names only. Other node
-            // kinds, such as comments or CDATA, still become children.
-            if (xmlNode.NodeType == XmlNodeType.Text)
+            // Text, CDATA, comment and whitespace nodes are skipped, so the schema tree holds
+            // element names only.
+            if (xmlNode.NodeType == XmlNodeType.Text || xmlNode.NodeType == XmlNodeType.CDATA
+                || xmlNode.NodeType == XmlNodeType.Comment || xmlNode.NodeType == XmlNodeType.Whitespace
+                || xmlNode.NodeType == XmlNodeType.SignificantWhitespace)
                 return;
 
             TreeNodeData node;
