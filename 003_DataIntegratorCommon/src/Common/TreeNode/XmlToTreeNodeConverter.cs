@@ -180,6 +180,9 @@ namespace DataIntegratorCommon.Common.TreeNode
         {
             foreach (TreeNodeData childTreeNodeData in parentTreeNodeData.Children)
             {
+                // Comment, CDATA, whitespace and text nodes have no element name and are not written.
+                if (childTreeNodeData.Name.StartsWith("#", System.StringComparison.Ordinal))
+                    continue;
                 XmlElement childElement = xmlDoc.CreateElement(childTreeNodeData.Name);
 
                 // 添加属性
