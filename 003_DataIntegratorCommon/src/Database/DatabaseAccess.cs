@@ -720,8 +720,8 @@ namespace DataIntegratorCommon.Database
             // anywhere in the SQL text, including subqueries and string literals. A base query
             // with " where " inside a subquery therefore gets AND appended.
             string stmt = (sql.ToString().IndexOf(" where ", StringComparison.OrdinalIgnoreCase) >= 0)
-                ? " AND " + predicateSql
-                : " WHERE " + predicateSql;
+                ? " AND (" + predicateSql + ")"
+                : " WHERE (" + predicateSql + ")";
 
             // AppendLine puts each predicate on its own line, so a trailing "--" comment in the
             // base SQL cannot swallow it.
@@ -2184,7 +2184,7 @@ namespace DataIntegratorCommon.Database
         }
 
         /// <summary>
-        /// The schemaName argument is not used. The schema filter comes from this.SchemaName.
+        /// The schema filter comes from schemaName, or from this.SchemaName when schemaName is empty.
         /// </summary>
         protected string GetSQLServerCheckTableExistsSql(
             string schemaName, string tableName)
@@ -2194,9 +2194,10 @@ namespace DataIntegratorCommon.Database
             sSql += " SELECT name ";
             sSql += "  FROM sys.objects ";
             sSql += "  WHERE UPPER(name)=UPPER('" + EscapeSqlLiteral(tableName) + "') ";
-            if (!(string.IsNullOrEmpty(this.SchemaName)))
+            string schema = string.IsNullOrEmpty(schemaName) ? this.SchemaName : schemaName;
+            if (!(string.IsNullOrEmpty(schema)))
             {
-                sSql += " AND UPPER(SCHEMA_NAME(schema_id))='" + EscapeSqlLiteral(this.SchemaName.ToUpper()) + "'";
+                sSql += " AND UPPER(SCHEMA_NAME(schema_id))='" + EscapeSqlLiteral(schema.ToUpper()) + "'";
             }
             // type 'U' limits the match to user tables, so views never count.
             sSql += " AND type='U' ";
@@ -3893,11 +3894,12 @@ namespace DataIntegratorCommon.Database
                 if (root == null)
                     return 0;
 
-                // 0) Explicit count/total element wins.
+                // 0) An explicit count/total element of 0 marks an empty page.
                 int explicitCount = TryGetExplicitCount(doc);
-                // An explicit count of 0 is returned as well, which ends paging as an empty page.
-                if (explicitCount >= 0)
-                    return explicitCount;
+                // Other values may be a total for the whole result set, so they are not used as
+                // the count of this page.
+                if (explicitCount == 0)
+                    return 0;
 
                 // 1) Count repeated sibling record elements that share the same parent.
                 //    For <rss><channel><item/><item/></channel>, count item under channel.
