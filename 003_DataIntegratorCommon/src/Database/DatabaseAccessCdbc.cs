@@ -79,7 +79,7 @@ namespace DataIntegratorCommon.Database
             // values below are copied by position, so the schema and reader column order must
             // match.
             adap.FillSchema(dtResult, SchemaType.Mapped);
-            DbDataReader r = selcmd.ExecuteReader();
+            using (DbDataReader r = selcmd.ExecuteReader())
             // Read is evaluated before the count check, so one row past the limit may be fetched
             // but is never added; with iRecordCount of zero or less, only the schema is loaded.
             for (int cnt = 0; r.Read() && cnt < iRecordCount; cnt++)
