@@ -183,9 +183,10 @@ namespace DataIntegratorCommon.Database
 
                 adapter.FillSchema(dtResult, SchemaType.Mapped);
 
-                DbDataReader reader = selectCommand.ExecuteReader();
-
-                FillTable(reader, dtResult, iRecordCount);
+                using (DbDataReader reader = selectCommand.ExecuteReader())
+                {
+                    FillTable(reader, dtResult, iRecordCount);
+                }
             }
             finally
             {
