@@ -222,6 +222,7 @@ namespace DataIntegratorCommon.Database
                     foreach (DataRow dr in rsInput.Tables[0].Rows)
                     {
                         cmd.Parameters.Clear();
+                        cmd.BindByName = true;
                         foreach (var settingItem in ParameterMappings)
                         {
                             var dbType = DatabaseParameterUtils.GetDbType(settingItem.ParameterType, DbType);
