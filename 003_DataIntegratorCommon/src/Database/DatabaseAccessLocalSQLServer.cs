@@ -130,6 +130,10 @@ namespace DataIntegratorCommon.Database
                 using (var cmd = new System.Data.SqlClient.SqlCommand(sSelect, (System.Data.SqlClient.SqlConnection)conn))
                 {
                     cmd.CommandTimeout = DefaultCommandTimeout;
+                    if (IsInTransaction == true)
+                    {
+                        cmd.Transaction = (System.Data.SqlClient.SqlTransaction)tran;
+                    }
 
                     using (var rd = cmd.ExecuteReader())
                     {
