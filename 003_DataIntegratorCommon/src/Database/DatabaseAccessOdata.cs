@@ -295,6 +295,7 @@ namespace DataIntegratorCommon.Database
             }
             string upperLit = FormatOdataDateTimeLiteral(upperUtc, hasTimeZone: hasTz);
             string lowerLit = lowerUtc != null ? FormatOdataDateTimeLiteral(lowerUtc.Value, hasTimeZone: hasTz) : null;
+            var usedVersion = _odataVersion;
             // 7) $filter 組み立て
             // $filterで結果を変更することでTableFilterと差分の絞込みを同時に行う
             var mergedWhere = colName + " le " + upperLit;
@@ -322,7 +323,37 @@ namespace DataIntegratorCommon.Database
             // 8) 実行（既存 SelectData を利用）
             try
             {
-                SelectData(selectFiltered, rsResult, ref iRecordCount);
+                try
+                {
+                    SelectData(selectFiltered, rsResult, ref iRecordCount);
+                }
+                catch (Exception) when (_odataVersion != usedVersion)
+                {
+                    // 版が切り替わった場合はリテラルを作り直して1回だけ再実行する
+                    upperLit = FormatOdataDateTimeLiteral(upperUtc, hasTimeZone: hasTz);
+                    lowerLit = lowerUtc != null ? FormatOdataDateTimeLiteral(lowerUtc.Value, hasTimeZone: hasTz) : null;
+                    var retryWhere = colName + " le " + upperLit;
+                    if (!string.IsNullOrEmpty(lowerLit))
+                        retryWhere = colName + " ge " + lowerLit + " and " + retryWhere;
+                    if (!string.IsNullOrWhiteSpace(MappingSetting.TableFilterFrom))
+                    {
+                        var tf = DataIntegratorUtils.RemoveLeadingWhere(MappingSetting.TableFilterFrom.Trim());
+                        if (!string.IsNullOrWhiteSpace(tf))
+                            retryWhere = "(" + tf + ") and (" + retryWhere + ")";
+                    }
+                    selectFiltered = InjectOrMergeFilter(sSelect, retryWhere);
+                    msg.AppendLine("ODataVersion=" + _odataVersion.ToString());
+                    msg.AppendLine("Request=" + selectFiltered);
+                    try
+                    {
+                        SelectData(selectFiltered, rsResult, ref iRecordCount);
+                    }
+                    catch
+                    {
+                        _odataVersion = usedVersion;
+                        throw;
+                    }
+                }
             }
             finally
             {
