@@ -1522,8 +1522,14 @@ namespace DataIntegratorCommon.Database
                 }
             }
 
-            string upperLiteral = FormatSoqlDateTimeLiteral(upperUtc);
-            string lowerLiteral = lowerUtc.HasValue ? FormatSoqlDateTimeLiteral(lowerUtc.Value) : null;
+            bool isDateColumn = IsSalesforceDateType(MappingSetting, incColumn);
+            string upperLiteral = isDateColumn
+                ? upperUtc.UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
+                : FormatSoqlDateTimeLiteral(upperUtc);
+            string lowerLiteral = !lowerUtc.HasValue ? null
+                : isDateColumn
+                    ? lowerUtc.Value.UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
+                    : FormatSoqlDateTimeLiteral(lowerUtc.Value);
 
 
             // ---- 6) SOQL組み立て（指定日付時刻前後のレコード抽出）
@@ -1630,11 +1636,12 @@ namespace DataIntegratorCommon.Database
             {
                 // The predicate is placed on a new line. The space before AND/WHERE keeps the "
                 // where " detection working for the next insertion into the same text.
-                head = head + Environment.NewLine + " AND " + predicate;
+                int wherePos = head.IndexOf(" where ", StringComparison.OrdinalIgnoreCase) + " where ".Length;
+                head = head.Substring(0, wherePos) + "(" + head.Substring(wherePos) + ")" + Environment.NewLine + " AND (" + predicate + ")";
             }
             else
             {
-                head = head + Environment.NewLine + " WHERE " + predicate;
+                head = head + Environment.NewLine + " WHERE (" + predicate + ")";
             }
             // 後続句とは空白で区切る
             return head + " " + tail.TrimStart();
@@ -1906,6 +1913,7 @@ namespace DataIntegratorCommon.Database
             {
                 // 1. JSONを動的に解析
                 var jsonObject = new JObject();
+                JToken rootToken;
 
                 using (var reader = new StringReader(jsonString))
                 using (var jsonReader = new JsonTextReader(reader))
@@ -1913,11 +1921,14 @@ namespace DataIntegratorCommon.Database
                     // Dates stay as the raw Salesforce strings. Without this, Json.NET would turn
                     // them into DateTime and write them back in local format.
                     jsonReader.DateParseHandling = DateParseHandling.None; // ← ★ ここで明示！
-                    jsonObject = JObject.Load(jsonReader);
+                    rootToken = JToken.ReadFrom(jsonReader);
+                    jsonObject = rootToken as JObject ?? new JObject();
                 }
 
-                // 2. "records" 配列を直接取得
-                JArray recordsArray = jsonObject["records"] as JArray;
+                // 2. "records" 配列を直接取得（search 応答は "searchRecords" または配列そのもの）
+                JArray recordsArray = (rootToken as JArray)
+                    ?? (jsonObject["records"] as JArray)
+                    ?? (jsonObject["searchRecords"] as JArray);
 
                 int totalSize = 0;
                 var totalToken = jsonObject["totalSize"];
@@ -2360,8 +2371,13 @@ namespace DataIntegratorCommon.Database
             {
                 { "state", "UploadComplete" }
             };
-            ExecuteRequest(patchUrl, "PATCH", "application/json; charset=UTF-8", accessToken,
+            var patchRes = ExecuteRequest(patchUrl, "PATCH", "application/json; charset=UTF-8", accessToken,
                           System.Text.Encoding.UTF8.GetBytes(patchReq.ToString()), out sc);
+            if ((int)sc < 200 || (int)sc >= 300)
+            {
+                string patchErr = patchRes == null ? "" : System.Text.Encoding.UTF8.GetString(patchRes);
+                throw new Exception($"Bulk ジョブ状態変更失敗: {(int)sc} {sc}\n{patchErr}");
+            }
 
             // 4) ステータスポーリング（2秒間隔）
             JObject state;
