@@ -277,7 +277,8 @@ namespace DataIntegratorCommon.Utils
                         else if (account == @"NT AUTHORITY\NetworkService")
                             allow(new SecurityIdentifier(WellKnownSidType.NetworkServiceSid, null), FileSystemRights.Read);
                         else
-                            allow((SecurityIdentifier)new NTAccount(account)
+                            allow((SecurityIdentifier)new NTAccount(account.StartsWith(@".\", StringComparison.Ordinal)
+                                    ? Environment.MachineName + account.Substring(1) : account)
                                 .Translate(typeof(SecurityIdentifier)), FileSystemRights.Read);
                     }
                 }
