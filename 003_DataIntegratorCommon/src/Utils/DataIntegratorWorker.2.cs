@@ -1436,7 +1436,7 @@ namespace DataIntegratorCommon.Utils
                 ret = CommonEnums.MappingWorkResult.Error;
                 // Rolls back only transactions still open; once committed, IsInTransaction is
                 // false and nothing is undone here.
-                if (connTaskFrom.DbAccessWay == CommonEnums.AccessWay.Local && connTaskFrom.DbAccess.IsInTransaction)
+                if (connTaskFrom != null && connTaskFrom.DbAccessWay == CommonEnums.AccessWay.Local && connTaskFrom.DbAccess.IsInTransaction)
                 {
                     var rollbackOK = true;
                     AddLogDetail(ref OperationLog, Setting.OperationFlag.RollbackTransaction, Setting.OperationStatus.Started.ToString(), ConnectionSettingFrom.ConnectionName, "", OperationLogFileName);
@@ -1456,7 +1456,7 @@ namespace DataIntegratorCommon.Utils
                     }
 
                 }
-                if (connTaskTo.DbAccessWay == CommonEnums.AccessWay.Local && connTaskTo.DbAccess.IsInTransaction)
+                if (connTaskTo != null && connTaskTo.DbAccessWay == CommonEnums.AccessWay.Local && connTaskTo.DbAccess.IsInTransaction)
                 {
                     var rollbackOK = true;
 
@@ -1505,7 +1505,7 @@ namespace DataIntegratorCommon.Utils
                     if (TableMappingSettingTask.ProcessorOnFailure.HaveFileOperationProcessor)
                     {
 
-                        FileOperationOnFinish(TableMappingSettingTask.ProcessorOnFailure, connTaskFrom.DbAccess, Setting.OperationFlag.FileOperationOnFailure, fromfileName, ref OperationLog);
+                        FileOperationOnFinish(TableMappingSettingTask.ProcessorOnFailure, connTaskFrom?.DbAccess, Setting.OperationFlag.FileOperationOnFailure, fromfileName, ref OperationLog);
                     }
 
                     if (TableMappingSettingTask.ProcessorOnFailure.HaveMailSendProcessor)
@@ -1865,6 +1865,7 @@ namespace DataIntegratorCommon.Utils
             catch (Exception ex)
             {
                 ErrorLog(ex.Message);
+                return string.Empty;
             }
             return fileName;
         }
