@@ -1834,7 +1834,7 @@ namespace DataIntegratorCommon.Utils
 
                 // The source is rolled back first, then the target. A failed rollback is logged,
                 // and the other rollback and the failure handling still run.
-                if (connTaskFrom.DbAccessWay == AccessWay.Local && connTaskFrom.DbAccess.IsInTransaction)
+                if (connTaskFrom != null && connTaskFrom.DbAccessWay == AccessWay.Local && connTaskFrom.DbAccess.IsInTransaction)
                 {
                     bool rollbackSucceeded = true;
                     AddLogDetail(ref newOperationLog, Setting.OperationFlag.RollbackTransaction, Setting.OperationStatus.Started.ToString(), connTaskSettingFrom.ConnectionName, "", OperationLogFileName);
@@ -1851,7 +1851,7 @@ namespace DataIntegratorCommon.Utils
                         AddLogDetail(ref newOperationLog, Setting.OperationFlag.RollbackTransaction, Setting.OperationStatus.Succeeded.ToString(), "", "", OperationLogFileName);
                 }
 
-                if (connTaskTo.DbAccessWay == AccessWay.Local && connTaskTo.DbAccess.IsInTransaction)
+                if (connTaskTo != null && connTaskTo.DbAccessWay == AccessWay.Local && connTaskTo.DbAccess.IsInTransaction)
                 {
                     bool rollbackSucceeded = true;
                     AddLogDetail(ref newOperationLog, Setting.OperationFlag.RollbackTransaction, Setting.OperationStatus.Started.ToString(), connTaskSettingTo.ConnectionName, "", OperationLogFileName);
@@ -1896,7 +1896,7 @@ namespace DataIntegratorCommon.Utils
                     if (TableMappingSettingTask.ProcessorOnFailure.HaveFileOperationProcessor)
                     {
                         FileOperationOnFinish(TableMappingSettingTask.ProcessorOnFailure
-                        , connTaskFrom.DbAccess, Setting.OperationFlag.FileOperationOnFailure
+                        , connTaskFrom?.DbAccess, Setting.OperationFlag.FileOperationOnFailure
                         , fromfileName, ref newOperationLog);
                     }
                     if (TableMappingSettingTask.ProcessorOnFailure.HaveMailSendProcessor)
@@ -2448,8 +2448,9 @@ namespace DataIntegratorCommon.Utils
             }
             catch (Exception ex)
             {
-                // On failure the unzipped file is returned and attached instead.
+                // On failure an empty string is returned, so nothing is attached.
                 ErrorLog(ex.Message);
+                return string.Empty;
             }
 
 
