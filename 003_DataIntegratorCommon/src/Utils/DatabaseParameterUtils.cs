@@ -197,7 +197,7 @@ namespace DataIntegratorCommon.Utils
             if (string.IsNullOrWhiteSpace(sql)) return result;
 
             // Remove literals/comments to avoid mis-detecting tokens inside them
-            string cleaned = StripSqlLiteralsAndComments(sql);
+            string cleaned = StripSqlLiteralsAndComments(dbType == CommonEnums.DatabaseType.MySQL ? sql : sql.Replace('#', ' '));
 
             // Names are compared case-sensitively, so :Id and :ID are both kept as separate
             // entries, while repeats of the same spelling are added only once.
@@ -332,7 +332,7 @@ namespace DataIntegratorCommon.Utils
                 return false;
 
             // Remove literals/comments to avoid mis-detecting tokens inside them
-            string cleaned = StripSqlLiteralsAndComments(sql);
+            string cleaned = StripSqlLiteralsAndComments(dbType == CommonEnums.DatabaseType.MySQL ? sql : sql.Replace('#', ' '));
 
             string sqlPattern ;
             switch (dbType)
@@ -501,8 +501,8 @@ namespace DataIntegratorCommon.Utils
                     continue;
                 }
 
-                // Treated as a line comment for every database type, not only MySQL, so text after
-                // '#' is never scanned for parameters.
+                // Treated as a line comment; callers replace '#' with a space for database types
+                // other than MySQL, so only MySQL text after '#' is skipped.
                 if (ch == '#')
                 {
                     sb.Append(' ');
