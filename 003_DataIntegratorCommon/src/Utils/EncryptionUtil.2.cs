@@ -15,9 +15,9 @@ namespace DataIntegratorCommon.Utils
         /// </summary>
         internal static string GetDefaultEncryptKey()
         {
-            // Takes the first 16 hex characters of a fresh GUID, so the key is uppercase hex of
-            // length PskLength.
-            return Guid.NewGuid().ToString("N").ToUpperInvariant().Substring(0, PskLength);
+            // Draws PskLength alphanumeric characters from a cryptographic random source, so each
+            // character maps to one key byte.
+            return RandomNumberGenerator.GetString("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789", PskLength);
         }
 
         internal static string DeserializerBytes(this byte[] src, string sKey)
