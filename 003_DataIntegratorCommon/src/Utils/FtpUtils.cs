@@ -32,13 +32,16 @@ namespace DataIntegratorCommon.Utils
             using (FluentFTP.FtpClient ftpclinet = FtpConnection())
             {
                 ftpclinet.AutoConnect();
-                // NoPath gives bare names, so files with the same name in different subfolders of
-                // a recursive listing cannot be told apart.
-                foreach (var item in ftpclinet.GetListing(_ftpSettingValue.FTP_FOLDER, FtpListOption.Recursive | FtpListOption.NoPath))
+                // Names are returned relative to the configured folder, so files in subfolders of
+                // a recursive listing keep their subfolder part.
+                string folder = _ftpSettingValue.FTP_FOLDER ?? string.Empty;
+                string root = folder.StartsWith("/") ? folder.TrimEnd('/') : (ftpclinet.GetWorkingDirectory().TrimEnd('/') + "/" + folder).TrimEnd('/');
+                foreach (var item in ftpclinet.GetListing(_ftpSettingValue.FTP_FOLDER, FtpListOption.Recursive))
                 {
                     if (item.Type == FtpObjectType.File)
                     {
-                        GardetraFileInfo fi = new GardetraFileInfo(item.Name, item.Created);
+                        string name = item.FullName.StartsWith(root + "/") ? item.FullName.Substring(root.Length + 1) : item.Name;
+                        GardetraFileInfo fi = new GardetraFileInfo(name, item.Created);
                         fil.Add(fi);
                     }
                 }
