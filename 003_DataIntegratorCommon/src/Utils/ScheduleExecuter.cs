@@ -313,6 +313,7 @@ namespace DataIntegratorCommon.Utils
 
                         if ( AddExecutingTask(theMapping.MappingID, ref OpId) && OpId == Worker.OperationId)
                         {
+                            ReleaseViewState = true;
                             WorkResult = Worker.CopyData();
 
                             if(WorkResult == Common.CommonEnums.MappingWorkResult.Error)
@@ -330,8 +331,8 @@ namespace DataIntegratorCommon.Utils
                             DataIntegratorUtils.log.Warn(string.Format("Another thread is executing same mapping ({0}) , The task will be skipped."
                                 , MappingId));
                             Worker.WriteSkipLog( OpId);
-                            // Once set, this stays false, so a later attempt that gets the slot is
-                            // not released in finally.
+                            // The slot belongs to the other running operation, so it is not
+                            // released in finally unless a later attempt gets the slot.
                             ReleaseViewState = false;
                             WorkResult = Common.CommonEnums.MappingWorkResult.Error;
                             executionCount++;
