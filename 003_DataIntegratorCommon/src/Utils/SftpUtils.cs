@@ -255,7 +255,9 @@ namespace DataIntegratorCommon.Utils
                 return;
             }
 
-            directory = directory.Replace("\\", "/").Trim('/');
+            directory = directory.Replace("\\", "/");
+            string rootPrefix = directory.StartsWith("/") ? "/" : "";
+            directory = directory.Trim('/');
 
             if (string.IsNullOrWhiteSpace(directory))
             {
@@ -274,7 +276,7 @@ namespace DataIntegratorCommon.Utils
 
                 if (currentPath.Length == 0)
                 {
-                    currentPath = subDirectory;
+                    currentPath = rootPrefix + subDirectory;
                 }
                 else
                 {
