@@ -343,7 +343,7 @@ namespace DataIntegratorCommon.Utils
                         if (watermarkExpression && mDow.Length != cur.Length)
                             return null;
 
-                        var efmt = mDow.Groups["efmt"].Success ? mDow.Groups["efmt"].Value : null;
+                        var efmt = mDow.Groups["efmt"].Success ? mDow.Groups["efmt"].Value : formatInFinal;
                         var cul = mDow.Groups["cul"].Success ? CultureInfo.GetCultureInfo(mDow.Groups["cul"].Value) : fmtCulture;
 
                         // 返却ロジック：
@@ -360,7 +360,7 @@ namespace DataIntegratorCommon.Utils
                     }
 
                     // .Year/.Month/.Day/.Hour/.Minute/.Second/.Millisecond/.DayOfYear/.Ticks
-                    var mProp = Regex.Match(cur, @"^\.(Year|Month|Day|Hour|Minute|Second|Millisecond|DayOfYear|Ticks)");
+                    var mProp = Regex.Match(cur, @"^\.(Year|Month|DayOfYear|Day|Hour|Minute|Second|Millisecond|Ticks)");
                     if (mProp.Success)
                     {
                         // Same rule as DayOfWeek: a watermark property read must be the last
