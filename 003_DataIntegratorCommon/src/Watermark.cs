@@ -130,9 +130,8 @@ public class Watermark : GardetraSettings
 
         // tz 情報取得　Windows TimeZone ID でも通す
         var tz = DataIntegratorUtils.GetTimeZoneInfoSafe(zoneId);
-        // The zone from GetTimeZoneInfoSafe is passed unchecked; the setter does not guard against
-        // an unresolvable zoneId.
-        LastDateTimeOffset = TimeZoneInfo.ConvertTime(utc, tz);
+        // When zoneId cannot be resolved, the UTC instant is stored with a zero offset.
+        LastDateTimeOffset = tz == null ? utc : TimeZoneInfo.ConvertTime(utc, tz);
     }
 
     public void SetLastDateTimeDbLocal(DateTime dbLocalDateTime)
