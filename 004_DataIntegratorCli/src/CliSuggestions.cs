@@ -11,7 +11,7 @@ internal static class CliSuggestions { private sealed class Suggestion { public 
  /// <summary>
  /// Splits camel case and digit runs, then shortens known words: "EmployeeNumber" becomes "empno".
  /// </summary>
- static string Words(string s){var aliases=new Dictionary<string,string>{["employee"]="emp",["department"]="dept",["number"]="no"}; return string.Concat(Regex.Matches(s??"","[A-Z]+(?=[A-Z][a-z]|$)|[A-Z]?[a-z]+|[0-9]+").Cast<Match>().Select(x=>{var v=x.Value.ToLowerInvariant();return aliases.ContainsKey(v)?aliases[v]:v;}));}
+ static string Words(string s){var aliases=new Dictionary<string,string>{["employee"]="emp",["department"]="dept",["number"]="no"}; return string.Concat(Regex.Matches(s??"","[A-Z]+(?![a-z])|[A-Z]?[a-z]+|[0-9]+").Cast<Match>().Select(x=>{var v=x.Value.ToLowerInvariant();return aliases.ContainsKey(v)?aliases[v]:v;}));}
  /// <summary>
  /// True only for exactly one swap of neighbouring characters: "empon" and "empno".
  /// </summary>
