@@ -26,9 +26,9 @@ namespace DataIntegratorCli
             }
             else
             {
-                // A wrong argument count returns without setting ExitCode, so the process still
-                // exits with 0.
+                // A wrong argument count returns with ExitCode 1.
                 Console.WriteLine("Command argument error. ", pID);
+                Environment.ExitCode = 1;
                 return;
             }
 
