@@ -125,7 +125,7 @@ namespace DataIntegratorStudio.Setting
 
             // Only SQL Server lets the user toggle BindTarget per row. Other databases show a
             // fixed arrow with a blank header.
-            if (ConnectionFrom.DbType == DatabaseType.SQLServer)
+            if (ConnectionFrom?.DbType == DatabaseType.SQLServer)
             {
                 isBindtargetEditable = true;
             }
@@ -140,7 +140,9 @@ namespace DataIntegratorStudio.Setting
                 ? WebApiEndpointTemplate.GetNames(_TableMappingSetting.TableNameFrom)
                     .Select(name => new BindParameterSetting { ParameterName = name })
                     .ToList()
-                : DatabaseParameterUtils.ExtractBindVariables(keyword, ConnectionFrom.DbType);
+                : ConnectionFrom != null
+                    ? DatabaseParameterUtils.ExtractBindVariables(keyword, ConnectionFrom.DbType)
+                    : (_TableMappingSetting.ParameterMappings?.Select(para => para.Clone()).ToList() ?? new List<BindParameterSetting>());
 
             // A changed set of SQL bind variables discards all stored mappings. The rows restart
             // with no source column, no type and BindTarget 1.
