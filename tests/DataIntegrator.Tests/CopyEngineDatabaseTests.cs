@@ -165,6 +165,7 @@ namespace DataIntegrator.Tests {
                 Assert.Equal("upd", mark.ColumnName);
                 TestConfig.PostgresSql("INSERT INTO t_src VALUES (3,'c',30, clock_timestamp() AT TIME ZONE 'UTC')");
                 Assert.Equal(MappingWorkResult.HaveData, Run(c, m));
+                m.TableFilterFrom = "qty = 10 OR qty = 30";  // the filter's OR stays inside the watermark range
                 Assert.Equal(MappingWorkResult.NoData, Run(c, m));
                 Assert.Equal("1a10,2b20,3c30", Dump("pg"));
             }
@@ -208,6 +209,8 @@ namespace DataIntegrator.Tests {
                 Assert.Matches($@"ExecutionLog/\d{{4}}/\d{{8}}/\d{{2}}/copy_{m.MappingID}_0_\d{{14}}\.\d{{3}}_0\.xml$", logs[0].OperationList.Last().DetailMessage);
                 Assert.Equal(new[] { OperationStatus.Succeeded, OperationStatus.Succeeded, OperationStatus.Failed }, logs.Select(l => l.Status).ToArray());
                 Assert.Contains(logs[2].OperationList, d => d.Operation == OperationFlag.MappingTask && d.ErrorMessage.Contains("t_missing"));
+                m.ConnectionIDTo = "deleted";  // the target fails before its connection exists: still an error run, not a crash
+                Assert.Equal(MappingWorkResult.Error, Run(c, m));
             }
         }
 

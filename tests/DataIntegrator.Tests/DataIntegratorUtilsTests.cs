@@ -57,6 +57,9 @@ namespace DataIntegrator.Tests {
             // Studio keeps the tree written back as XML as the saved structure, and reads it again.
             var saved = DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(new XmlToTreeNodeConverter().CreateXmlStringFromTreeNodeData(json));
             Assert.NotNull(saved.FindSingleTreeNodeDataByName(saved, "a", 2));
+            // Comments and CDATA have no element name and are left out of the written structure.
+            Assert.DoesNotContain("#", new XmlToTreeNodeConverter().CreateXmlStringFromTreeNodeData(
+                DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString("<rows><!-- export --><row><![CDATA[x]]></row></rows>")));
         }
 
         [Fact]
