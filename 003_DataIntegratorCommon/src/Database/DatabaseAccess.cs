@@ -66,7 +66,7 @@ namespace DataIntegratorCommon.Database
                     {
                         // Default of 600 seconds, that is 10 minutes, used when no execution
                         // settings are loaded.
-                        return 600;
+                        return CommonConsts.DefaultCommandTimeout;
                     }
                     return this.CurrentSystemSettings.MappingExecutionSettings.GetCommandTimeout; // seconds
                 }
@@ -74,7 +74,7 @@ namespace DataIntegratorCommon.Database
                 {
                     // Any failure while reading the settings also yields the 600 second default
                     // instead of an exception.
-                    return 600;
+                    return CommonConsts.DefaultCommandTimeout;
                 }
             }
         }
@@ -93,7 +93,7 @@ namespace DataIntegratorCommon.Database
                     if (this.CurrentSystemSettings == null || this.CurrentSystemSettings.MappingExecutionSettings == null)
                     {
                         // Default page cap used when no execution settings are loaded.
-                        return 1000;
+                        return CommonConsts.DefaultApiMaxPages;
                     }
                     // A value of 0 means no limit. In GetDownloadRemoteFilesListFromAPI, though,
                     // any maxPages of 1 or less takes the single-request path.
@@ -101,7 +101,7 @@ namespace DataIntegratorCommon.Database
                 }
                 catch
                 {
-                    return 1000;
+                    return CommonConsts.DefaultApiMaxPages;
                 }
             }
         }

@@ -1,3 +1,4 @@
+using DataIntegratorCommon.Common;
 using DataIntegratorCommon.Utils;
 using System.Xml.Serialization;
 
@@ -19,10 +20,10 @@ namespace DataIntegratorCommon.Setting
       private string _SystemID = "";
       private string _SystemEncryptionKey = "";
 
-      public int? CommandTimeout { get; set; } = 600;
+      public int? CommandTimeout { get; set; } = CommonConsts.DefaultCommandTimeout;
 
-      public int? OdbcConnectionTimeout { get; set; } = 30;
-      public int? ApiMaxPages { get; set; } = 1000;
+      public int? OdbcConnectionTimeout { get; set; } = CommonConsts.DefaultOdbcConnectionTimeout;
+      public int? ApiMaxPages { get; set; } = CommonConsts.DefaultApiMaxPages;
 
       public const int DefaultParallelDegree = 4;
       public const int DefaultBatchUpdateSize = 32;
@@ -42,11 +43,11 @@ namespace DataIntegratorCommon.Setting
             try
             {
                // Null or negative falls back to 600 seconds; zero is kept as given.
-               return (CommandTimeout == null || CommandTimeout < 0) ? 600 : (int)CommandTimeout;
+               return (CommandTimeout == null || CommandTimeout < 0) ? CommonConsts.DefaultCommandTimeout : (int)CommandTimeout;
             }
             catch
             {
-               return 600;
+               return CommonConsts.DefaultCommandTimeout;
             }
          }
       }
@@ -71,11 +72,11 @@ namespace DataIntegratorCommon.Setting
          {
             try
             {
-               return (OdbcConnectionTimeout == null || OdbcConnectionTimeout < 0) ? 30 : (int)OdbcConnectionTimeout;
+               return (OdbcConnectionTimeout == null || OdbcConnectionTimeout < 0) ? CommonConsts.DefaultOdbcConnectionTimeout : (int)OdbcConnectionTimeout;
             }
             catch
             {
-               return 30;
+               return CommonConsts.DefaultOdbcConnectionTimeout;
             }
          }
       }
