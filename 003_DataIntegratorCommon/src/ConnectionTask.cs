@@ -25,7 +25,7 @@ public class ConnectionTask : IDisposable
     public DbConnection DatabaseConnection { get; set; }
     /// <summary>
     /// 接続先データベースの種類。」
-    /// SQLServer,PostgrageSQL,Oracle,etc
+    /// SQLServer,PostgreSQL,Oracle,etc
     /// </summary>
     public CommonEnums.DatabaseType DbType { get; set; }
     /// <summary>

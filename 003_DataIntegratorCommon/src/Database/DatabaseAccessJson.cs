@@ -166,7 +166,6 @@ namespace DataIntegratorCommon.Database
                 // "a.json.bak" also passes.
                 if (jsonFiles[i].ToLower().IndexOf(".json".ToLower()) > 0)
                 {
-                    // #70
                     int findIdx = lstTables.FindIndex(n => n.TableName == jsonFiles[i]);
 
                     if (findIdx < 0)

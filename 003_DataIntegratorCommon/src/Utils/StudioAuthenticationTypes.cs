@@ -64,7 +64,7 @@ namespace DataIntegratorCommon.Utils {
         public bool Enabled { get; set; }
     }
 
-    /// <summary>Public status used by the WCR user interface.</summary>
+    /// <summary>Public status used by the Studio user interface.</summary>
     public sealed class StudioAuthenticationStatus {
         /// <summary>Whether the password gate is active.</summary>
         public bool Enabled { get; internal set; }
