@@ -143,10 +143,10 @@ namespace DataIntegratorCommon.Common
 
                 // If another thread stored its Lazy first, that one is used and this Lazy is
                 // discarded without ever running the factory.
-                var existingNewPolicy = cacheWatermark.AddOrGetExisting(key, lazy, policy) as Lazy<Watermark>;
-                var use = existingNewPolicy ?? lazy;
+                var existingLazy = cacheWatermark.AddOrGetExisting(key, lazy, policy) as Lazy<Watermark>;
+                var use = existingLazy ?? lazy;
 
-                if (existingNewPolicy != null)
+                if (existingLazy != null)
                     DataIntegratorUtils.log.Debug($"[Watermark][Cache EXISTS] use existing Lazy. runId={runId}, connectionId={connectionId}, key={key}");
                 else
                     DataIntegratorUtils.log.Debug($"[Watermark][Cache SET]    new Lazy cached. runId={runId}, connectionId={connectionId}, key={key}");
@@ -196,16 +196,16 @@ namespace DataIntegratorCommon.Common
                         DataIntegratorUtils.log.Debug($"[Watermark][Factory DONE] runId={runId}, connectionId={connectionId}, watermark={(v != null ? v.ToString() : "(null)")}");
                         return v;
                     },LazyThreadSafetyMode.ExecutionAndPublication);
-                Lazy<Watermark> existingNewPolicy = cacheWatermark.AddOrGetExisting(key, lazy, policy) as Lazy<Watermark>;
+                Lazy<Watermark> existingLazy = cacheWatermark.AddOrGetExisting(key, lazy, policy) as Lazy<Watermark>;
 
-                if (existingNewPolicy != null)
+                if (existingLazy != null)
                 {
                     DataIntegratorUtils.log.Debug(
                         $"[Watermark][Cache EXISTS] use existing Lazy. runId={runId}, connectionId={connectionId}, key={key}"
                     );
 
                     // 値の生成中なら待つ / 生成済みならそのまま返る
-                    Watermark wmExists = existingNewPolicy.Value;
+                    Watermark wmExists = existingLazy.Value;
                     DataIntegratorUtils.log.Debug(
                         $"[Watermark][Return] runId={runId}, connectionId={connectionId}, key={key}, watermark={(wmExists != null ? wmExists.ToString() : "(null)")}"
                     );
