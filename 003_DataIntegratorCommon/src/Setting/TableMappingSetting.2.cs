@@ -714,7 +714,7 @@ namespace DataIntegratorCommon.Setting
             throw new Exception("Not support Database : " + dbType.ToString());
         }
 
-        public string GetCopyMergeSqlOracleSnowSlake_bak(DatabaseType dbType, DataSourceProductName dbProductName)
+        public string GetCopyMergeSqlOracleSnowflake_bak(DatabaseType dbType, DataSourceProductName dbProductName)
         {
             StringBuilder builder = new StringBuilder();
             string insertValueBuilder  = "";
@@ -779,7 +779,7 @@ namespace DataIntegratorCommon.Setting
         /// Builds MERGE target USING (staging select) ON key columns. Keys come from IsMegrgeKey,
         /// and every other mapped column is updated on a match.
         /// </summary>
-        public string GetCopyMergeSqlOracleSnowSlake(DatabaseType dbType, DataSourceProductName dbProductName)
+        public string GetCopyMergeSqlOracleSnowflake(DatabaseType dbType, DataSourceProductName dbProductName)
         {
             StringBuilder builder = new StringBuilder();
             string insertValueBuilder = "";
@@ -1172,7 +1172,7 @@ namespace DataIntegratorCommon.Setting
         {
             if (dbType == DatabaseType.Oracle)
             {
-                return this.GetCopyMergeSqlOracleSnowSlake(dbType, dbProductName);
+                return this.GetCopyMergeSqlOracleSnowflake(dbType, dbProductName);
             }
             else if (dbType == DatabaseType.SQLServer || dbProductName == DataSourceProductName.SQLServer)
             {
@@ -1192,7 +1192,7 @@ namespace DataIntegratorCommon.Setting
             }
             else if (dbProductName == DataSourceProductName.Snowflake)
             {
-                return this.GetCopyMergeSqlOracleSnowSlake(dbType, dbProductName);
+                return this.GetCopyMergeSqlOracleSnowflake(dbType, dbProductName);
             }
             throw new Exception("Not support Database : " + dbType.ToString());
         }

@@ -999,7 +999,7 @@ namespace DataIntegratorCommon.Setting
         /// <summary>
         /// GetCopyMergeSql
         /// </summary>
-        public string GetCopyMergeSqlOracleSnowSlake_bak(CommonEnums.DatabaseType dbType, CommonEnums.DataSourceProductName dbProductName)
+        public string GetCopyMergeSqlOracleSnowflake_bak(CommonEnums.DatabaseType dbType, CommonEnums.DataSourceProductName dbProductName)
         {
             const string TABLEFROM_NAME = "TABLEFROM";
             const string TABLETO_NAME = "TABLETO";
@@ -1074,7 +1074,7 @@ namespace DataIntegratorCommon.Setting
         /// </remarks>
         /// <param name="dbType">Target database type</param>
         /// <param name="dbProductName">Data source product name</param>
-        public string GetCopyMergeSqlOracleSnowSlake(CommonEnums.DatabaseType dbType, CommonEnums.DataSourceProductName dbProductName)
+        public string GetCopyMergeSqlOracleSnowflake(CommonEnums.DatabaseType dbType, CommonEnums.DataSourceProductName dbProductName)
         {
             const string TABLEFROM_NAME = "TABLEFROM";
             const string TABLETO_NAME = "TABLETO";
@@ -1500,7 +1500,7 @@ namespace DataIntegratorCommon.Setting
         {
             if (dbType == CommonEnums.DatabaseType.Oracle)
             {
-                return this.GetCopyMergeSqlOracleSnowSlake(dbType, dbProductName);
+                return this.GetCopyMergeSqlOracleSnowflake(dbType, dbProductName);
             }
             else if (dbType == CommonEnums.DatabaseType.SQLServer || dbProductName == CommonEnums.DataSourceProductName.SQLServer)
             {
@@ -1520,7 +1520,7 @@ namespace DataIntegratorCommon.Setting
             }
             else if (dbProductName == CommonEnums.DataSourceProductName.Snowflake)
             {
-                return this.GetCopyMergeSqlOracleSnowSlake(dbType, dbProductName);
+                return this.GetCopyMergeSqlOracleSnowflake(dbType, dbProductName);
             }
             else
             {
