@@ -114,7 +114,7 @@ namespace DataIntegratorStudio.setting
         /// <summary>
         /// Saleforceの認証情報を画面に表示
         /// </summary>
-        private void ShowSaleforceAuth()
+        private void ShowSalesforceAuth()
         {
             // If none of these buttons is checked, the page shown stays as it was.
             if (rbSalesforceJWTPiivatePEM.Checked)
@@ -166,7 +166,7 @@ namespace DataIntegratorStudio.setting
         /// </summary>
         private void rbSalesforceJWTPiivatePEM_CheckedChanged(object sender, EventArgs e)
         {
-            ShowSaleforceAuth();
+            ShowSalesforceAuth();
         }
 
         private void btnSalesforceCertificateFile_Click(object sender, EventArgs e)

@@ -143,7 +143,7 @@ namespace DataIntegratorStudio.setting
             ShowPostgreSqlConnectionInfo();
             ShowFileConnectionInfo();
             ShowWebAuthInfo();
-            ShowSaleforceAuth();
+            ShowSalesforceAuth();
 
             // Form-wide defaults are applied after all controls are filled, so they cover the
             // combo boxes and tabs configured above.
