@@ -14,7 +14,7 @@ namespace DataIntegratorCommon.Utils
 {
     /// <summary>
     /// Wraps one bucket from AwsS3Setting. Every public operation opens its own client through
-    /// AwsOsConnection, so no client is shared between calls.
+    /// AwsS3Connection, so no client is shared between calls.
     /// </summary>
     public class AwsS3Utils
     {
@@ -30,7 +30,7 @@ namespace DataIntegratorCommon.Utils
         /// profile's region. Throws if the file is missing, the profile is absent or its
         /// credentials cannot be resolved.
         /// </summary>
-        private AmazonS3Client AwsOsConnection()
+        private AmazonS3Client AwsS3Connection()
         {
             if (!File.Exists(_awsS3Setting.ConfigFileFullPath))
             {
@@ -79,7 +79,7 @@ namespace DataIntegratorCommon.Utils
             try
             {
                 // This client is not disposed here, unlike in the other methods.
-                AmazonS3Client s3Client = AwsOsConnection();
+                AmazonS3Client s3Client = AwsS3Connection();
                 var objFile = s3Client.ListObjects(request);
                 if (objFile != null && objFile.S3Objects != null)
                 {
@@ -118,7 +118,7 @@ namespace DataIntegratorCommon.Utils
             }
             try
             {
-                AmazonS3Client s3Client = AwsOsConnection();
+                AmazonS3Client s3Client = AwsS3Connection();
                 var objFile = s3Client.ListObjects(request);
                 foreach (S3Object obj in objFile.S3Objects)
                 {
@@ -193,7 +193,7 @@ namespace DataIntegratorCommon.Utils
                     Key = fullpath,
                 };
 
-                using (AmazonS3Client s3Client = AwsOsConnection())
+                using (AmazonS3Client s3Client = AwsS3Connection())
                 {
                     // The async call runs on the thread pool and is waited on synchronously, so it
                     // cannot deadlock on a captured synchronization context.
@@ -241,7 +241,7 @@ namespace DataIntegratorCommon.Utils
                     FilePath = localPath
                 };
 
-                using (AmazonS3Client s3Client = AwsOsConnection())
+                using (AmazonS3Client s3Client = AwsS3Connection())
                 {
                     var putResult = Task.Run(() => s3Client.PutObjectAsync(request)).GetAwaiter().GetResult();
                 }
@@ -282,7 +282,7 @@ namespace DataIntegratorCommon.Utils
                     ,
                     Key = oldPath
                 };
-                using (var s3Client = AwsOsConnection())
+                using (var s3Client = AwsS3Connection())
                 {
 
                     Task.Run(() => s3Client.CopyObjectAsync(CopyObjectRequest)).GetAwaiter().GetResult();
@@ -303,7 +303,7 @@ namespace DataIntegratorCommon.Utils
         /// </summary>
         public void Rename(string oldPath, string newPath)
         {
-            using (AmazonS3Client s3Client = AwsOsConnection())
+            using (AmazonS3Client s3Client = AwsS3Connection())
             {
                 if (!ObjectExists(s3Client, _awsS3Setting.BucketName, oldPath))
                 {
@@ -386,7 +386,7 @@ namespace DataIntegratorCommon.Utils
                     BucketName = _awsS3Setting.BucketName,
                     Key = remotePath
                 };
-                using (var s3Client = AwsOsConnection())
+                using (var s3Client = AwsS3Connection())
                 {
                     var res = Task.Run(() => s3Client.DeleteObjectAsync(deleteObjectRequest)).GetAwaiter().GetResult();
                 }
