@@ -156,28 +156,28 @@ namespace DataIntegratorCommon.Database
         {
             // A separate connection copying every credential and service setting is built so that
             // UpdateTable's adapter and command builder do not use the shared conn.
-            CdbcConnection conn2 = new CdbcConnection();
-            CdbcConnection copy = (CdbcConnection)conn;
-            conn2.DatabaseProduct = copy.DatabaseProduct;
-            conn2.ApplicationId = copy.ApplicationId;
-            conn2.ApplicationPsk = copy.ApplicationPsk;
-            conn2.UserId = copy.UserId;
-            conn2.UserPassword = copy.UserPassword;
-            conn2.UserPsk = copy.UserPsk;
-            conn2.ConnectionString = copy.ConnectionString;
+            CdbcConnection copy = new CdbcConnection();
+            CdbcConnection shared = (CdbcConnection)conn;
+            copy.DatabaseProduct = shared.DatabaseProduct;
+            copy.ApplicationId = shared.ApplicationId;
+            copy.ApplicationPsk = shared.ApplicationPsk;
+            copy.UserId = shared.UserId;
+            copy.UserPassword = shared.UserPassword;
+            copy.UserPsk = shared.UserPsk;
+            copy.ConnectionString = shared.ConnectionString;
             // The binding configuration name is chosen from the endpoint scheme so that an https
             // endpoint keeps transport security on the new client.
-            if (copy.ServiceClient.Endpoint.Address.Uri.AbsoluteUri.StartsWith("https"))
+            if (shared.ServiceClient.Endpoint.Address.Uri.AbsoluteUri.StartsWith("https"))
             {
-                conn2.ServiceClient = new Cdbc.CdbcService.CdbcServiceClient("CdbcService.ICdbcService.ssl", copy.ServiceClient.Endpoint.Address);
+                copy.ServiceClient = new Cdbc.CdbcService.CdbcServiceClient("CdbcService.ICdbcService.ssl", shared.ServiceClient.Endpoint.Address);
             }
             else
             {
-                conn2.ServiceClient = new Cdbc.CdbcService.CdbcServiceClient("CdbcService.ICdbcService", copy.ServiceClient.Endpoint.Address);
+                copy.ServiceClient = new Cdbc.CdbcService.CdbcServiceClient("CdbcService.ICdbcService", shared.ServiceClient.Endpoint.Address);
             }
-            conn2.Encrypt = copy.Encrypt;
-            conn2.Compress = copy.Compress;
-            return conn2;
+            copy.Encrypt = shared.Encrypt;
+            copy.Compress = shared.Compress;
+            return copy;
         }
 
         public override void UpdateTable(string sSelect, DataTable dtUpdate, int UpdateBatchSize, TableMappingSetting MappingSetting)
