@@ -122,8 +122,7 @@ namespace DataIntegratorCommon.Utils
                 var objFile = s3Client.ListObjects(request);
                 foreach (S3Object obj in objFile.S3Objects)
                 {
-                    // The cast assumes LastModified is always present on a listed object.
-                    keyList.Add(new GardetraFileInfo(obj.Key, (DateTime)obj.LastModified));
+                    keyList.Add(new GardetraFileInfo(obj.Key, obj.LastModified));
                 }
             }
             catch (Exception ex)

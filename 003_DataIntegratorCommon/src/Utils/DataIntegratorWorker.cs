@@ -1463,7 +1463,7 @@ namespace DataIntegratorCommon.Utils
 
                             // Example: 25,000 rows at 10,000 per task gives Math.Ceiling(2.5) = 3
                             // tasks.
-                            int loopCount = (int)Math.Ceiling(((decimal)ToatlRowCount / (decimal)updateRowsPerTask));
+                            int loopCount = (int)Math.Ceiling(((decimal)ToatlRowCount / updateRowsPerTask));
 
 
                             ParallelLoopResult restUlt = Parallel.For(0, loopCount, po, (paraIndex, state) =>

@@ -19,7 +19,7 @@ namespace DataIntegratorCommon.Common.TreeNode
         /// </summary>
         public TreeNodeData ConvertJsonNodeToTreeNodeStructure(string json, int depth = 0, TreeNodeData parent = null)
         {
-            XmlDocument xmlDocument = (XmlDocument)JsonConvert.DeserializeXmlNode(json, "Root");
+            XmlDocument xmlDocument = JsonConvert.DeserializeXmlNode(json, "Root");
             return ConvertXmlNodeToTreeNodeStructure(xmlDocument, depth, parent);
         }
 
