@@ -465,10 +465,8 @@ namespace DataIntegratorStudio.Setting
 
         private bool IsSelectedView()
         {
-            var selectedObj = cbTableFrom.SelectedItem;
-            var selectedObj2 = selectedObj as DataIntegratorCommon.Database.TableInfo;
             // No selection, or an item that is not a TableInfo, counts as not a view.
-            return selectedObj2?.IsView ?? false;
+            return (cbTableFrom.SelectedItem as DataIntegratorCommon.Database.TableInfo)?.IsView ?? false;
         }
 
         private void btnCustom_Click(object sender, EventArgs e)

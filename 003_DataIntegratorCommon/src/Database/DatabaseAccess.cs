@@ -3687,8 +3687,7 @@ namespace DataIntegratorCommon.Database
                 {
                     if (text.StartsWith("["))
                     {
-                        var arr = JArray.Parse(text);
-                        return arr.Count;
+                        return JArray.Parse(text).Count;
                     }
 
                     var obj = JObject.Parse(text);
@@ -3844,8 +3843,7 @@ namespace DataIntegratorCommon.Database
             if (text.StartsWith("["))
             {
                 // Malformed JSON throws here instead of returning a count.
-                var arr = JArray.Parse(text);
-                return arr.Count;
+                return JArray.Parse(text).Count;
             }
             if (text.StartsWith("{"))
             {

@@ -36,8 +36,7 @@ namespace DataIntegratorCommon.Database
             {
                 // This reads the Pooling setting from the current connection string; ODP.NET pools
                 // connections when the setting is absent.
-                var builder = new OracleConnectionStringBuilder(conn.ConnectionString);
-                return builder.Pooling;
+                return new OracleConnectionStringBuilder(conn.ConnectionString).Pooling;
             }
         }
 
@@ -294,8 +293,7 @@ namespace DataIntegratorCommon.Database
             if (DatabaseParameterUtils.HasBindVariables(sSelect, this.DbType) && ParameterMappings?.Count > 0)
             {
                 // 処理対象の行はSource取得時にまだ読んでいないため、パラメータ型を知るためのダミー値だけを付与する
-                var params1 = DatabaseParameterUtils.ExtractParameters(sSelect, ParameterMappings, this.DbType);
-                AddParametersWithDummyValue(cmd, params1);
+                AddParametersWithDummyValue(cmd, DatabaseParameterUtils.ExtractParameters(sSelect, ParameterMappings, this.DbType));
             }
             adp.FillSchema(dtResult, SchemaType.Mapped);
         }
