@@ -502,7 +502,7 @@ namespace DataIntegratorStudio.Tools {
             html.AppendLine("</tr>");
 
             // row 1
-            string templekinLin = @"<td class='{0}'><a href='#{1}'>{2}</a></td>";
+            string linkCellTemplate = @"<td class='{0}'><a href='#{1}'>{2}</a></td>";
             flowTargetRow = 0;
             html.AppendLine("<tr>");
             // Row 1 is the source lane, drawn left to right: Start, optional preprocessor,
@@ -512,18 +512,18 @@ namespace DataIntegratorStudio.Tools {
             flowTargetRow = flowTargetRow++;
             if (tableMappingSetting.HavePreprocessorSource) {
                 html.AppendLine("<td class='hline'></td>");
-                html.AppendLine(string.Format(templekinLin, "process", lblSourcePreDetail.Name, StudioUtils.HtmlEncode(this.lblSourcePreDetail.Text)));
+                html.AppendLine(string.Format(linkCellTemplate, "process", lblSourcePreDetail.Name, StudioUtils.HtmlEncode(this.lblSourcePreDetail.Text)));
                 flowTargetRow += 2;
             }
             html.AppendLine("<td class='hline'></td>");
-            html.AppendLine(string.Format(templekinLin, "process", lblExtract.Name, StudioUtils.HtmlEncode(this.lblExtract.Text)));
+            html.AppendLine(string.Format(linkCellTemplate, "process", lblExtract.Name, StudioUtils.HtmlEncode(this.lblExtract.Text)));
             flowTargetRow += 2;
             // loadXUp records the Extract column. By default the Yes branch drops from here into
             // the load lane.
             loadXUp = flowTargetRow;
             if (tableMappingSetting.HavePostprocessorSource) {
                 html.AppendLine("<td class='hline'></td>");
-                html.AppendLine(string.Format(templekinLin, "process", lblSourcePostDetail.Name, StudioUtils.HtmlEncode(this.lblSourcePostDetail.Text)));
+                html.AppendLine(string.Format(linkCellTemplate, "process", lblSourcePostDetail.Name, StudioUtils.HtmlEncode(this.lblSourcePostDetail.Text)));
                 flowTargetRow += 2;
             }
             html.AppendLine("<td class='hline'></td>");
@@ -537,7 +537,7 @@ namespace DataIntegratorStudio.Tools {
             loadIndexX2 = flowTargetRow + 2;
             flowTargetRow += 3;
             if (tableMappingSetting.HaveProcessorOnNoData) {
-                html.AppendLine(string.Format(templekinLin, "processbrown", lblOnNoData.Name, StudioUtils.HtmlEncode(this.lblOnNoData.Text)));
+                html.AppendLine(string.Format(linkCellTemplate, "processbrown", lblOnNoData.Name, StudioUtils.HtmlEncode(this.lblOnNoData.Text)));
                 html.AppendLine($"<td class='hline'></td>");
                 flowTargetRow += 2;
             }
@@ -629,13 +629,13 @@ namespace DataIntegratorStudio.Tools {
             // and all others create and load a staging table. Only the staging step carries a
             // trailing connector, because RDB steps follow it.
             if (DataIntegratorCommon.Utils.DataIntegratorUtils.IsDatabaseTypeFile(conTo.DbType)) {
-                html.AppendLine(string.Format(templekinLin, "processgreen", lblFileExport.Name, StudioUtils.HtmlEncode(this.lblFileExport.Text)));
+                html.AppendLine(string.Format(linkCellTemplate, "processgreen", lblFileExport.Name, StudioUtils.HtmlEncode(this.lblFileExport.Text)));
                 flowTargetRow++;
             } else if (DataIntegratorCommon.Utils.DataIntegratorUtils.IsDatabaseTypeSaaS(conTo.DbType)) {
-                html.AppendLine(string.Format(templekinLin, "processgreen", lblSalesforceDataUpdate.Name, StudioUtils.HtmlEncode(this.lblSalesforceDataUpdate.Text)));
+                html.AppendLine(string.Format(linkCellTemplate, "processgreen", lblSalesforceDataUpdate.Name, StudioUtils.HtmlEncode(this.lblSalesforceDataUpdate.Text)));
                 flowTargetRow++;
             } else {
-                html.AppendLine(string.Format(templekinLin, "processgreen", lblCreatelandLoadIntoStagingTable.Name, StudioUtils.HtmlEncode(this.lblCreatelandLoadIntoStagingTable.Text)));
+                html.AppendLine(string.Format(linkCellTemplate, "processgreen", lblCreatelandLoadIntoStagingTable.Name, StudioUtils.HtmlEncode(this.lblCreatelandLoadIntoStagingTable.Text)));
                 html.AppendLine("<td class='hline'></td>");
                 flowTargetRow += 2;
             }
@@ -644,23 +644,23 @@ namespace DataIntegratorStudio.Tools {
             if (DataIntegratorCommon.Utils.DataIntegratorUtils.IsDatabaseTypeSaaS(conTo.DbType)) {
                 if (tableMappingSetting.SaveSaaSResultFile) {
                     html.AppendLine("<td class='hline linewidth'></td>");
-                    html.AppendLine(string.Format(templekinLin, "processgreen", lblSaveResultFile.Name, StudioUtils.HtmlEncode(this.lblSaveResultFile.Text)));
+                    html.AppendLine(string.Format(linkCellTemplate, "processgreen", lblSaveResultFile.Name, StudioUtils.HtmlEncode(this.lblSaveResultFile.Text)));
                     flowTargetRow += 2;
                 }
                 if (tableMappingSetting.IsSalesforceIdSyncEnabled) {
                     html.AppendLine("<td class='hline linewidth'></td>");
-                    html.AppendLine(string.Format(templekinLin, "processgreen", lblSyncSalesforceID.Name, StudioUtils.HtmlEncode(this.lblSyncSalesforceID.Text)));
+                    html.AppendLine(string.Format(linkCellTemplate, "processgreen", lblSyncSalesforceID.Name, StudioUtils.HtmlEncode(this.lblSyncSalesforceID.Text)));
                     flowTargetRow += 2;
                 }
             }
             if (DataIntegratorCommon.Utils.DataIntegratorUtils.IsDatabaseTypeRDB(conTo.DbType)) {
                 if (tableMappingSetting.HavePreprocessorTarget) {
-                    html.AppendLine(string.Format(templekinLin, "processgreen", lblTargetPreDetail.Name, StudioUtils.HtmlEncode(this.lblTargetPreDetail.Text)));
+                    html.AppendLine(string.Format(linkCellTemplate, "processgreen", lblTargetPreDetail.Name, StudioUtils.HtmlEncode(this.lblTargetPreDetail.Text)));
                     html.AppendLine("<td class='hline linewidth'></td>");
                     flowTargetRow += 2;
                 }
                 if (tableMappingSetting.DeleteTargetDataBeforeUpdate) {
-                    html.AppendLine(string.Format(templekinLin, "processgreen", lblDataDelete.Name, StudioUtils.HtmlEncode(this.lblDataDelete.Text)));
+                    html.AppendLine(string.Format(linkCellTemplate, "processgreen", lblDataDelete.Name, StudioUtils.HtmlEncode(this.lblDataDelete.Text)));
                     html.AppendLine("<td class='hline linewidth'></td>");
                     flowTargetRow += 2;
                 }
@@ -668,17 +668,17 @@ namespace DataIntegratorStudio.Tools {
                 // This repeats the enclosing RDB check, so the update step is always drawn inside
                 // this branch.
                 if (DataIntegratorCommon.Utils.DataIntegratorUtils.IsDatabaseTypeRDB(conTo.DbType)) {
-                    html.AppendLine(string.Format(templekinLin, "processgreen", lblDataUpdate.Name, StudioUtils.HtmlEncode(this.lblDataUpdate.Text)));
+                    html.AppendLine(string.Format(linkCellTemplate, "processgreen", lblDataUpdate.Name, StudioUtils.HtmlEncode(this.lblDataUpdate.Text)));
                     flowTargetRow ++;
                 }
                 if (tableMappingSetting.HavePostprocessorTarget) {
                     html.AppendLine("<td class='hline'></td>");
-                    html.AppendLine(string.Format(templekinLin, "processgreen", lblTargetPostDetail.Name, StudioUtils.HtmlEncode(this.lblTargetPostDetail.Text)));
+                    html.AppendLine(string.Format(linkCellTemplate, "processgreen", lblTargetPostDetail.Name, StudioUtils.HtmlEncode(this.lblTargetPostDetail.Text)));
                     flowTargetRow += 2;
                 }
                 if (!tableMappingSetting.KeepStagingTable) {
                     html.AppendLine("<td class='hline'></td>");
-                    html.AppendLine(string.Format(templekinLin, "processgreen", lblDropStaging.Name, StudioUtils.HtmlEncode(this.lblDropStaging.Text)));
+                    html.AppendLine(string.Format(linkCellTemplate, "processgreen", lblDropStaging.Name, StudioUtils.HtmlEncode(this.lblDropStaging.Text)));
                     flowTargetRow += 2;
                 }
             }
@@ -735,13 +735,13 @@ namespace DataIntegratorStudio.Tools {
                 for (i2 = 1; i2 < totalFlowRow; i2++) {
                     if (i2 == loadIndexX2 - 2) {
                         if (tableMappingSetting.HaveProcessorOnSuccess) {
-                            html.AppendLine(string.Format(templekinLin, "processbrown", lblOnSuccess.Name, StudioUtils.HtmlEncode(this.lblOnSuccess.Text)));
+                            html.AppendLine(string.Format(linkCellTemplate, "processbrown", lblOnSuccess.Name, StudioUtils.HtmlEncode(this.lblOnSuccess.Text)));
                         } else {
                             html.AppendLine("<td class='vline'></td>");
                         }
                     } else if (i2 == loadIndexX2 + 2) {
                         if (tableMappingSetting.HaveProcessorOnFailure) {
-                            html.AppendLine(string.Format(templekinLin, "processbrown", lblOnFailure.Name, StudioUtils.HtmlEncode(this.lblOnFailure.Text)));
+                            html.AppendLine(string.Format(linkCellTemplate, "processbrown", lblOnFailure.Name, StudioUtils.HtmlEncode(this.lblOnFailure.Text)));
                         } else {
                             html.AppendLine("<td class='vline'></td>");
                         }

@@ -266,25 +266,25 @@ namespace DataIntegratorCommon.Database
         /// </summary>
         public void UpdateTable(string sSelect, DataTable dtUpdate, int startIndex, int endIndex, int UpdateBatchSize, TableMappingSetting MappingSetting)
         {
-            DataTable dtUpdate2 = dtUpdate.Clone();
+            DataTable dtSlice = dtUpdate.Clone();
 
             int numRows = dtUpdate.Rows.Count;
             for (int iCounter = startIndex; iCounter <= endIndex; iCounter++)
             {
                 if (iCounter < numRows)
                 {
-                    DataRow dr = dtUpdate2.NewRow();
+                    DataRow dr = dtSlice.NewRow();
                     // ItemArray copies the values only, so the new rows start in Added state
                     // whatever the state of the source rows.
                     dr.ItemArray = dtUpdate.Rows[iCounter].ItemArray;
-                    dtUpdate2.Rows.Add(dr);
+                    dtSlice.Rows.Add(dr);
                 }
             }
-            UpdateTable(sSelect, dtUpdate2, UpdateBatchSize, MappingSetting);
+            UpdateTable(sSelect, dtSlice, UpdateBatchSize, MappingSetting);
             // The temporary slice is cleared after the update so its rows do not stay in memory
             // between slices.
-            dtUpdate2.Clear();
-            dtUpdate2 = null;
+            dtSlice.Clear();
+            dtSlice = null;
         }
 
         /// <summary>
@@ -1162,10 +1162,10 @@ namespace DataIntegratorCommon.Database
             }
 
             // TO column type map
-            var toTypeMap2 = BuildToColumnTypeMap(mappingSetting.ColumnsListTo);
+            var toTypeMap = BuildToColumnTypeMap(mappingSetting.ColumnsListTo);
             // Must run before rsResult is taken below, because it may swap Tables[0] for a clone
             // with DateTimeOffset columns.
-            NormalizeTargetTableSchemaForTimeZone(ref rs, toTypeMap2);
+            NormalizeTargetTableSchemaForTimeZone(ref rs, toTypeMap);
 
             // The first table in DataSet is the destination for the update.
             DataTable rsResult = rs.Tables[0];
@@ -1219,7 +1219,7 @@ namespace DataIntegratorCommon.Database
                     try
                     {
                         var destType = destCol.DataType;
-                        string toType = GetColumnType(toTypeMap2, colMap.ColumnNameTo);
+                        string toType = GetColumnType(toTypeMap, colMap.ColumnNameTo);
 
                         // Both the .NET column type and the target DB type name are needed,
                         // because TIMESTAMPTZ-like targets are normalized to UTC.
@@ -1234,7 +1234,7 @@ namespace DataIntegratorCommon.Database
                             + " Mapping " + colMap.ColumnNameFrom
                             + " → " + destCol.ColumnName
                             + " error: " + ex.Message
-                            + " (ToColumnType=" + GetColumnType(toTypeMap2, colMap.ColumnNameTo) + ")",
+                            + " (ToColumnType=" + GetColumnType(toTypeMap, colMap.ColumnNameTo) + ")",
                             ex);
                     }
                 }
@@ -3360,7 +3360,7 @@ namespace DataIntegratorCommon.Database
             else if (this.FileStorageConfig.FileStorageType == CommonEnums.GardetraFileStorageType.WEBSERVICEAPI)
             {
                 // Single page only. The first file is used as the DB file name.
-                string sMsg2 = string.Empty;
+                string sMsg = string.Empty;
                 WebServiceApiPagingSetting paging = this.WebRequestConfig?.PagingSetting;
                 if (WebApiRawFileOutput && paging != null && paging.PagingMode != CommonEnums.WebServiceApiPagingMode.None)
                 {
@@ -3368,7 +3368,7 @@ namespace DataIntegratorCommon.Database
                 }
                 // A page limit of 1 forces the single-request path, so only the first response is
                 // used.
-                List<string> lstFiles = GetDownloadRemoteFilesListFromAPI(FileName, ref sMsg2, 1);
+                List<string> lstFiles = GetDownloadRemoteFilesListFromAPI(FileName, ref sMsg, 1);
                 if (lstFiles.Count > 0)
                 {
                     // The Web API path was already added to the temp list by the request helper

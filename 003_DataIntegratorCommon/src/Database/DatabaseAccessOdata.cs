@@ -174,14 +174,14 @@ namespace DataIntegratorCommon.Database
             {
                 // BaseUrl を付与して絶対URL化する
                 string url = BuildAbsoluteUrl(FileStorageConfig.File_WebServiceApiSetting.BaseUrl, sSelect);
-                var trustedOrigin_1 = HttpRequestOriginPolicy.Parse(url);
+                var trustedOrigin = HttpRequestOriginPolicy.Parse(url);
                 bool schemaInited = false;
                 while (true)
                 {
                     // Requests go through an executor bound to the origin of the first URL; every
                     // nextLink below is resolved against the current URL and checked against that
                     // same origin before it is fetched.
-                    string json = ExecuteOdataGetWithAutoFallback(url, out var sc, out var _, trustedOrigin_1);
+                    string json = ExecuteOdataGetWithAutoFallback(url, out var sc, out var _, trustedOrigin);
                     string nextLink;
                     var page = ParseOdataPage(json, out nextLink);
                     // Both branches add any new key names from the page's first row, so columns
@@ -203,7 +203,7 @@ namespace DataIntegratorCommon.Database
                     if (string.IsNullOrEmpty(nextLink)) break;
                     // resolve と validation を trustedOrigin で行う
                     url = HttpRequestOriginPolicy.Resolve(new Uri(url), nextLink).AbsoluteUri;
-                    HttpRequestOriginPolicy.EnsureAllowed(trustedOrigin_1, new Uri(url));
+                    HttpRequestOriginPolicy.EnsureAllowed(trustedOrigin, new Uri(url));
                 }
                 // The count covers every page, not just the first, because rows accumulate in one
                 // table across the loop.

@@ -259,8 +259,8 @@ namespace DataIntegratorCommon.Utils
                                     // Each file gets its own DataSet because CopyDataWork adds its
                                     // rows as a new table. Only files that returned rows are
                                     // appended into dsTemp.
-                                    DataSet dsTemp2 = new DataSet();
-                                    mappingWorkResult = dataIntegratorWorker.CopyDataWork(i, Path.GetFileName(gardetraFile.FileName), true, dsTemp2);
+                                    DataSet dsFile = new DataSet();
+                                    mappingWorkResult = dataIntegratorWorker.CopyDataWork(i, Path.GetFileName(gardetraFile.FileName), true, dsFile);
                                     // IuputOperationId collects one input operation id per line
                                     // for the downstream log message.
                                     IuputOperationId = IuputOperationId + dataIntegratorWorker.OperationId + "\r\n";
@@ -274,7 +274,7 @@ namespace DataIntegratorCommon.Utils
                                     i++;
                                     if (mappingWorkResult == MappingWorkResult.HaveData)
                                     {
-                                        DatabaseAccess.AppendDataSet(dsTemp2, dsTemp);
+                                        DatabaseAccess.AppendDataSet(dsFile, dsTemp);
                                         tmpResult = mappingWorkResult;
                                     }
                                     Thread.Sleep(1000);

@@ -190,14 +190,14 @@ namespace DataIntegratorCommon.Utils
                     return true;
                 }
 
-                string bodyText2 = "";
+                string errorBody = "";
                 // A body that fails to decode is left out of the message rather than hiding the
                 // status error.
-                try { bodyText2 = bodyBytes == null ? "" : Encoding.UTF8.GetString(bodyBytes); } catch { }
+                try { errorBody = bodyBytes == null ? "" : Encoding.UTF8.GetString(bodyBytes); } catch { }
 
                 errMsg = $"Error: {(int)status} - {status}";
-                if (!string.IsNullOrWhiteSpace(bodyText2))
-                    errMsg += "\n" + bodyText2;
+                if (!string.IsNullOrWhiteSpace(errorBody))
+                    errMsg += "\n" + errorBody;
 
                 return false;
             }
