@@ -101,10 +101,9 @@ namespace DataIntegratorCommon.Common
                     case Lazy<Watermark> lz:
                         {
                             DataIntegratorUtils.log.Debug($"[Watermark][Cache HIT]  runId={runId}, connectionId={connectionId}, key={key}, type={existing.GetType().FullName}");
-                            var v1 = lz.Value;
                             // Callers get a copy so their changes cannot leak into the watermark
                             // shared by other tasks of the same run.
-                            return v1.Clone();                   // ★必ずコピーを返す
+                            return lz.Value.Clone();                   // ★必ずコピーを返す
                         }
 
                     case Watermark wm:
@@ -136,9 +135,9 @@ namespace DataIntegratorCommon.Common
                 var lazy = new Lazy<Watermark>(() =>
                 {
                     DataIntegratorUtils.log.Debug($"[Watermark][Factory RUN] runId={runId}, connectionId={connectionId}");
-                    var v2 = factory();
-                    DataIntegratorUtils.log.Debug($"[Watermark][Factory DONE] runId={runId}, connectionId={connectionId}, watermark={(v2 != null ? v2.ToString() : "(null)")}");
-                    return v2;
+                    var created = factory();
+                    DataIntegratorUtils.log.Debug($"[Watermark][Factory DONE] runId={runId}, connectionId={connectionId}, watermark={(created != null ? created.ToString() : "(null)")}");
+                    return created;
                 }, LazyThreadSafetyMode.ExecutionAndPublication);
 
                 // If another thread stored its Lazy first, that one is used and this Lazy is
@@ -152,11 +151,11 @@ namespace DataIntegratorCommon.Common
                     DataIntegratorUtils.log.Debug($"[Watermark][Cache SET]    new Lazy cached. runId={runId}, connectionId={connectionId}, key={key}");
 
                 // ★常にコピーを返す（共有インスタンスを外に出さない）
-                var v3 = use.Value;
-                DataIntegratorUtils.log.Debug($"[Watermark][Return] runId={runId}, connectionId={connectionId}, key={key}, watermark={(v3 != null ? v3.ToString() : "(null)")}");
+                var shared = use.Value;
+                DataIntegratorUtils.log.Debug($"[Watermark][Return] runId={runId}, connectionId={connectionId}, key={key}, watermark={(shared != null ? shared.ToString() : "(null)")}");
                 // If the factory returned null, Clone throws. The catch then evicts the key and
                 // rethrows.
-                return v3.Clone();
+                return shared.Clone();
             }
             catch (Exception e)
             {
