@@ -293,24 +293,31 @@ namespace DataIntegratorCommon.Database
                 if (lowerUtc != null && overlapSeconds > 0)
                     lowerUtc = lowerUtc.Value.AddSeconds(-overlapSeconds);
             }
-            string upperLit = FormatOdataDateTimeLiteral(upperUtc, hasTimeZone: hasTz);
-            string lowerLit = lowerUtc != null ? FormatOdataDateTimeLiteral(lowerUtc.Value, hasTimeZone: hasTz) : null;
-            var usedVersion = _odataVersion;
-            // 7) $filter 組み立て
-            // $filterで結果を変更することでTableFilterと差分の絞込みを同時に行う
-            var mergedWhere = colName + " le " + upperLit;
-            if (!string.IsNullOrEmpty(lowerLit))
-                mergedWhere = colName + " ge " + lowerLit + " and " + mergedWhere;
-            // TableFilter を AND 連結して SELECT の $filter に反映
-            if (!string.IsNullOrWhiteSpace(MappingSetting.TableFilterFrom))
+            // The literals depend on the OData version, so the request is built again when a
+            // failed request swaps the version.
+            string upperLit = null, lowerLit = null;
+            string BuildSelectFiltered()
             {
-                var tf = DataIntegratorUtils.RemoveLeadingWhere(MappingSetting.TableFilterFrom.Trim());
-                if (!string.IsNullOrWhiteSpace(tf))
-                    mergedWhere = "(" + tf + ") and (" + mergedWhere + ")";
+                upperLit = FormatOdataDateTimeLiteral(upperUtc, hasTimeZone: hasTz);
+                lowerLit = lowerUtc != null ? FormatOdataDateTimeLiteral(lowerUtc.Value, hasTimeZone: hasTz) : null;
+                // 7) $filter 組み立て
+                // $filterで結果を変更することでTableFilterと差分の絞込みを同時に行う
+                var mergedWhere = colName + " le " + upperLit;
+                if (!string.IsNullOrEmpty(lowerLit))
+                    mergedWhere = colName + " ge " + lowerLit + " and " + mergedWhere;
+                // TableFilter を AND 連結して SELECT の $filter に反映
+                if (!string.IsNullOrWhiteSpace(MappingSetting.TableFilterFrom))
+                {
+                    var tf = DataIntegratorUtils.RemoveLeadingWhere(MappingSetting.TableFilterFrom.Trim());
+                    if (!string.IsNullOrWhiteSpace(tf))
+                        mergedWhere = "(" + tf + ") and (" + mergedWhere + ")";
+                }
+                // Any $filter already in the request is kept and ANDed with the merged condition
+                // rather than replaced.
+                return InjectOrMergeFilter(sSelect, mergedWhere);
             }
-            // Any $filter already in the request is kept and ANDed with the merged condition
-            // rather than replaced.
-            string selectFiltered = InjectOrMergeFilter(sSelect, mergedWhere);
+            var usedVersion = _odataVersion;
+            string selectFiltered = BuildSelectFiltered();
             // 診断ログ
             msg.AppendLine("ODataVersion=" + _odataVersion.ToString());
             msg.AppendLine("Mode=" + (hasTz ? "UTC(DateTimeOffset)" : "Localtime(DateTime)"));
@@ -330,18 +337,7 @@ namespace DataIntegratorCommon.Database
                 catch (Exception) when (_odataVersion != usedVersion)
                 {
                     // 版が切り替わった場合はリテラルを作り直して1回だけ再実行する
-                    upperLit = FormatOdataDateTimeLiteral(upperUtc, hasTimeZone: hasTz);
-                    lowerLit = lowerUtc != null ? FormatOdataDateTimeLiteral(lowerUtc.Value, hasTimeZone: hasTz) : null;
-                    var retryWhere = colName + " le " + upperLit;
-                    if (!string.IsNullOrEmpty(lowerLit))
-                        retryWhere = colName + " ge " + lowerLit + " and " + retryWhere;
-                    if (!string.IsNullOrWhiteSpace(MappingSetting.TableFilterFrom))
-                    {
-                        var tf = DataIntegratorUtils.RemoveLeadingWhere(MappingSetting.TableFilterFrom.Trim());
-                        if (!string.IsNullOrWhiteSpace(tf))
-                            retryWhere = "(" + tf + ") and (" + retryWhere + ")";
-                    }
-                    selectFiltered = InjectOrMergeFilter(sSelect, retryWhere);
+                    selectFiltered = BuildSelectFiltered();
                     msg.AppendLine("ODataVersion=" + _odataVersion.ToString());
                     msg.AppendLine("Request=" + selectFiltered);
                     try
