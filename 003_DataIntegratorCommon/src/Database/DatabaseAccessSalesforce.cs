@@ -1523,13 +1523,11 @@ namespace DataIntegratorCommon.Database
             }
 
             bool isDateColumn = IsSalesforceDateType(MappingSetting, incColumn);
-            string upperLiteral = isDateColumn
-                ? upperUtc.UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
-                : FormatSoqlDateTimeLiteral(upperUtc);
-            string lowerLiteral = !lowerUtc.HasValue ? null
-                : isDateColumn
-                    ? lowerUtc.Value.UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
-                    : FormatSoqlDateTimeLiteral(lowerUtc.Value);
+            Func<DateTimeOffset, string> literal = utc => isDateColumn
+                ? utc.UtcDateTime.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
+                : FormatSoqlDateTimeLiteral(utc);
+            string upperLiteral = literal(upperUtc);
+            string lowerLiteral = lowerUtc.HasValue ? literal(lowerUtc.Value) : null;
 
 
             // ---- 6) SOQL組み立て（指定日付時刻前後のレコード抽出）
