@@ -197,7 +197,7 @@ namespace DataIntegratorCommon.Utils
             if (string.IsNullOrWhiteSpace(sql)) return result;
 
             // Remove literals/comments to avoid mis-detecting tokens inside them
-            string cleaned = StripSqlLiteralsAndComments(dbType == CommonEnums.DatabaseType.MySQL ? sql : sql.Replace('#', ' '));
+            string cleaned = StripSqlLiteralsAndComments(sql, dbType);
 
             // Names are compared case-sensitively, so :Id and :ID are both kept as separate
             // entries, while repeats of the same spelling are added only once.
@@ -332,7 +332,7 @@ namespace DataIntegratorCommon.Utils
                 return false;
 
             // Remove literals/comments to avoid mis-detecting tokens inside them
-            string cleaned = StripSqlLiteralsAndComments(dbType == CommonEnums.DatabaseType.MySQL ? sql : sql.Replace('#', ' '));
+            string cleaned = StripSqlLiteralsAndComments(sql, dbType);
 
             string sqlPattern ;
             switch (dbType)
@@ -371,15 +371,16 @@ namespace DataIntegratorCommon.Utils
 
         /// <summary>
         /// Removes all string literals (single quotes), quoted identifiers (double quotes),
-        /// and both block (/* ... */) and line (-- or #) comments from a SQL statement, 
+        /// and both block (/* ... */) and line (--, and # for MySQL) comments from a SQL statement, 
         /// while preserving the original structure and whitespace alignment.
         /// </summary>
         /// <param name="sql">The original SQL statement to clean.</param>
+        /// <param name="dbType">The database type; only MySQL reads '#' as a line comment.</param>
         /// <returns>
         /// A string where all literals and comments are replaced with spaces (or preserved newlines for line comments),
         /// ensuring the SQL remains identical in length and safe for bind variable extraction.
         /// </returns>
-        private static string StripSqlLiteralsAndComments(string sql)
+        private static string StripSqlLiteralsAndComments(string sql, CommonEnums.DatabaseType dbType)
         {
             // Null or empty input is returned as is; both callers already return early on blank
             // SQL.
@@ -501,9 +502,9 @@ namespace DataIntegratorCommon.Utils
                     continue;
                 }
 
-                // Treated as a line comment; callers replace '#' with a space for database types
-                // other than MySQL, so only MySQL text after '#' is skipped.
-                if (ch == '#')
+                // '#' starts a line comment in MySQL only; elsewhere it belongs to names such as
+                // SQL Server's #temp tables.
+                if (ch == '#' && dbType == CommonEnums.DatabaseType.MySQL)
                 {
                     sb.Append(' ');
                     inLineComment = true;
