@@ -171,6 +171,24 @@ namespace DataIntegrator.Tests {
             }
         }
 
+        // An incremental input mapping keeps its watermark once the mapping that takes its rows has run.
+        [Fact]
+        public void IncrementalInputMappingReadsOnlyNewRowsOnTheNextRun() {
+            using (var c = new TestConfig()) {
+                var m = Tables("pg", "pg", "(1,'a',10),(2,'b',20),(3,'c',30)");
+                TestConfig.PostgresSql("DROP TABLE IF EXISTS t_keys; CREATE TABLE t_keys(k int, upd timestamp NOT NULL DEFAULT '2000-01-01'); INSERT INTO t_keys VALUES (1)");
+                var input = Map("pg", "pg", "t_keys", "t_keys", "k");
+                input.TableRetrievalModeFrom = TableRetrievalMode.Incremental; input.TableIncrementalKeyFrom = "upd"; input.TimeZoneIdTableIncrementalKeyFrom = "UTC";
+                m.InputMappingID = input.MappingID; m.SelectMode = SelectTableMode.CustomeSql; m.CustomSqlFrom = "SELECT id, name, qty FROM t_src WHERE id = @k";
+                m.ParameterMappings.Add(new BindParameterSetting { SourceColumnName = "k", ParameterName = "@k", ParameterType = "NpgsqlDbType.Integer" });
+                Assert.Equal(MappingWorkResult.HaveData, Run(c, m, input));
+                Assert.Equal(MappingWorkResult.NoData, Run(c, m, input));
+                TestConfig.PostgresSql("INSERT INTO t_keys VALUES (3, clock_timestamp() AT TIME ZONE 'UTC')");
+                Assert.Equal(MappingWorkResult.HaveData, Run(c, m, input));
+                Assert.Equal("1a10,3c30", Dump("pg"));
+            }
+        }
+
         [Theory]
         [InlineData("pg", "PerRow", "@k", "NpgsqlDbType.Integer")]
         [InlineData("pg", "Batch", "@k", "NpgsqlDbType.Integer")]

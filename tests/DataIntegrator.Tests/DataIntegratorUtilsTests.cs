@@ -54,6 +54,7 @@ namespace DataIntegrator.Tests {
             var json = DataIntegratorUtils.GetJsonTreeNodeDataStructureFromString("{\"row\":[{\"a\":1}]}");
             Assert.Equal(new[] { "rows", "Root" }, new[] { xml.Name, json.Name });
             Assert.NotNull(xml.FindSingleTreeNodeDataByName(xml, "row", 1));
+            Assert.Equal("Root", new XmlToTreeNodeConverter().ConvertJsonNodeToTreeNodeStructure("{\"a\":1}").Name);
             // Studio keeps the tree written back as XML as the saved structure, and reads it again.
             var saved = DataIntegratorUtils.GetXmlTreeNodeDataStructureFromString(new XmlToTreeNodeConverter().CreateXmlStringFromTreeNodeData(json));
             Assert.NotNull(saved.FindSingleTreeNodeDataByName(saved, "a", 2));

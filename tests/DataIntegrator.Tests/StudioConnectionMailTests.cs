@@ -57,6 +57,20 @@ namespace DataIntegrator.Tests {
             }
         }
 
+        // A web API connection without its base URL is refused before anything is saved.
+        [StudioScreenFact]
+        public void ConnectionScreenRefusesAWebApiConnectionWithoutABaseUrl() {
+            using (var config = Config()) {
+                var connection = TestConfig.FileConnection("C1", CommonEnums.DatabaseType.JSON, new FileStorageSetting {
+                    FileStorageType = CommonEnums.GardetraFileStorageType.WEBSERVICEAPI, File_WebServiceApiSetting = new WebServiceApiSetting() });
+                using (var form = new FrmConnection { ConnTaskSetting = connection }) {
+                    var messages = StudioAdminScreensTests.Messages(() => Assert.False((bool)Call(form, "SaveData")));
+                    Assert.Single(messages);
+                }
+                Assert.Empty(DataIntegratorUtils.LoadConnectionSettingList(config.ConfigFolder));
+            }
+        }
+
         [StudioScreenFact]
         public void GroupScreenAddsAGroup() {
             using (var config = Config())

@@ -6,6 +6,13 @@ using Xunit;
 namespace DataIntegrator.Tests {
     public class StudioTests {
 
+        // Saving a mapping reloads the column metadata when its custom SQL reads another table; a changed filter alone does not.
+        [Fact]
+        public void CustomSqlFromAnotherTableReloadsTheMetadata() {
+            Assert.True(SqlChangeDetector.ShouldRefreshMetadata("SELECT a, b FROM t1", "SELECT a, b FROM t2"));
+            Assert.False(SqlChangeDetector.ShouldRefreshMetadata("SELECT a, b FROM t1", "SELECT a, b FROM t1 WHERE a > 1"));
+        }
+
         // The mail settings screen refuses to delete a template that a mapping's processor sends,
         // and names the mappings in its warning.
         [Fact]

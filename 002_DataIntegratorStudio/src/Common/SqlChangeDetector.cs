@@ -79,8 +79,8 @@ namespace DataIntegratorStudio.Common
         }
 
         /// <summary>
-        /// Compares the column list as text only; any change inside it, such as a reordering or a
-        /// new alias, counts as changed.
+        /// Compares the column list and the source after FROM as text; any change inside them, such
+        /// as a reordering, a new alias or another table, counts as changed.
         /// </summary>
         private static bool IsSelectColumnChanged(string oldSql, string newSql)
         {
@@ -90,7 +90,9 @@ namespace DataIntegratorStudio.Common
 
             // 提取列部分，比较列名
             // 简化处理：使用正则提取SELECT和FROM之间的内容
-            string columnPattern = @"^SELECT\s+(.+?)\s+FROM";
+            // The source after FROM is taken up to WHERE, GROUP BY or ORDER BY, so another table,
+            // view or function also counts as changed.
+            string columnPattern = @"^SELECT\s+(.+?)\s+FROM\s+(.*?)(\s+(WHERE|GROUP BY|ORDER BY)\s|$)";
 
             // Lazy match takes text up to the first FROM, so a subquery in the column list ends
             // the match early.
@@ -106,7 +108,7 @@ namespace DataIntegratorStudio.Common
             if (Regex.IsMatch(oldColumns, @"\bSELECT\b") || Regex.IsMatch(newColumns, @"\bSELECT\b"))
                 return true;
 
-            return oldColumns != newColumns;
+            return oldColumns != newColumns || oldMatch.Groups[2].Value != newMatch.Groups[2].Value;
         }
 
         /// <summary>

@@ -180,13 +180,14 @@ namespace DataIntegratorStudio.setting
                 if (!StudioUtils.IsTextBoxEntried(txtRemoteConnectionString, string.Format(Resources.MsgNotInput, lblRemoteConnectionString.Text))) return false;
             }       
             // The checks for each location are separate if blocks rather than an else-if chain.
-            // Each block runs only when its own location button is checked.
-            if (rbFile.Checked)
+            // Each block runs only when its own location button is checked; the file block also
+            // holds the web service API checks.
+            if (rbFile.Checked || rbWebServiceApi.Checked)
             {
-                // Storage settings are checked only when the selected source parses to a file
-                // type. For any other source under this location, none of the storage fields below
-                // are required.
-                if (DataIntegratorUtils.IsDatabaseTypeFile(StudioUtils.GetDatabaseTypeFromString(cbDatabase.Text)))
+                // Storage settings are checked only for the file location when the selected source
+                // parses to a file type. For any other source under this location, none of the
+                // storage fields below are required.
+                if (!rbWebServiceApi.Checked && DataIntegratorUtils.IsDatabaseTypeFile(StudioUtils.GetDatabaseTypeFromString(cbDatabase.Text)))
                 {
                     // Only the storage option that is selected is validated. Fields for the other
                     // storage options are ignored.

@@ -174,7 +174,7 @@ namespace DataIntegratorStudio.Setting
                 LstBindParaMappings = LstBindVars.Select(variable =>
                 {
                     var stored = _TableMappingSetting.ParameterMappings
-                        .FirstOrDefault(p => p.ParameterName == variable.ParameterName);
+                        ?.FirstOrDefault(p => p.ParameterName == variable.ParameterName);
                     return new BindParameterSetting
                     {
                         ParameterName = variable.ParameterName,

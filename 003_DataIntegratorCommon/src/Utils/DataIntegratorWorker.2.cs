@@ -803,6 +803,18 @@ namespace DataIntegratorCommon.Utils
                         // release the lock; the downstream mapping decides whether it is written.
                         DeferInputWebApiWatermark(webApiContext, ConnectionSettingFrom.FileStorageConfig?.File_WebServiceApiSetting,
                             ref inputWebApiWatermarkLock);
+                        // An incremental source's watermark waits the same way for the downstream
+                        // mapping, so the next run starts after these rows.
+                        if (TableMappingSettingTask.IsFromIncrementalMode && currentIncrementlkey != null)
+                        {
+                            currentIncrementlkey.MappingID = TableMappingSettingTask.MappingID;
+                            currentIncrementlkey.ConnectionID = TableMappingSettingTask.ConnectionIDFrom;
+                            currentIncrementlkey.SchemaName = TableMappingSettingTask.SchemaNameFrom;
+                            currentIncrementlkey.TableName = TableMappingSettingTask.TableNameFrom;
+                            currentIncrementlkey.ColumnName = TableMappingSettingTask.TableIncrementalKeyFrom;
+                            currentIncrementlkey.LastUpdateTime = DateTime.Now;
+                            pendingInputWebApiWatermark = currentIncrementlkey;
+                        }
                         AddLogDetail(ref OperationLog, Setting.OperationFlag.MappingTask, Setting.OperationStatus.Succeeded.ToString(), string.Format("Input mapping execution completed. The result will be used as input for the next mapping.\r\n(Subsequent Mapping ID:{0} Mapping Name:{1}) ", TargetMappingID, TargetMappingName), "", OperationLogFileName);
                         return CommonEnums.MappingWorkResult.HaveData;
                     }
@@ -1632,7 +1644,7 @@ namespace DataIntegratorCommon.Utils
         }
 
         /// <summary>
-        /// Settles the deferred input-mapping Web API watermark exactly once: it is written only
+        /// Settles the deferred input-mapping watermark exactly once: it is written only
         /// when the downstream mapping succeeded, every CopyDataWork on this worker ended
         /// Succeeded, and a watermark is pending. The pending state and its lock are always cleared
         /// in finally, so a second call, including the one from Dispose, writes nothing.

@@ -1044,6 +1044,18 @@ namespace DataIntegratorCommon.Utils
                         DeferInputWebApiWatermark(apiWatermarkContext,
                             connTaskSettingFrom.FileStorageConfig?.File_WebServiceApiSetting,
                             ref apiWatermarkLock);
+                        // An incremental source's marker waits the same way for the downstream
+                        // mapping, so the next run starts after these rows.
+                        if (TableMappingSettingTask.IsFromIncrementalMode && watermark != null)
+                        {
+                            watermark.MappingID = TableMappingSettingTask.MappingID;
+                            watermark.ConnectionID = TableMappingSettingTask.ConnectionIDFrom;
+                            watermark.SchemaName = TableMappingSettingTask.SchemaNameFrom;
+                            watermark.TableName = TableMappingSettingTask.TableNameFrom;
+                            watermark.ColumnName = TableMappingSettingTask.TableIncrementalKeyFrom;
+                            watermark.LastUpdateTime = DateTime.Now;
+                            pendingInputWebApiWatermark = watermark;
+                        }
                         AddLogDetail(ref newOperationLog, Setting.OperationFlag.MappingTask, Setting.OperationStatus.Succeeded.ToString(),
                             string.Format("Input mapping execution completed. The result will be used as input for the next mapping.\r\n(Subsequent Mapping ID:{0} Mapping Name:{1}) ", TargetMappingID, TargetMappingName)
                             , "", OperationLogFileName);

@@ -22,7 +22,7 @@ namespace DataIntegratorCommon.Common.TreeNode
         public TreeNodeData ConvertJsonNodeToTreeNodeStructure(string json, int depth = 0, TreeNodeData parent = null)
         {
             // JSON has no single root element, so the converter wraps it in an element named
-            // "Root". The XmlDocument itself becomes the tree root.
+            // "Root", which becomes the tree root.
             XmlDocument xmlDocument = JsonConvert.DeserializeXmlNode(json, "Root");
 
             // Convert XML node to tree node structure
@@ -50,8 +50,9 @@ namespace DataIntegratorCommon.Common.TreeNode
         /// <returns>The tree node representing the XML node.</returns>
         public TreeNodeData ConvertXmlNodeToTreeNodeStructure(XmlNode xmlNode)
         {
-            // The root node gets the XML node's name, which is "#document" when an XmlDocument is
-            // passed in.
+            // The root node gets the XML node's name; a document starts at its document element,
+            // so the root's name is a valid element name when the tree is written back.
+            xmlNode = (xmlNode as XmlDocument)?.DocumentElement ?? xmlNode;
             TreeNodeData rootNodeData = new TreeNodeData(xmlNode.Name, null);
             // Depth of root node is 0
             AddChildTreeNodeToNode(ref rootNodeData, xmlNode, 0, null);

@@ -14,8 +14,8 @@ namespace DataIntegratorCommon.Common.TreeNode
     public class XmlToTreeNodeConverter
     {
         /// <summary>
-        /// The JSON is wrapped in an element named "Root" inside an XmlDocument, so the tree's root
-        /// is named "#document" and "Root" is its child at depth 1.
+        /// The JSON is wrapped in an element named "Root" inside an XmlDocument, and that element
+        /// becomes the tree's root.
         /// </summary>
         public TreeNodeData ConvertJsonNodeToTreeNodeStructure(string json, int depth = 0, TreeNodeData parent = null)
         {
@@ -29,10 +29,12 @@ namespace DataIntegratorCommon.Common.TreeNode
         }
 
         /// <summary>
-        /// The result always has Depth 0 and no parent.
+        /// The result always has Depth 0 and no parent. A document starts at its document element,
+        /// whose name is a valid element name when the tree is written back.
         /// </summary>
         public TreeNodeData ConvertXmlNodeToTreeNodeStructure(XmlNode xmlNode)
         {
+            xmlNode = (xmlNode as XmlDocument)?.DocumentElement ?? xmlNode;
             //加入根节点处理
             TreeNodeData treeNode = new TreeNodeData(xmlNode.Name, null, 0, null);
             AddChildTreeNodeToNode(ref treeNode, xmlNode, 0, null);
