@@ -1048,12 +1048,7 @@ namespace DataIntegratorCommon.Utils
                         // mapping, so the next run starts after these rows.
                         if (TableMappingSettingTask.IsFromIncrementalMode && watermark != null)
                         {
-                            watermark.MappingID = TableMappingSettingTask.MappingID;
-                            watermark.ConnectionID = TableMappingSettingTask.ConnectionIDFrom;
-                            watermark.SchemaName = TableMappingSettingTask.SchemaNameFrom;
-                            watermark.TableName = TableMappingSettingTask.TableNameFrom;
-                            watermark.ColumnName = TableMappingSettingTask.TableIncrementalKeyFrom;
-                            watermark.LastUpdateTime = DateTime.Now;
+                            SetIncrementalWatermarkSource(watermark);
                             pendingInputWebApiWatermark = watermark;
                         }
                         AddLogDetail(ref newOperationLog, Setting.OperationFlag.MappingTask, Setting.OperationStatus.Succeeded.ToString(),
@@ -1826,12 +1821,7 @@ namespace DataIntegratorCommon.Utils
                 {
                     if (watermark != null)
                     {
-                        watermark.MappingID = TableMappingSettingTask.MappingID;
-                        watermark.ConnectionID = TableMappingSettingTask.ConnectionIDFrom;
-                        watermark.SchemaName = TableMappingSettingTask.SchemaNameFrom;
-                        watermark.TableName = TableMappingSettingTask.TableNameFrom;
-                        watermark.ColumnName = TableMappingSettingTask.TableIncrementalKeyFrom;
-                        watermark.LastUpdateTime = DateTime.Now;
+                        SetIncrementalWatermarkSource(watermark);
                         DataIntegratorUtils.WriteWatermark(SystemSetting.WorkerBasicSetting.ConfigFilePath, 
                             TableMappingSettingTask.MappingID, watermark);
 
@@ -2209,6 +2199,20 @@ namespace DataIntegratorCommon.Utils
                 AddLogDetail(ref operationLog, Setting.OperationFlag.TruncateStagingTable,
                     Setting.OperationStatus.Failed.ToString(), "", ex.Message, OperationLogFileName);
             }
+        }
+
+        /// <summary>
+        /// Marks an incremental watermark with this mapping's source (mapping, connection, schema,
+        /// table and key column) and the time it was taken, as IsWatermarkValidForMapping reads it.
+        /// </summary>
+        void SetIncrementalWatermarkSource(Watermark watermark)
+        {
+            watermark.MappingID = TableMappingSettingTask.MappingID;
+            watermark.ConnectionID = TableMappingSettingTask.ConnectionIDFrom;
+            watermark.SchemaName = TableMappingSettingTask.SchemaNameFrom;
+            watermark.TableName = TableMappingSettingTask.TableNameFrom;
+            watermark.ColumnName = TableMappingSettingTask.TableIncrementalKeyFrom;
+            watermark.LastUpdateTime = DateTime.Now;
         }
 
         /// <summary>
